@@ -1,0 +1,29 @@
+using Common.Resources.AppResources;
+using Common.UI.Converters;
+using Common.UI.CustomControls;
+using Common.UI.Extensions;
+using Common.ViewModels;
+using Xamarin.Forms;
+
+namespace Common.UI.Views.Master.OptionCells
+{
+    public class LabelCellContent : ExtendedLabel, IOptionCellContent
+    {
+        public LabelCellContent()
+        {
+            HorizontalOptions = LayoutOptions.FillAndExpand;
+            VerticalOptions = LayoutOptions.CenterAndExpand;
+            this.SetStyle(Styles.MasterLabelStyle);
+        }
+
+        public void SetBindings()
+        {
+            SetBinding(TextProperty, nameof(BaseCellViewModel.Text));
+
+            this.SetBinding(StyleProperty, nameof(BaseCellViewModel.IsSelected),
+                            converter:
+                            new GenericValueConverter<bool, LabelStyle>(isSelected =>
+                                            isSelected ? Styles.MasterSelectedLabelStyle : Styles.MasterLabelStyle));
+        }
+    }
+}

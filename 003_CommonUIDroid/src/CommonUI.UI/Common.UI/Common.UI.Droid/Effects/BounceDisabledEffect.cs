@@ -1,0 +1,24 @@
+using Android.Runtime;
+using Android.Views;
+using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
+
+namespace Common.UI.Droid.Effects
+{
+    [Preserve(AllMembers = true)]
+    public class BounceDisabledEffect : PlatformEffect
+    {
+        protected override void OnAttached()
+        {
+            var control = Control;
+            if (control != null)
+            {
+                control.OverScrollMode = OverScrollMode.Never;
+            }
+        }
+
+        protected override void OnDetached()
+        {
+        }
+    }
+}

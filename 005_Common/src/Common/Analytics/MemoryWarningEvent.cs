@@ -1,0 +1,9 @@
+namespace Common.Analytics
+{
+    public class MemoryWarningEvent : AnalyticsEvent
+    {
+        public MemoryWarningEvent() : base("MemoryWarning")
+        {
+        }
+    }
+}

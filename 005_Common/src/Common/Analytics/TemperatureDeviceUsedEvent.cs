@@ -1,0 +1,9 @@
+namespace Common.Analytics
+{
+    public class TemperatureDeviceUsedEvent : AnalyticsEvent
+    {
+        public TemperatureDeviceUsedEvent() : base("TemperatureDeviceUsed")
+        {
+        }
+    }
+}

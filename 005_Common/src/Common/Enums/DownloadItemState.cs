@@ -1,0 +1,12 @@
+namespace Common.Enums
+{
+    public enum DownloadItemState
+    {
+        NotConfigured,
+        Configured,
+        Merged,
+        Downloading,
+        Completed,
+        Terminated
+    }
+}

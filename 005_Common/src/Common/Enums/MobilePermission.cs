@@ -1,0 +1,7 @@
+namespace Common.Enums
+{
+    public enum MobilePermission
+    {
+        Notifications = 1 << 0
+    }
+}

@@ -1,0 +1,9 @@
+namespace Common.Infrastructure.AppState
+{
+    public enum AppStateRestoreResult
+    {
+        FullyRestored,
+        PartiallyRestored,
+        NotRestored
+    }
+}

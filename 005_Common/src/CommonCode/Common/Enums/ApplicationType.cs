@@ -1,0 +1,12 @@
+namespace Common.Enums
+{
+    public enum ApplicationType
+    {
+        Counter,
+        Impact,
+        Reconciler,
+        Reconciler311,
+        LineCheck,
+        KitchenSync
+    }
+}

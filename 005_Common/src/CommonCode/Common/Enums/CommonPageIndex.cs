@@ -1,0 +1,12 @@
+namespace Common.Enums
+{
+    public enum CommonPageIndex
+    {
+        Login,
+        HostName,
+        SelectLocationAfterLogin,
+        SelectLocation,
+        ReleaseNotes,
+        Home
+    }
+}

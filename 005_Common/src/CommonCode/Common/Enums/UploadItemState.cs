@@ -1,0 +1,12 @@
+namespace Common.Enums
+{
+    public enum UploadItemState
+    {
+        NotConfigured,
+        Configured,
+        Uploading,
+        Completed,
+        Terminated,
+        Failed
+    }
+}

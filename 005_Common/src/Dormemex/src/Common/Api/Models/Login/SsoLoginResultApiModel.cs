@@ -1,0 +1,7 @@
+namespace Common.Api.Models.Login
+{
+    public class SsoLoginResultApiModel : LoginResultApiModel
+    {
+        public string Username { get; set; }
+    }
+}

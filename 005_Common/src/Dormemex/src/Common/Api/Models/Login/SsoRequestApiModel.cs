@@ -1,0 +1,6 @@
+namespace Common.Api.Models.Login
+{
+    public class SsoRequestApiModel : BaseLoginApiModel
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace Common.Infrastructure.PageRestore
+{
+    public class PageRestoreInfo
+    {
+        public Type ViewModelType { get; set; }
+
+        public object State { get; set; }
+    }
+}

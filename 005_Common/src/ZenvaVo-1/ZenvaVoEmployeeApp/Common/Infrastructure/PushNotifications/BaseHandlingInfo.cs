@@ -1,0 +1,16 @@
+using System;
+using System.Collections.Generic;
+using Common.Infrastructure.AppState.Interfaces;
+
+namespace Common.Infrastructure.PushNotifications
+{
+    public abstract class BaseHandlingInfo
+    {
+        public abstract Type[] ViewModels { get; }
+
+        public virtual object BuildPageState(Dictionary<string, string> pushNotificationData)
+        {
+            return null;
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace RealTime.Enums
+{
+    public enum SelectionType
+    {
+        Unselected,
+
+        PartialSelected,
+
+        Selected
+    }
+}

@@ -1,0 +1,6 @@
+namespace RealTime.Infrastructure.PushNotifications
+{
+    public class LineCheckHandlingInfo : OverdueTaskHandlingInfo
+    {
+    }
+}

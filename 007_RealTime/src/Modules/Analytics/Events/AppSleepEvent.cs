@@ -1,0 +1,11 @@
+using Common.Analytics;
+
+namespace RealTime.Analytics
+{
+    public class AppSleepEvent : AnalyticsEvent
+    {
+        public AppSleepEvent() : base("AppSleep")
+        {
+        }
+    }
+}

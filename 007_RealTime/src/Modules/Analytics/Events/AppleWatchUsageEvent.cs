@@ -1,0 +1,11 @@
+using Common.Analytics;
+
+namespace RealTime.Analytics
+{
+    public class AppleWatchUsageEvent : AnalyticsEvent
+    {
+        public AppleWatchUsageEvent() : base("AppleWatchUsage")
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace RealTime.Analytics
+{
+    public class MetricAddedEvent : BaseMetricEvent
+    {
+        public MetricAddedEvent(string metricName) : base("MetricAdded", metricName)
+        {
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using Common.Analytics;
+
+namespace RealTime.Analytics
+{
+    public class TaskSummarySearchEvent : AnalyticsEvent
+    {
+        public TaskSummarySearchEvent() : base("TaskSummary_Search")
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace RealTime.Enums
+{
+    public enum TaskSort
+    {
+        DueDateAsc,
+
+        DueDateDesc,
+    }
+}

@@ -1,0 +1,17 @@
+namespace RealTime.Enums
+{
+    public enum VendorOrderState
+    {
+        Ok,
+
+        Canceled,
+
+        Reconciled,
+
+        UndoEInvoice,
+
+        Unavailable,
+
+        Unknown
+    }
+}

@@ -1,0 +1,7 @@
+namespace RealTime.Infrastructure.Metrics
+{
+    public interface IPresenterSource
+    {
+        MetricQuantity MetricQuantity { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace RealTime.Wearable.Android
+{
+    public interface IGoogleApiClientMessageSender
+    {
+        void SendMessageToWearableService(GoogleApiClientMessage msg);
+    }
+}

@@ -1,0 +1,7 @@
+namespace RealTime.Wearable.Models
+{
+	public interface IWearableDataModel
+    {
+        ApplicationStateModel ApplicationStateModel { get; set; }
+    }
+}

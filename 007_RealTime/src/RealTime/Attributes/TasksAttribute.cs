@@ -1,0 +1,11 @@
+using Common.Attributes;
+
+namespace RealTime.Attributes
+{
+    public class TasksAttribute : NavigationAttribute
+    {
+        public TasksAttribute()
+        {
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace RealTime.Enums
+{
+    public enum LocationSort
+    {
+        Name,
+        Overdue
+    }
+}

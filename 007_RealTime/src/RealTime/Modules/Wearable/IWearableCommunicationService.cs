@@ -1,0 +1,9 @@
+namespace RealTime.Wearable
+{
+    public interface IWearableCommunicationService
+    {
+        void SendApplicationState();
+
+        void SendData(string identifier, object data);
+    }
+}

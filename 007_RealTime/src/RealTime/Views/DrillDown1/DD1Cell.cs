@@ -1,0 +1,14 @@
+using RealTime.Views.DrillDownBase;
+using Xamarin.Forms;
+
+namespace RealTime.Views.DrillDown1
+{
+    public class DD1Cell : DDBaseCell
+    {
+        private readonly double[] _dd1Proportions = { 0.32, 0.23, 0.23, 0.22 };
+
+        protected override double[] Proportions => _dd1Proportions;
+
+        protected override TextAlignment FirstColumnTextHorizontalAlignment => TextAlignment.Start;
+    }
+}

@@ -1,0 +1,14 @@
+using RealTime.ControlsLibrary.ViewModels;
+using RealTime.DB.Models;
+using RealTime.Infrastructure.Extensions;
+using RealTime.Models;
+using Xamarin.Essentials;
+using RealTime.Configurations;
+
+namespace RealTime.Infrastructure.Metrics.DayMetrics
+{
+    internal class DayMetricsStorage : IDayMetricsStorage
+    {
+        public double? ActualNetSales { get; set; }
+    }
+}
