@@ -239,7 +239,7 @@ namespace Common
             foreach (var nav in attributedNavigators)
             {
                 container.RegisterSingle(nav.navigatorType);
-                instance.Register(nav.pageType, nav.navigatorType);
+                instance.Register(nav.NavigatorAttributeType, nav.navigatorType);
             }
 
             container.Register<INavigatorContainer>(instance);

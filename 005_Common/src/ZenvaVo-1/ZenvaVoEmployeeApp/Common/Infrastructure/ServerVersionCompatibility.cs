@@ -2,6 +2,7 @@ using Common.Infrastructure.Interfaces;
 using Core.Models;
 using System;
 using System.Globalization;
+using Version = System.Version;
 
 namespace Common.Infrastructure
 {
@@ -20,7 +21,7 @@ namespace Common.Infrastructure
             get
             {
                 CheckMinCompatibleVersionIsSet();
-                return _serverVersionProvider.ServerVersion.IsVersionCompatible(_minCompatibleVersion.Value);
+                return _serverVersionProvider.ServerVersion.IsVersionCompatible(_minCompatibleVersion);
             }
         }
         public Version MinimalCompatibleVersion
@@ -28,7 +29,7 @@ namespace Common.Infrastructure
             get
             {
                 CheckMinCompatibleVersionIsSet();
-                return _minCompatibleVersion.Value;
+                return _minCompatibleVersion;
             }
 
             set

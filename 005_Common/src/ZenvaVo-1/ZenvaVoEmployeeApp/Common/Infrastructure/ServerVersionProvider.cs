@@ -2,6 +2,7 @@ using Common.Infrastructure.AppState;
 using Common.Infrastructure.Interfaces;
 using Core.Models;
 using System;
+using Version = System.Version;
 
 namespace Common.Infrastructure
 {

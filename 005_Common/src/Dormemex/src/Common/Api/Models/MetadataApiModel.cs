@@ -22,7 +22,7 @@ namespace Common.Api.Models
             var deviceInfoSerivce = DependencyService.Get<IDeviceInfo>();
             var notificationService = DependencyService.Resolve<INotificationService>();
 
-            ApplicationName = AppState.BaseAppSettings.ApplicationName;
+            ApplicationName = Infrastructure.AppState.BaseAppSettings.ApplicationName;
             ApplicationVersion = deviceInfoSerivce?.GetApplicationVersion();
             DevicePlatform = Device.RuntimePlatform.ToUpper(CultureInfo.InvariantCulture);
             DevicePlatformVersion = deviceInfoSerivce?.GetDeviceOSVersion();

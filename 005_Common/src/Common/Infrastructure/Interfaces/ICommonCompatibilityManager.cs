@@ -1,0 +1,7 @@
+namespace Common.Infrastructure.Interfaces
+{
+    public interface ICommonCompatibilityManager
+    {
+        bool ServerSupportsMobileApplication { get; }
+    }
+}

@@ -1,0 +1,11 @@
+using System.Threading.Tasks;
+
+namespace Common.Infrastructure.Interfaces
+{
+    public interface IQueueItem
+    {
+        long Id { get; }
+
+        Task<bool> Execute();
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace Common.Infrastructure.Interfaces
+{
+    public interface IServerVersionInitializer
+    {
+        void Initialize(Version serverVersion);
+    }
+}

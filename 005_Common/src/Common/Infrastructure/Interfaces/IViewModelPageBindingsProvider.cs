@@ -1,0 +1,10 @@
+using System;
+using System.Collections.Generic;
+
+namespace Common.Infrastructure.Interfaces
+{
+    public interface IViewModelPageBindingsProvider
+    {
+        Dictionary<Type, Type> GetBindingsDictionary();
+    }
+}

@@ -1,0 +1,7 @@
+namespace Common.Infrastructure.Interfaces.NavigationStackBuilder
+{
+    public interface INavigationStackRegistrations
+    {
+        void Register(INavigationStackRegistrar registrar);
+    }
+}

@@ -1,0 +1,7 @@
+namespace Common.Infrastructure.Interfaces.PushNotifications
+{
+    public interface IHandlingInfoRegistrations
+    {
+        void Register(IHandlingInfoRegistrar registrar);
+    }
+}

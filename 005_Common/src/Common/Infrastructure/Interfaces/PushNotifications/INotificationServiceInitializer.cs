@@ -1,0 +1,7 @@
+namespace Common.Infrastructure.Interfaces.PushNotifications
+{
+    public interface INotificationServiceInitializer
+    {
+        void Initialize();
+    }
+}

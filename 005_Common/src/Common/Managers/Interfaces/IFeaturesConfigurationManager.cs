@@ -1,0 +1,20 @@
+using System.Threading.Tasks;
+using Common.Enums;
+
+namespace Common.Managers.Interfaces
+{
+    public interface IFeaturesConfigurationManager
+    {
+        Task UpdateFeaturesIfNeededAsync(bool forceUpdate = false);
+
+        void ClearAllSubscribersFor(IFeaturesConfigurationSubscriber subscriber);
+
+        void ClearAllSubscribers();
+
+        void SubscribeOn(FeatureConfiguration featureConfiguration, IFeaturesConfigurationSubscriber subscriber);
+
+        void UnsubscribeFrom(FeatureConfiguration featureConfiguration, IFeaturesConfigurationSubscriber subscriber);
+
+        void ResetFeaturesToDefault();
+    }
+}

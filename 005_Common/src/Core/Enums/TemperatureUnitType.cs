@@ -1,0 +1,9 @@
+namespace Core.Enums
+{
+    public enum TemperatureUnitType
+    {
+        None,
+        Celsius,
+        Fahrenheit
+    }
+}
