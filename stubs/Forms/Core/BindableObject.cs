@@ -18,14 +18,14 @@ namespace Xamarin.Forms
         object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture);
     }
 
-    public delegate void BindingPropertyChangedDelegate(BindableObject bindable, object oldValue, object newValue);
-    public delegate void BindingPropertyChangingDelegate(BindableObject bindable, object oldValue, object newValue);
-    public delegate bool ValidateValueDelegate(BindableObject bindable, object value);
-    public delegate object CoerceValueDelegate(BindableObject bindable, object value);
-    public delegate object CreateDefaultValueDelegate(BindableObject bindable);
-
     public sealed class BindableProperty
     {
+        public delegate void BindingPropertyChangedDelegate(BindableObject bindable, object oldValue, object newValue);
+        public delegate void BindingPropertyChangingDelegate(BindableObject bindable, object oldValue, object newValue);
+        public delegate bool ValidateValueDelegate(BindableObject bindable, object value);
+        public delegate object CoerceValueDelegate(BindableObject bindable, object value);
+        public delegate object CreateDefaultValueDelegate(BindableObject bindable);
+
         public static readonly object UnsetValue = new object();
 
         BindableProperty(string propertyName, Type returnType, Type declaringType, object defaultValue, BindingMode defaultBindingMode,

@@ -102,3 +102,42 @@ namespace Xamarin.Essentials
         static void Write(Dictionary<string, string> values) => File.WriteAllText(FilePath, JsonConvert.SerializeObject(values));
     }
 }
+
+namespace Xamarin.Essentials
+{
+    /// <summary>Hands URLs to the device; the stand-in device has no other apps, so it opens web pages only.</summary>
+    public static class Launcher
+    {
+        public static Task<bool> CanOpenAsync(string uri) => CanOpenAsync(new Uri(uri));
+
+        public static Task<bool> CanOpenAsync(Uri uri) => Task.FromResult(Xamarin.Forms.Internals.StandInDevice.CanOpen(uri));
+
+        public static Task OpenAsync(string uri) => OpenAsync(new Uri(uri));
+
+        public static Task OpenAsync(Uri uri)
+        {
+            Xamarin.Forms.Internals.StandInDevice.Open(uri);
+            return Task.CompletedTask;
+        }
+    }
+
+    public class DisplayInfo
+    {
+        public DisplayInfo(double width, double height, double density)
+        {
+            Width = width;
+            Height = height;
+            Density = density;
+        }
+
+        public double Width { get; }
+        public double Height { get; }
+        public double Density { get; }
+    }
+
+    public static class DeviceDisplay
+    {
+        public static DisplayInfo MainDisplayInfo
+            => new DisplayInfo(Xamarin.Forms.Device.Info.PixelScreenSize.Width, Xamarin.Forms.Device.Info.PixelScreenSize.Height, Xamarin.Forms.Device.Info.ScalingFactor);
+    }
+}

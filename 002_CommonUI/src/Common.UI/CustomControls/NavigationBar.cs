@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using Common.Enums;
 using Common.Helpers;
-using Common.Resources.AppResources;
+using static Common.Resources.AppResources;
 using Common.UI.Views;
 using Xamarin.Forms;
 

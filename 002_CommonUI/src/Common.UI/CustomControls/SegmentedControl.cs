@@ -3,9 +3,10 @@ using System.Linq;
 using Common.Helpers;
 using Common.UI.ViewModels;
 using Common.UI.Views;
+using Common.Resources;
 using Xamarin.Forms;
 using static Common.Infrastructure.Extensions.DeviceExtensions;
-using Common.Resources.AppResources;
+using static Common.Resources.AppResources;
 using Xamarin.Forms.Internals;
 using Common.UI.Enums;
 

@@ -33,7 +33,7 @@ namespace Common.UI.Extensions
                 case FontType.Light:
                     return 
                         "HelveticaNeue-Light".OnPlatform("sans-serif-light");
-                case FontType.Normal:
+                case FontType.Regular:
                     return 
                         "HelveticaNeue".OnPlatform("sans-serif");
                 case FontType.Italic:
@@ -42,7 +42,7 @@ namespace Common.UI.Extensions
                 case FontType.Bold:
                     return
                         "HelveticaNeue-Bold".OnPlatform("sans-serif");
-                case FontType.DemiBold:
+                case FontType.CondensedBold:
                     return 
                         "AvenirNextCondensed-DemiBold".OnPlatform("sans-serif");
                 default:

@@ -4,6 +4,7 @@ using Common.Resources;
 using Common.UI.CustomContorls;
 using Common.UI.CustomControls;
 using Xamarin.Forms;
+using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Forms.PlatformConfiguration.AndroidSpecific;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 using BoxView = Xamarin.Forms.BoxView;

@@ -44,7 +44,7 @@ namespace Common.UI
             container.RegisterSingle<ILoginConfigurationManager, LoginConfigurationManager>();
             container.RegisterSingle<IApplicationsManager, ApplicationsManager>();
 
-            container.Register<INavigationUrlHandler, DefaultUrlHandler>();
+            container.Register<INavigationUrlHandler, NavigationUrlHandler>();
             container.Register<INavigationUriBuilder, NavigationUriManager>();
             container.Register<INavigationUriParser, NavigationUriManager>();
             container.Register<IReloginManager, ReloginManager>();

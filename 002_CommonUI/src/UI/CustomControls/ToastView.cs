@@ -1,4 +1,4 @@
-using Common.Resources.AppResources;
+using static Common.Resources.AppResources;
 
 using Xamarin.Forms;
 using static Common.UI.Extensions.StyleExtensions;

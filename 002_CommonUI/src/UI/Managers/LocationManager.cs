@@ -15,10 +15,9 @@ using Common.Helpers;
 using Common.Infrastructure;
 using Common.Infrastructure.DataServices.Interfaces;
 using Common.Infrastructure.Extensions;
+using AppState = Common.Infrastructure.AppState;
 using Common.Infrastructure.Interfaces;
 using Common.Infrastructure.Interfaces.PushNotifications;
-using Common.Infrastructure.Resources;
-using Common.Localization;
 using Common.Managers.Interfaces;
 using Common.Resources;
 using Common.Services;
@@ -236,7 +235,7 @@ namespace Common.UI.Managers
             SettingsService.SetServerUrl(serverUrl);
             SettingsService.SetSetting(SettingType.ServerVersion, null);
 
-            SettingsService.SetSetting(SettingType.SessionID, sessionData.SessionState.SessionIdUtf);
+            SettingsService.SetSetting(SettingType.SessionIdUTF, sessionData.SessionState.SessionIdUtf);
             SettingsService.SetSetting(SettingType.SiteName, sessionData.SiteInfo.SiteName);
 
             ApiService.SessionIdUTF = sessionData.SessionState.SessionIdUtf;
@@ -259,7 +258,7 @@ namespace Common.UI.Managers
                         sessionData.GetErrorMessage(ServerVersionCompatibility))
                 };
 
-                MessagingService.Send(this, MessagingCenterKey.LoginError.ToString(), loginErrorNotification);
+                MessagingService.Send(this, MessagingCenterKey.BusinessLayerErrorMessageKey.ToString(), loginErrorNotification);
             }
 
             await ApplySessionSettings(sessionData).ConfigureAwait(false);
@@ -339,7 +338,7 @@ namespace Common.UI.Managers
 
                 PermissionsManager.Initialize(loginResult.SessionState?.SessionUser?.PermissionList);
                 ServerVersionInitializer.Initialize(loginResult.GetServerVersion(ServerVersionCompatibility));
-                SettingsService.SetJsonSetting(SettingType.ApplicationsSubscriptions, loginResult.Subscriptions);
+                SettingsService.SetJsonSetting(SettingType.ApplicationSubscriptions, loginResult.Subscriptions);
                 SettingsService.SetJsonSetting(SettingType.CompanyType, loginResult.CompanyType);
             }
 
@@ -360,7 +359,7 @@ namespace Common.UI.Managers
                     AnalyticsService.Instance.TrackEvent(new LogInEvent(true) { LocationName = sessionData.LocationName });
                 }
 
-                SettingsService.SetSetting(SettingType.SessionID, ApiService.SessionIdUTF);
+                SettingsService.SetSetting(SettingType.SessionIdUTF, ApiService.SessionIdUTF);
 
                 string siteName = loginResult.SiteInfo?.SiteName;
                 SettingsService.SetSetting(SettingType.SiteName, siteName);

@@ -4,7 +4,6 @@ using Common.DB.Interfaces;
 using Common.DB.Models;
 using Common.Enums;
 using Common.Infrastructure.DataServices.Interfaces;
-using Common.Localization;
 using Common.Models;
 using Common.UI.Interfaces.Managers;
 using Newtonsoft.Json;
@@ -50,7 +49,7 @@ namespace Common.UI.Managers
         {
 			bool success = false;
 			bool ssoNotAvailable = false;
-	        string previousServerUrl = SettingsService.GetSetting(SettingType.MSS_Server);
+	        string previousServerUrl = SettingsService.GetSetting(SettingType.ServerUrl);
 	        SettingsService.SetServerUrl(hostName);
 
 			var ssoConfiguration = await LoginApiService.GetSsoConfigurationAsync().ConfigureAwait(false);

@@ -3,10 +3,11 @@ using System;
 namespace Common.Attributes
 {
     /// <summary>
-    ///  Marks a navigator, or the view model it leads to, with a place of the app.
+    ///  Marks a navigator, or a view model, with the place of the app it leads to.
     /// </summary>
-    [AttributeUsage(AttributeTargets.Class, Inherited = true)]
-    public abstract class NavigationAttribute : Attribute
+    [AttributeUsage(AttributeTargets.Class)]
+    public class NavigationAttribute : Attribute
     {
+        public bool IsAnimated { get; set; } = true;
     }
 }

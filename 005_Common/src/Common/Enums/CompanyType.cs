@@ -40,6 +40,12 @@ namespace Common.Enums
         /// Multi hotel
         /// </summary>
         [EnumMember(Value = "M")]
-        HotelMulti
+        HotelMulti,
+
+        /// <summary>
+        /// Vendor
+        /// </summary>
+        [EnumMember(Value = "V")]
+        Vendor
     }
 }

@@ -33,6 +33,26 @@ namespace Common.Enums
         /// <summary>
         ///  View & Create Vendor Order
         /// </summary>
-        R_DailyStoreTasksVendorOrder = 1 << 4
+        R_DailyStoreTasksVendorOrder = 1 << 4,
+
+        /// <summary>
+        ///  Manage inventory counts (Counter)
+        /// </summary>
+        ManageCounts = 1 << 5,
+
+        /// <summary>
+        ///  Manage check reconciliations (Reconciler)
+        /// </summary>
+        ManageCheckReconciliations = 1 << 6,
+
+        /// <summary>
+        ///  Manage vendor orders
+        /// </summary>
+        ManageVendorOrders = 1 << 7,
+
+        /// <summary>
+        ///  Manage AP processed sales invoices
+        /// </summary>
+        ManageApProcessedSalesInvoices = 1 << 8
     }
 }

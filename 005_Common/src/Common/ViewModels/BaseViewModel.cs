@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
+using Common.Enums;
 
 namespace Common.ViewModels
 {
@@ -9,7 +10,20 @@ namespace Common.ViewModels
     /// </summary>
     public abstract class BaseViewModel : INotifyPropertyChanged
     {
+        private PageOrientations _orientation;
+
         public event PropertyChangedEventHandler PropertyChanged;
+
+        public PageOrientations Orientation
+        {
+            get => _orientation;
+            set => SetProperty(ref _orientation, value);
+        }
+
+        /// <summary>
+        ///  The page's name, also the folder of its images.
+        /// </summary>
+        public virtual string PageName => string.Empty;
 
         protected virtual void OnPropertyChanged([CallerMemberName] string propertyName = null)
         {

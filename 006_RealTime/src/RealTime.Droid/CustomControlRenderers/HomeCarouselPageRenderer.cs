@@ -7,7 +7,7 @@ using Android.Widget;
 using RealTime.Resources.AppResources;
 using System;
 using System.ComponentModel;
-using Common.Resources.AppResources;
+using static Common.Resources.AppResources;
 using Common.UI.Droid.CustomControlRenderers;
 using Common.UI.Pages;
 using RealTime.Droid.Views;

@@ -10,7 +10,7 @@ using Common.Infrastructure.DataServices.Interfaces;
 using Common.Infrastructure.Extensions;
 using Common.Infrastructure.Interfaces;
 using Common.NavigationData;
-using Common.Resources.AppResources;
+using static Common.Resources.AppResources;
 using Common.Services;
 using Common.ViewModels;
 

@@ -1,7 +1,7 @@
 using Xamarin.Forms;
 
 using Common.Infrastructure.Extensions;
-using Common.Resources.AppResources;
+using static Common.Resources.AppResources;
 using Common.UI.CustomControls;
 using Common.UI.Pages.Master;
 

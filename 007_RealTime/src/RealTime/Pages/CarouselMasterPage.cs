@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Common.Helpers;
 using Common.Infrastructure.AppState;
-using Common.Resources.AppResources;
+using static Common.Resources.AppResources;
 using Common.UI.CustomControls;
 using Common.UI.Interfaces;
 using Common.UI.Providers;

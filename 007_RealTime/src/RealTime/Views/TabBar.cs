@@ -6,7 +6,7 @@ namespace RealTime.Views
     using Common.Helpers;
     using Common.Infrastructure;
     using Common.Infrastructure.Extensions;
-    using Common.Resources.AppResources;
+    using static Common.Resources.AppResources;
     using Common.UI;
     using Common.UI.Converters;
     using Common.UI.CustomControls;

@@ -73,7 +73,7 @@ namespace Common.UI.Infrastructure.CrossAppNavigation
         public async Task OpenAsync(ApplicationType application, long locationId, IList<object> navigationParams = null,
             string navigationData = null)
         {
-            var serverUrl = SettingsService.GetSetting(SettingType.LastSyncServerURL);
+            var serverUrl = SettingsService.GetSetting(SettingType.ServerUrl);
 
             var sessionData = await LoginApiService.CreateOtherAppSession(application, locationId).ConfigureAwait(false);
             if (sessionData.Success)
@@ -106,7 +106,7 @@ namespace Common.UI.Infrastructure.CrossAppNavigation
 
         public bool IsApplicationAccessible(ApplicationType application)
         {
-            var applications = SettingsService.GetJsonSetting<Dictionary<ApplicationType, bool>>(SettingType.AccessibleApplications);
+            var applications = SettingsService.GetJsonSetting<Dictionary<ApplicationType, bool>>(SettingType.ApplicationSubscriptions);
             var enabled = applications != null && applications.TryGetValue(application, out var value) && value;
             switch (application)
             {

@@ -61,7 +61,7 @@ namespace Common.UI.Infrastructure.CrossAppNavigation
                     return "ctimpact";
                 case ApplicationType.Reconciler:
                     return "ctreconciler";
-                case ApplicationType.ReconcilerMillenium:
+                case ApplicationType.Reconciler311:
                     return "ctreconciler-3.1.1";
                 default:
                     return null;
@@ -76,7 +76,7 @@ namespace Common.UI.Infrastructure.CrossAppNavigation
                 case ApplicationType.Impact:
                     return "impact";
                 case ApplicationType.Reconciler:
-                case ApplicationType.ReconcilerMillenium:
+                case ApplicationType.Reconciler311:
                     return "reconciler";
                 default:
                     return null;

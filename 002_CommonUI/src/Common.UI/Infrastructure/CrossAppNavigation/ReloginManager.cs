@@ -99,7 +99,7 @@ namespace Common.UI.Infrastructure.CrossAppNavigation
 
         private bool IsSameUser(string serverUrl, ApiSessionState session)
         {
-            var lastServerUrl = SettingsService.GetSetting(SettingType.LastSyncServerURL);
+            var lastServerUrl = SettingsService.GetSetting(SettingType.ServerUrl);
             var currentUser = LoginService.CurrentUser;
             return lastServerUrl == serverUrl &&
                    currentUser != null &&

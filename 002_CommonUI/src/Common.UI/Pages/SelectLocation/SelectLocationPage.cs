@@ -1,9 +1,10 @@
 using Common.Infrastructure.Extensions;
-using Common.Resources.AppResources;
+using static Common.Resources.AppResources;
 using Common.UI.CustomControls;
 using Common.UI.Extensions;
 using Common.UI.ViewModels.SelectLocation;
 using Common.UI.Views.HostName.SelectLocation;
+using Common.Resources;
 using Xamarin.Forms;
 
 namespace Common.UI.Pages.SelectLocation
@@ -31,7 +32,7 @@ namespace Common.UI.Pages.SelectLocation
         private StackLayout _errorStackLayout;
         private ExtendedListView _locationListView;
 
-        public SelectLocationPage() : base(supportTablet: true, safeAreaBottom: false, safeAreaTop: true, navigationBarOn: false)
+        public SelectLocationPage() : base(hasNavigationBar: true)
         {
             BottomSafeAreaColor = Color.Transparent;
         }

@@ -8,7 +8,7 @@ using Xamarin.Forms;
 
 using Common.UI.Views;
 using Common.Helpers;
-using Common.Resources.AppResources;
+using static Common.Resources.AppResources;
 using Core.Extensions;
 using Common.UI.Interfaces;
 

@@ -4,7 +4,7 @@ using Common.Extensions;
 using Common.Helpers;
 using Common.Infrastructure.Converters;
 using Common.Infrastructure.Extensions;
-using Common.Resources.AppResources;
+using static Common.Resources.AppResources;
 using Common.UI.Converters;
 using Common.UI.CustomContorls;
 using Common.UI.CustomControls;

@@ -58,7 +58,7 @@ namespace Common.UI.Views.Master
             this.BuildLayout();
             this.ApplyStyles();
             this.SetBindings();
-            this._optionsListView.ItemTapped += this.ListViewItemTapped;
+            this._optionsListView.ItemTapped += ListViewItemTapped;
         }
 
         /// <summary>

@@ -4,7 +4,6 @@ namespace Common.UI.Views.ReleaseNotes
     using Common.UI.CustomControls;
     using Common.UI.Effects;
     using Common.UI.Extensions;
-    using Common.UI.Renderers;
     using Common.UI.ViewModels.ReleaseNotes;
     using Xamarin.Forms;
     using Xamarin.Forms.Internals;
@@ -111,8 +110,8 @@ namespace Common.UI.Views.ReleaseNotes
         /// </summary>
         protected void AddBindings()
         {
-            this._warningLabel.SetBinding(Label.TextProperty, nameof(ReleaseNotesViewModel.Warning));
-            this._warningFrame.SetBinding(IsVisibleProperty, nameof(ReleaseNotesViewModel.IsWarningVisible));
+            this._warningLabel.SetBinding(Label.TextProperty, nameof(ReleaseNotesItemViewModel.Warning));
+            this._warningFrame.SetBinding(IsVisibleProperty, nameof(ReleaseNotesItemViewModel.IsWarningVisible));
             this._titleLabel.SetBinding(Label.TextProperty, "Title");
             this._descriptionLabel.SetBinding(Label.TextProperty, "Description");
             this._image.SetBinding(Image.SourceProperty, "Image");

@@ -1,6 +1,6 @@
 using Common.Infrastructure.AppState;
 using Common.Infrastructure.Extensions;
-using Common.Resources.AppResources;
+using static Common.Resources.AppResources;
 using Xamarin.Forms;
 
 namespace Common.UI.Views

@@ -26,7 +26,7 @@ namespace Common.UI.Infrastructure.PageRestore
 
         public IEnumerable<PageRestoreInfo> GetStoredPagesInfo()
         {
-            var storedInfo = SettingsService.GetJsonSetting<IList<PageRestoreInfo>>(SettingType.PageRestoreInfo)?
+            var storedInfo = SettingsService.GetJsonSetting<IList<PageRestoreInfo>>(SettingType.PagesRestoreInfo)?
                 .Select(info =>
                 {
                     info.State = StateManager.ParseJsonState(info.State, info.ViewModelType);
@@ -79,7 +79,7 @@ namespace Common.UI.Infrastructure.PageRestore
                 });
             }
 
-            SettingsService.SetJsonSetting(SettingType.PageRestoreInfo, pages);
+            SettingsService.SetJsonSetting(SettingType.PagesRestoreInfo, pages);
         }
     }
 }

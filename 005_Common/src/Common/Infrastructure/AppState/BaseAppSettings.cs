@@ -26,6 +26,11 @@ namespace Common.Infrastructure.AppState
             set => _instance = value;
         }
 
+        /// <summary>
+        ///  Set at each log in: the app then reminds the user of an old OS version.
+        /// </summary>
+        public static bool ShouldCheckOsVersion { get; set; }
+
         public static string ApplicationName => Instance?.ApplicationType.ToString();
 
         public ApplicationType ApplicationType { get; set; }

@@ -35,13 +35,13 @@ namespace Common.Infrastructure.Interfaces
 
         Task PopToRootAsync();
 
-        Task PopUntilAsync<TViewModel>(bool animated = true) where TViewModel : BasePageViewModel;
+        Task PopUntilAsync<TViewModel>(bool animated = true);
 
-        Task PopUntilAsync<TViewModel, TResult>(TResult result) where TViewModel : BasePageViewModel;
+        Task PopUntilAsync<TViewModel, TResult>(TResult result);
 
-        Task RemovePenultimateAsync(int numberOfPages);
+        Task RemovePenultimateAsync(int numberOfPages = 1);
 
-        Task RemovePenultimateWithResultAsync<TResult>(TResult result, int numberOfPages = 1);
+        Task RemovePenultimateWithResultAsync<TResult>(TResult result, int numberOfPages = 1) where TResult : class;
 
         void RemoveAll(bool removeRootPage);
     }

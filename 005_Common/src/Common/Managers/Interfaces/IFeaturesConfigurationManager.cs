@@ -5,7 +5,7 @@ namespace Common.Managers.Interfaces
 {
     public interface IFeaturesConfigurationManager
     {
-        Task UpdateFeaturesIfNeededAsync(bool forceUpdate = false);
+        Task UpdateFeaturesIfNeededAsync(bool useForceUpdate = false);
 
         void ClearAllSubscribersFor(IFeaturesConfigurationSubscriber subscriber);
 

@@ -1,3 +1,4 @@
+using Common.Infrastructure.AppState;
 using Common.Infrastructure.Interfaces;
 using Xamarin.Forms;
 
@@ -22,6 +23,8 @@ namespace Common.ViewModels.SelectLocation
             get => _name;
             set => SetProperty(ref _name, value);
         }
+
+        public bool IsCurrentLocation => Id == BaseAppSettings.Instance?.CurrentLocation.Key;
 
         public Color CellBackgroundColor => Color.Transparent;
 

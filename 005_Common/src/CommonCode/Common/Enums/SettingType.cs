@@ -18,6 +18,7 @@ namespace Common.Enums
         SiteName,
         ApplicationSubscriptions,
         CompanyType,
+        ServerVersion,
 
         // Last selected node on Select Location page to handle long hierarchy issues
         LastSelectedNode = 200,

@@ -65,6 +65,8 @@ namespace Common.Resources
             public const double MinTemperatureValueInCelsius = -573.33;
             
             public static int HorizontalPadding => 16;
+            public static int LandscapeDetailsArrowIconHeight => 14;
+            public static int LandscapeDetailsArrowIconWidth => 9;
             public static int NavigationBarHeight => DeviceExtensions.DeviceValue(44);
             public static int CellHeight => DeviceExtensions.DeviceValue(44);
             public static int HeaderCellHeight => DeviceExtensions.OnDevice(30, 40);

@@ -1,6 +1,6 @@
 using Common.Helpers;
 using Common.Infrastructure.Extensions;
-using Common.Resources.AppResources;
+using static Common.Resources.AppResources;
 using Common.UI.CustomControls;
 using Common.UI.Extensions;
 using Core.Extensions;

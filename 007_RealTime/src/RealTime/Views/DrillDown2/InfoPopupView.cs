@@ -1,7 +1,7 @@
 using System.Windows.Input;
 using Common.Helpers;
 using Common.Infrastructure.Extensions;
-using Common.Resources.AppResources;
+using static Common.Resources.AppResources;
 using Common.UI.Views;
 using Xamarin.Forms;
 using BindableObject = Xamarin.Forms.BindableObject;

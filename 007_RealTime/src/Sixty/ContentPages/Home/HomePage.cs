@@ -4,7 +4,7 @@ using System.Windows.Input;
 using Common.Helpers;
 using Common.Infrastructure.Extensions;
 using Common.UI.Pages.Master;
-using Common.Resources.AppResources;
+using static Common.Resources.AppResources;
 using RealTime.Resources.AppResources;
 using RealTime.ViewModels;
 using RealTime.ViewModels.Home.iOS;

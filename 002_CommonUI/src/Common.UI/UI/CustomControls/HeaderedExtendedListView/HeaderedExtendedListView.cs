@@ -5,8 +5,7 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 
 using Common.UI.CustomControls.HeaderedExtendedListView.Models;
-using Common.UI.Bindings;
-using Common.Resources.AppResources;
+using static Common.Resources.AppResources;
 using Common.Infrastructure.Extensions;
 
 namespace Common.UI.CustomControls.HeaderedExtendedListView

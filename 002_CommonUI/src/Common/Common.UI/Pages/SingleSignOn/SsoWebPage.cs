@@ -173,7 +173,7 @@ namespace Common.UI.Pages.SingleSignOn
 			_hostNameLabel.SetBinding(Label.TextProperty, $"{nameof(ViewModel.HostName)}");
 			_doneButton.SetBinding(Button.CommandProperty, $"{nameof(ViewModel.BackCommand)}");
 			_webView.SetBinding(ExtendedWebView.PageLoadedCommandProperty, $"{nameof(ViewModel.PageLoadedCommand)}");
-			SetBinding(LoadUrlCommandProperty, nameof(ViewModel.LoadUrlCommand), BindingMode.OneWayToSource);
+			this.SetBinding(LoadUrlCommandProperty, nameof(ViewModel.LoadUrlCommand), BindingMode.OneWayToSource);
 			_webView.SetBinding(ExtendedWebView.StopLoadingCommandProperty, $"{nameof(ViewModel.StopLoadingCommand)}");
 		}
 

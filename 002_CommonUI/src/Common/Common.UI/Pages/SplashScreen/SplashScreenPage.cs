@@ -12,7 +12,7 @@ namespace Common.UI.Pages.SplashScreen
 		private View _content;
 
 		public SplashScreenPage()
-			: base(hasBackButtonHeader: false, hasCloseButtonHeader: false, isUserMenuAvailable: false, isSsoMenuButtonAvailable: DeviceExtensions.OnPlatform(false, true))
+			: base(hasNavigationBar: false, hasProgressBar: false)
 		{
 		}
 

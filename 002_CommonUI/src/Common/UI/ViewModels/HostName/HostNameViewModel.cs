@@ -2,7 +2,7 @@ using System;
 using System.Globalization;
 using Common.Analytics;
 using Common.Attributes;
-using Common.DataServices;
+using Common.Api.Abstract;
 using Common.Infrastructure;
 using Common.Infrastructure.DataServices.Interfaces;
 using Common.Infrastructure.Interfaces;

@@ -1,11 +1,9 @@
 using System;
 using System.Windows.Input;
-using Common.DataServices;
 using Common.Helpers;
 using Common.Infrastructure;
 using Common.Infrastructure.DataServices.Interfaces;
 using Common.Infrastructure.Interfaces;
-using Common.Interfaces;
 using Common.Models;
 using Common.UI.Interfaces.Managers;
 using Common.ViewModels;

@@ -4,7 +4,7 @@ using System.Windows.Input;
 using Common.Analytics;
 using Common.Api.Abstract;
 using Common.Attributes;
-using Common.DataServices;
+using Common.Api.Abstract;
 using Common.Helpers;
 using Common.Infrastructure;
 using Common.Infrastructure.AppState;

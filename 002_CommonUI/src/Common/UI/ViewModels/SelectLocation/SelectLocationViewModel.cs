@@ -180,7 +180,7 @@ namespace Common.UI.ViewModels.SelectLocation
                 IsRefreshing = false;
                 IsLoading = true;
 
-                if (!IsFirstLoad && !string.IsNullOrEmpty(SettingsService.GetSetting(SettingType.SsoConfiguration)))
+                if (!IsFirstLoad && !string.IsNullOrEmpty(SettingsService.GetSetting(SettingType.SamlConfiguration)))
                 {
                     var result = await LocationApiService.GetAllLocations().ConfigureAwait(false);
 

@@ -12,7 +12,7 @@ using Common.Infrastructure.Interfaces;
 using Common.Models;
 using Common.NavigationData;
 using Common.Resources;
-using Common.Resources.AppResources;
+using static Common.Resources.AppResources;
 using Common.UI.Interfaces.Managers;
 using Common.ViewModels;
 using Xamarin.Forms;
@@ -117,7 +117,7 @@ namespace Common.UI.ViewModels.SingleSignOn
                                                    .ConfigureAwait(false);
                             await NavigationService.RemovePenultimateAsync().ConfigureAwait(false);
                         }
-                        else if (await LocationManager.SelectLocation(currentLocation.Id, populateAfterSelect: false)
+                        else if (await LocationManager.SelectLocation(currentLocation.Id, checkHostAccess: false)
                                                       .ConfigureAwait(false))
                         {
                             AnalyticsService.TrackEvent(new LocationEvent { LocationName = currentLocation.Name });

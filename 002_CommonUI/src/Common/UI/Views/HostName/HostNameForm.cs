@@ -1,7 +1,7 @@
 using Common.Enums;
 using Common.Infrastructure.Converters;
 using Common.Infrastructure.Extensions;
-using Common.Resources.AppResources;
+using static Common.Resources.AppResources;
 using Common.UI.Converters;
 using Common.UI.CustomControls;
 using Common.UI.Extensions;

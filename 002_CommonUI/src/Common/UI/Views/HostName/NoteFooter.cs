@@ -1,5 +1,5 @@
 using Common.Infrastructure.Extensions;
-using Common.Resources.AppResources;
+using static Common.Resources.AppResources;
 using Common.UI.Converters;
 using Common.UI.CustomControls;
 using Common.UI.Extensions;
@@ -74,7 +74,7 @@ namespace Common.UI.Views.HostName
         {
             base.SetBindings();
 
-            _noteBeginPartLabel.SetBinding(Label.TextProperty, nameof(HostNameFormViewModel.ServerVersionNoteBeginPart));
+            _noteBeginPartLabel.SetBinding(Label.TextProperty, nameof(HostNameViewModel.ServerVersionNoteBeginPart));
         }
 
         public override void AddBindings()

@@ -1,6 +1,5 @@
 using Common.Infrastructure.Extensions;
-using Common.Resources.AppResources;
-using Common.UI.CustomControls.OptimizedStack;
+using static Common.Resources.AppResources;
 using Common.UI.Extensions;
 using Xamarin.Forms;
 
@@ -25,8 +24,8 @@ namespace Common.UI.CustomControls.HeaderedExtendedListView
                 {
                     HorizontalOptions = LayoutOptions.Start,
                     VerticalOptions = LayoutOptions.CenterAndExpand
-                }
-                .SetStyle(style);
+                };
+                label.SetStyle(style);
 
                 label.SetBinding(Label.TextProperty, nameof(HeaderItemViewModel.Text));
                 image.SetBinding(Image.SourceProperty, nameof(HeaderItemViewModel.SortImage));

@@ -1,5 +1,5 @@
 using Common.Infrastructure.Constants;
-using Common.Resources.AppResources;
+using static Common.Resources.AppResources;
 using Common.UI.Interfaces;
 using Common.UI.PopupMenu.Items;
 using Common.UI.ViewModels.Base;

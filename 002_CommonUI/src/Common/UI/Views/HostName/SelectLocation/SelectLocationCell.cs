@@ -1,8 +1,10 @@
 using Common.Infrastructure.Extensions;
-using Common.Resources.AppResources;
+using static Common.Resources.AppResources;
 using Common.UI.CustomControls;
 using Common.UI.Extensions;
 using Common.UI.ViewModels.SelectLocation;
+using Common.ViewModels.SelectLocation;
+using Common.Resources;
 using Xamarin.Forms;
 using static Common.Resources.AppResources.Constants;
 

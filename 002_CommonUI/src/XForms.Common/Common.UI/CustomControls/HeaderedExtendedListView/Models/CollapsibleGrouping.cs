@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Input;
 using Common.Infrastructure;
-using Common.UI.Applets;
 using Xamarin.Forms;
 using Common.UI.CustomControls.Caching;
 

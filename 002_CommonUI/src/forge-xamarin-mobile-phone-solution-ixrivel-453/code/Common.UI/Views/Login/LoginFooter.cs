@@ -1,7 +1,7 @@
 using System;
 using Common.Enums;
 using Common.Infrastructure.Extensions;
-using Common.Resources.AppResources;
+using static Common.Resources.AppResources;
 using Common.UI.CustomControls;
 using Common.UI.ViewModels.Login;
 using Xamarin.Forms;
@@ -114,8 +114,8 @@ namespace Common.UI.Views.Login
         {
             base.SetBindings();
 
-            _hostNameTap.SetBinding(TapGestureRecognizer.CommandProperty, nameof(LoginFooterViewModel.OpenHostNamePageCommand));
-            _hostNameImage.SetBinding(Image.SourceProperty, nameof(LoginFooterViewModel.InfoLabelIcon));
+            _hostNameTap.SetBinding(TapGestureRecognizer.CommandProperty, nameof(LoginViewModel.OpenHostNamePageCommand));
+            _hostNameImage.SetBinding(Image.SourceProperty, nameof(LoginViewModel.InfoLabelIcon));
         }
         private void BuildGridLayout()
         {

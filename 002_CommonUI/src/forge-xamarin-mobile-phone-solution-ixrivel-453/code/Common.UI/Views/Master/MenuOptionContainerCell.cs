@@ -1,4 +1,4 @@
-using Common.Resources.AppResources;
+using static Common.Resources.AppResources;
 using Common.UI.CustomControls;
 using Common.UI.ViewModels.Master;
 using Common.UI.Views.Master.OptionCells;

@@ -26,7 +26,7 @@ namespace Common.Infrastructure.Extensions
             return Device.Idiom == TargetIdiom.Phone;
         }
 
-        public static T OnDevice<T>(T phone, T tablet)
+        public static T OnDevice<T>(this T phone, T tablet)
         {
             switch (Device.Idiom)
             {
@@ -39,13 +39,13 @@ namespace Common.Infrastructure.Extensions
             }
         }
 
-        public static double DeviceValue(double phoneValue)
+        public static double DeviceValue(this double phoneValue)
         {
             double tabletValue = 1.5 * phoneValue;
             return OnDevice(phoneValue, tabletValue);
         }
 
-        public static int DeviceValue(int phoneValue)
+        public static int DeviceValue(this int phoneValue)
         {
             return (int)DeviceValue((double)phoneValue);
         }
@@ -71,7 +71,7 @@ namespace Common.Infrastructure.Extensions
             }
         }
 
-        public static T OnPlatform<T>(T iOS, T android)
+        public static T OnPlatform<T>(this T iOS, T android)
         {
             switch (Device.RuntimePlatform)
             {
@@ -100,7 +100,7 @@ namespace Common.Infrastructure.Extensions
             }
         }
 
-        public static TValue OnNarrowScreen<TValue>(TValue narrowValue, TValue defaultValue, float narrowScreenThreshold)
+        public static TValue OnNarrowScreen<TValue>(this TValue narrowValue, TValue defaultValue, float narrowScreenThreshold)
         {
             return Device.Info.ScaledScreenSize.Width < narrowScreenThreshold ? narrowValue : defaultValue;
         }

@@ -1,6 +1,5 @@
 using Common.Collections;
 using Common.Infrastructure.Interfaces;
-using Common.Logger;
 using Common.ViewModels;
 using Core.Extensions;
 using System;

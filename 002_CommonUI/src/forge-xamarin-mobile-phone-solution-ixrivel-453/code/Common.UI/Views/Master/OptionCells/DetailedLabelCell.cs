@@ -1,8 +1,8 @@
-using Common.Resources.AppResources;
+using static Common.Resources.AppResources;
 using Common.UI.Converters;
 using Common.UI.CustomControls;
 using Common.UI.Extensions;
-using Common.ViewModels;
+using Common.UI.ViewModels.Master;
 using Xamarin.Forms;
 using static Common.Infrastructure.Extensions.DeviceExtensions;
 
@@ -17,8 +17,8 @@ namespace Common.UI.Views.Master.OptionCells
 
         public DetailedLabelCell()
         {
-            _detailsImageHeight = DeviceValue(Constants.LandscapeDetailsArrowIconHeight);
-            _detailsImageWidth = DeviceValue(Constants.LandscapeDetailsArrowIconWidth);
+            _detailsImageHeight = Constants.LandscapeDetailsArrowIconHeight.DeviceValue();
+            _detailsImageWidth = Constants.LandscapeDetailsArrowIconWidth.DeviceValue();
             HorizontalOptions = LayoutOptions.FillAndExpand;
             VerticalOptions = LayoutOptions.CenterAndExpand;
 
@@ -51,14 +51,14 @@ namespace Common.UI.Views.Master.OptionCells
 
         public void SetBindings()
         {
-            _optionExtendedLabel.SetBinding(ExtendedLabel.TextProperty, $"{nameof(BaseCellViewModel.Text)}");
+            _optionExtendedLabel.SetBinding(ExtendedLabel.TextProperty, $"{nameof(MasterOptionCellViewModel.Text)}");
 
-            _optionExtendedLabel.SetBinding(StyleProperty, $"{nameof(BaseCellViewModel.IsSelected)}",
+            _optionExtendedLabel.SetBinding(StyleProperty, $"{nameof(MasterOptionCellViewModel.IsSelected)}",
                                             converter:
                                             new GenericValueConverter<bool, LabelStyle>(isSelected =>
                                                             isSelected ? Styles.MasterSelectedLabelStyle : Styles.MasterLabelStyle));
 
-            _detailsImage.SetBinding(Image.SourceProperty, $"{nameof(BaseCellViewModel.DetailsArrow)}");
+            _detailsImage.SetBinding(Image.SourceProperty, $"{nameof(MasterOptionCellViewModel.DetailsArrow)}");
         }
     }
 }

@@ -1,7 +1,7 @@
-using Common.Resources.AppResources;
+using static Common.Resources.AppResources;
 using Common.UI.CustomControls;
 using Common.UI.Extensions;
-using Common.ViewModels;
+using Common.UI.ViewModels.Master;
 using Xamarin.Forms;
 
 namespace Common.UI.Views.Master.OptionCells
@@ -16,6 +16,6 @@ namespace Common.UI.Views.Master.OptionCells
         }
 
         public void SetBindings()
-            => SetBinding(TextProperty, nameof(BaseCellViewModel.Text));
+            => this.SetBinding(TextProperty, nameof(MasterOptionCellViewModel.Text));
     }
 }

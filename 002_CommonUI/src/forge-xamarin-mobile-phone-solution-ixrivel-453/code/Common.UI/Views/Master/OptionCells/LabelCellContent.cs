@@ -1,8 +1,8 @@
-using Common.Resources.AppResources;
+using static Common.Resources.AppResources;
 using Common.UI.Converters;
 using Common.UI.CustomControls;
 using Common.UI.Extensions;
-using Common.ViewModels;
+using Common.UI.ViewModels.Master;
 using Xamarin.Forms;
 
 namespace Common.UI.Views.Master.OptionCells
@@ -18,9 +18,9 @@ namespace Common.UI.Views.Master.OptionCells
 
         public void SetBindings()
         {
-            SetBinding(TextProperty, nameof(BaseCellViewModel.Text));
+            this.SetBinding(TextProperty, nameof(MasterOptionCellViewModel.Text));
 
-            this.SetBinding(StyleProperty, nameof(BaseCellViewModel.IsSelected),
+            this.SetBinding(StyleProperty, nameof(MasterOptionCellViewModel.IsSelected),
                             converter:
                             new GenericValueConverter<bool, LabelStyle>(isSelected =>
                                             isSelected ? Styles.MasterSelectedLabelStyle : Styles.MasterLabelStyle));

@@ -1,9 +1,9 @@
 using Common.Enums;
 using Common.Infrastructure;
-using Common.Resources.AppResources;
+using static Common.Resources.AppResources;
 using Common.UI.CustomControls;
 using Common.UI.Extensions;
-using Common.ViewModels;
+using Common.UI.ViewModels.Master;
 using Xamarin.Forms;
 
 namespace Common.UI.Views.Master.OptionCells
@@ -37,9 +37,9 @@ namespace Common.UI.Views.Master.OptionCells
 
         public void SetBindings()
         {
-            _label.SetBinding(Label.TextProperty, nameof(BaseCellViewModel.Text));
+            _label.SetBinding(Label.TextProperty, nameof(MasterOptionCellViewModel.Text));
 
-            _switch.SetBinding(Switch.IsToggledProperty, nameof(BaseCellViewModel.IsEnabled));
+            _switch.SetBinding(Switch.IsToggledProperty, nameof(SwitchOptionCellViewModel.IsEnabled));
         }
     }
 }

@@ -1,0 +1,7 @@
+namespace Common.UI.CustomControls
+{
+    public interface IIdentifiedItem
+    {
+        long Id { get; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Common.UI.Enums
+{
+    public enum LongTapState
+    {
+        Default,
+        Start,
+        End,
+        Cancel
+    }
+}

@@ -1,0 +1,7 @@
+namespace Common.UI.Interfaces
+{
+    public interface IAutomationView
+    {
+        string OptionName { get; }
+    }
+}

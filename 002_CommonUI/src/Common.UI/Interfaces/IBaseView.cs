@@ -1,0 +1,21 @@
+using Common.Enums;
+
+namespace Common.UI.Interfaces
+{
+    public interface IBaseView
+    {
+        void Initialize();
+
+        void BuildLayout();
+
+        void ApplyStyles();
+
+        void SetBindings();
+
+        void AddBindings();
+
+        void RemoveBindings();
+
+        void OnOrientationChanged(PageOrientations orientation);
+    }
+}

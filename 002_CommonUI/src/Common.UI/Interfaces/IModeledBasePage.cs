@@ -1,0 +1,7 @@
+namespace Common.UI.Interfaces
+{
+    public interface IModeledBasePage
+    {
+        void SetViewModel(object viewModel);
+    }
+}

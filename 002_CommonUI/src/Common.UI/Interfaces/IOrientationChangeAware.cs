@@ -1,0 +1,9 @@
+using Common.Enums;
+
+namespace Common.UI.Interfaces
+{
+    public interface IOrientationChangeAware
+    {
+        void OnOrientationChanged(PageOrientations orientation);
+    }
+}

@@ -1,0 +1,8 @@
+using Common.ViewModels;
+
+namespace Common.UI.ViewModels
+{
+    public abstract class EnumerableViewModel : BaseViewModel
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace Common.UI.ViewModels.Master
+{
+    public interface IDetailPageHolder
+    {
+        DetailPageViewModel DetailViewModel { get; set; }
+    }
+}

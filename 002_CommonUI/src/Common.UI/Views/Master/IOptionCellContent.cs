@@ -1,0 +1,7 @@
+namespace Common.UI.Views.Master
+{
+    public interface IOptionCellContent
+    {
+        void SetBindings();
+    }
+}

@@ -1,0 +1,9 @@
+using System.Threading.Tasks;
+
+namespace Common.Infrastructure.Interfaces
+{
+    public interface INavigationFromAwareAsync
+    {
+        Task OnNavigatingFromAsync();
+    }
+}

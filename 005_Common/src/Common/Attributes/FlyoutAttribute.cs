@@ -1,0 +1,6 @@
+namespace Common.Attributes
+{
+    public sealed class FlyoutAttribute : NavigationAttribute
+    {
+    }
+}

@@ -1,0 +1,65 @@
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Collections.Specialized;
+using System.ComponentModel;
+using System.Linq;
+
+namespace Common.Collections
+{
+    /// <summary>
+    ///  An observable collection that changes many items with one notification.
+    /// </summary>
+    public class ExtendedObservableCollection<T> : ObservableCollection<T>
+    {
+        public ExtendedObservableCollection()
+        {
+        }
+
+        public ExtendedObservableCollection(IEnumerable<T> items)
+            : base(items)
+        {
+        }
+
+        public void ReplaceRange(IEnumerable<T> items)
+        {
+            Items.Clear();
+            AddItems(items);
+            Notify(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
+        }
+
+        public void AddRange(IEnumerable<T> items, NotifyCollectionChangedAction notificationMode = NotifyCollectionChangedAction.Add)
+        {
+            var added = items.ToList();
+            int index = Count;
+            AddItems(added);
+            Notify(notificationMode == NotifyCollectionChangedAction.Add
+                ? new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, added, index)
+                : new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
+        }
+
+        public void RemoveRange(IEnumerable<T> items, NotifyCollectionChangedAction notificationMode = NotifyCollectionChangedAction.Reset)
+        {
+            foreach (var item in items.ToList())
+            {
+                Items.Remove(item);
+            }
+
+            Notify(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
+        }
+
+        private void AddItems(IEnumerable<T> items)
+        {
+            foreach (var item in items)
+            {
+                Items.Add(item);
+            }
+        }
+
+        private void Notify(NotifyCollectionChangedEventArgs args)
+        {
+            OnPropertyChanged(new PropertyChangedEventArgs(nameof(Count)));
+            OnPropertyChanged(new PropertyChangedEventArgs("Item[]"));
+            OnCollectionChanged(args);
+        }
+    }
+}
