@@ -7,7 +7,6 @@ using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 using Common.UI.CustomControls;
-using Common.UI.Dependencies;
 using System;
 using System.ComponentModel;
 using Xamarin.Forms.Platform.Android;

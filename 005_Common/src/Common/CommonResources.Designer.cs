@@ -291,6 +291,24 @@ namespace Common {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Unsupported OS version.
+        /// </summary>
+        public static string OsUnsupportedTitle {
+            get {
+                return ResourceManager.GetString("OsUnsupportedTitle", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Your device&apos;s operating system is no longer supported. Please update it to keep using the app..
+        /// </summary>
+        public static string OsUnsupportedMessage {
+            get {
+                return ResourceManager.GetString("OsUnsupportedMessage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Password.
         /// </summary>
         public static string PasswordPlaceholder {

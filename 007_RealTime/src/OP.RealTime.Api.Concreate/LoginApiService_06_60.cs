@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using Common.Api.Abstract;
-using Common.Api.ApiUrls;
 using Common.Api.Concreate;
 using RealTime.Helpers;
 

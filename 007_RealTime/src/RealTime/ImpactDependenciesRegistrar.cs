@@ -37,7 +37,7 @@ namespace RealTime
             container.RegisterSingle<NotificationSettingsApiService>();
 
             //DB
-            container.RegisterSingle<IUserDBService, UserDBService>();
+            container.RegisterSingle<IUserDBService, RealTime.DB.Concrete.UserDBService>();
             container.RegisterSingle<LocationDBService>();
             container.RegisterSingle<MetricDBService>();
             container.RegisterSingle<StatisticDBService>();

@@ -146,3 +146,14 @@ namespace Xamarin.Forms.PlatformConfiguration.iOSSpecific
         public static IPlatformElementConfiguration<iOS, Xamarin.Forms.VisualElement> SetShadowRadius(this IPlatformElementConfiguration<iOS, Xamarin.Forms.VisualElement> config, double value) => config;
     }
 }
+
+namespace Xamarin.Forms
+{
+    public static class AutomationProperties
+    {
+        public static readonly BindableProperty IsInAccessibleTreeProperty =
+            BindableProperty.Create("IsInAccessibleTree", typeof(bool?), typeof(AutomationProperties), null);
+
+        public static void SetIsInAccessibleTree(BindableObject bindable, bool? value) => bindable.SetValue(IsInAccessibleTreeProperty, value);
+    }
+}

@@ -561,8 +561,58 @@ namespace Xamarin.Forms
 
     public abstract class MultiPage<T> : Page, IPageContainer<T> where T : Page
     {
+        public static readonly BindableProperty ItemsSourceProperty = BindableProperty.Create(nameof(ItemsSource), typeof(System.Collections.IEnumerable), typeof(MultiPage<T>),
+            propertyChanged: (b, o, n) => ((MultiPage<T>)b).OnItemsSourceChanged(o as INotifyCollectionChanged, n as INotifyCollectionChanged));
+        public static readonly BindableProperty ItemTemplateProperty = BindableProperty.Create(nameof(ItemTemplate), typeof(DataTemplate), typeof(MultiPage<T>));
+        public static readonly BindableProperty SelectedItemProperty = BindableProperty.Create(nameof(SelectedItem), typeof(object), typeof(MultiPage<T>), null,
+            BindingMode.TwoWay, propertyChanged: (b, o, n) => ((MultiPage<T>)b).SelectPageOf(n));
+
         readonly ObservableCollection<T> _children = new ObservableCollection<T>();
         T _current;
+
+        public System.Collections.IEnumerable ItemsSource { get => (System.Collections.IEnumerable)GetValue(ItemsSourceProperty); set => SetValue(ItemsSourceProperty, value); }
+        public DataTemplate ItemTemplate { get => (DataTemplate)GetValue(ItemTemplateProperty); set => SetValue(ItemTemplateProperty, value); }
+        public object SelectedItem { get => GetValue(SelectedItemProperty); set => SetValue(SelectedItemProperty, value); }
+
+        void OnItemsSourceChanged(INotifyCollectionChanged oldItems, INotifyCollectionChanged newItems)
+        {
+            if (oldItems != null)
+                oldItems.CollectionChanged -= ItemsChanged;
+            if (newItems != null)
+                newItems.CollectionChanged += ItemsChanged;
+            ItemsChanged(this, null);
+        }
+
+        // One page per item, made from the template with the item as its binding context; pages of kept items stay.
+        void ItemsChanged(object sender, NotifyCollectionChangedEventArgs e)
+        {
+            var items = ItemsSource?.Cast<object>().ToList() ?? new List<object>();
+            foreach (var page in _children.Where(page => !items.Contains(page.BindingContext)).ToList())
+                _children.Remove(page);
+            for (var i = 0; i < items.Count; i++)
+            {
+                var page = _children.FirstOrDefault(p => Equals(p.BindingContext, items[i]));
+                if (page == null)
+                {
+                    var template = ItemTemplate is DataTemplateSelector selector ? selector.SelectTemplate(items[i], this) : ItemTemplate;
+                    page = (T)template.CreateContent();
+                    page.BindingContext = items[i];
+                }
+                else if (_children.IndexOf(page) == i)
+                    continue;
+                else
+                    _children.Remove(page);
+                _children.Insert(i, page);
+            }
+            SelectPageOf(SelectedItem);
+        }
+
+        void SelectPageOf(object item)
+        {
+            var page = _children.FirstOrDefault(p => Equals(p.BindingContext, item));
+            if (page != null)
+                CurrentPage = page;
+        }
 
         protected MultiPage()
         {
@@ -596,6 +646,8 @@ namespace Xamarin.Forms
                 if (value != null && HasAppeared)
                     value.SendAppearing();
                 OnPropertyChanged();
+                if (ItemsSource != null)
+                    SelectedItem = value?.BindingContext;
                 OnCurrentPageChanged();
                 CurrentPageChanged?.Invoke(this, EventArgs.Empty);
             }

@@ -21,6 +21,6 @@ namespace Common.UI.CustomControls
         {
         }
 
-        public TViewModel ViewModel => BindingContext as TViewModel;
+        public TViewModel Model => BindingContext as TViewModel;
     }
 }

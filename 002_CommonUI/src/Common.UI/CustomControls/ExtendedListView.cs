@@ -19,13 +19,11 @@ namespace Common.UI.CustomControls
         {
         }
 
-        public ExtendedListView(ListViewCachingStrategy cachingStrategy, bool hasBackButton)
+        public ExtendedListView(ListViewCachingStrategy cachingStrategy, bool hasUnevenRows = false)
             : base(cachingStrategy)
         {
-            HasBackButton = hasBackButton;
+            HasUnevenRows = hasUnevenRows;
         }
-
-        public bool HasBackButton { get; }
 
         public int LoadMoreItemIndex { get; set; }
 

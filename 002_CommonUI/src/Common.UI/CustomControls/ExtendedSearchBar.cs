@@ -18,6 +18,7 @@ namespace Common.UI.CustomControls
         public static readonly BindableProperty BorderWidthProperty = BindingHelper.Create<ExtendedSearchBar, double>(nameof(BorderWidth));
         public static readonly BindableProperty CornerRadiusProperty = BindingHelper.Create<ExtendedSearchBar, int>(nameof(CornerRadius));
         public static readonly BindableProperty LayoutBackgroundColorProperty = BindingHelper.Create<ExtendedSearchBar, Color>(nameof(LayoutBackgroundColor), Color.Default);
+        public static readonly BindableProperty ShowCancelButtonProperty = BindingHelper.Create<ExtendedSearchBar, bool>(nameof(ShowCancelButton), true);
         public static readonly BindableProperty AndroidContentPaddingProperty = BindableProperty.CreateAttached("AndroidContentPadding", typeof(Thickness), typeof(ExtendedSearchBar), default(Thickness));
         public static readonly BindableProperty iOSBarTintColorProperty = BindableProperty.CreateAttached("iOSBarTintColor", typeof(Color), typeof(ExtendedSearchBar), Color.Default);
         public static readonly BindableProperty iOSCursorColorProperty = BindableProperty.CreateAttached("iOSCursorColor", typeof(Color), typeof(ExtendedSearchBar), Color.Default);
@@ -39,6 +40,8 @@ namespace Common.UI.CustomControls
         public int CornerRadius { get => (int)GetValue(CornerRadiusProperty); set => SetValue(CornerRadiusProperty, value); }
 
         public Color LayoutBackgroundColor { get => (Color)GetValue(LayoutBackgroundColorProperty); set => SetValue(LayoutBackgroundColorProperty, value); }
+
+        public bool ShowCancelButton { get => (bool)GetValue(ShowCancelButtonProperty); set => SetValue(ShowCancelButtonProperty, value); }
 
         public static void SetAndroidContentPadding(BindableObject view, Thickness padding) => view.SetValue(AndroidContentPaddingProperty, padding);
 

@@ -3,27 +3,31 @@ using Xamarin.Forms;
 namespace Common.UI.CustomControls
 {
     /// <summary>
-    ///  A thin line between rows.
+    ///  A thin line between rows, inset by its padding.
     /// </summary>
-    public class SeparatorView : BoxView
+    public class SeparatorView : ContentView
     {
         public const double DefaultHeight = 1;
 
         public SeparatorView()
-            : this((float)DefaultHeight)
+            : this(Common.Resources.AppResources.Colors.SeparatorColor)
         {
         }
 
         public SeparatorView(Color color)
-            : this()
+            : this(DefaultHeight, color)
         {
-            Color = color;
         }
 
         public SeparatorView(float height)
+            : this(height, Common.Resources.AppResources.Colors.SeparatorColor)
+        {
+        }
+
+        public SeparatorView(double height, Color color)
         {
             HeightRequest = height;
-            Color = Common.Resources.AppResources.Colors.SeparatorColor;
+            Content = new BoxView { Color = color };
         }
     }
 }

@@ -143,7 +143,7 @@ namespace Common.UI.Extensions
 
 
 
-        public static void SetStyle(this Label label, AppResources.LabelStyle style)
+        public static Label SetStyle(this Label label, AppResources.LabelStyle style)
         {
             if (style is null)
             {
@@ -175,6 +175,8 @@ namespace Common.UI.Extensions
             {
                 label.HeightRequest = style.HeightRequest;
             }
+
+            return label;
         }
 
         public static void SetStyle(this ExtendedEntry entry, AppResources.LabelStyle style)

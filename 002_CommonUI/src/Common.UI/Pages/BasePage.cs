@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Common.Enums;
+using Common.Infrastructure.AppState;
 using Common.Infrastructure.Interfaces;
 using Common.UI.CustomControls;
 using Common.UI.Interfaces;
@@ -17,7 +18,6 @@ namespace Common.UI.Pages
     public abstract class BasePage<T> : GradientPage, IPageInitializable, ILifecyclePage where T : BasePageViewModel
     {
         private readonly bool _hasProgressBar;
-        private StackLayout _progressView;
         private Label _progressLabel;
 
         protected BasePage(bool hasNavigationBar = true, bool hasFooterBar = false, bool hasProgressBar = true, bool hasLightBackground = false)
@@ -27,6 +27,11 @@ namespace Common.UI.Pages
             Subviews = new List<BaseView>();
             ProtectedRootRelativeLayout = new RelativeLayout();
             RootRelativeLayout = new RelativeLayout();
+            RootGrid = new Grid
+            {
+                RowSpacing = 0,
+                RowDefinitions = { new RowDefinition { Height = GridLength.Auto }, new RowDefinition { Height = GridLength.Star } }
+            };
             NavigationPage.SetHasNavigationBar(this, false);
 
             if (hasNavigationBar)
@@ -46,6 +51,12 @@ namespace Common.UI.Pages
 
         protected NavigationBar NavigationBar { get; }
 
+        protected Grid RootGrid { get; }
+
+        protected RelativeLayout ProgressBarRelativeLayout { get; private set; }
+
+        protected Thickness SafeArea => BaseAppSettings.Instance.SafeArea;
+
         public virtual void Initialize()
         {
             Subviews.ForEach(subview => subview.Initialize());
@@ -53,12 +64,14 @@ namespace Common.UI.Pages
             if (_hasProgressBar)
             {
                 _progressLabel = new Label { HorizontalTextAlignment = TextAlignment.Center };
-                _progressView = new StackLayout
-                {
-                    IsVisible = false,
-                    VerticalOptions = LayoutOptions.Center,
-                    Children = { new ActivityIndicator { IsRunning = true }, _progressLabel }
-                };
+                ProgressBarRelativeLayout = new RelativeLayout { IsVisible = false };
+                ProgressBarRelativeLayout.Children.Add(new StackLayout
+                    {
+                        VerticalOptions = LayoutOptions.Center,
+                        Children = { new ActivityIndicator { IsRunning = true }, _progressLabel }
+                    },
+                    widthConstraint: Constraint.RelativeToParent(parent => parent.Width),
+                    heightConstraint: Constraint.RelativeToParent(parent => parent.Height));
             }
         }
 
@@ -68,19 +81,17 @@ namespace Common.UI.Pages
 
             if (NavigationBar != null)
             {
-                ProtectedRootRelativeLayout.Children.Add(NavigationBar,
-                    widthConstraint: Constraint.RelativeToParent(parent => parent.Width),
-                    heightConstraint: Constraint.Constant(NavigationBar.HeightRequest));
+                RootGrid.Children.Add(NavigationBar, 0, 0);
             }
 
-            ProtectedRootRelativeLayout.Children.Add(RootRelativeLayout,
-                yConstraint: Constraint.Constant(NavigationBar?.HeightRequest ?? 0),
+            RootGrid.Children.Add(RootRelativeLayout, 0, 1);
+            ProtectedRootRelativeLayout.Children.Add(RootGrid,
                 widthConstraint: Constraint.RelativeToParent(parent => parent.Width),
-                heightConstraint: Constraint.RelativeToParent(parent => parent.Height - (NavigationBar?.HeightRequest ?? 0)));
+                heightConstraint: Constraint.RelativeToParent(parent => parent.Height));
 
-            if (_progressView != null)
+            if (ProgressBarRelativeLayout != null)
             {
-                ProtectedRootRelativeLayout.Children.Add(_progressView,
+                RootRelativeLayout.Children.Add(ProgressBarRelativeLayout,
                     widthConstraint: Constraint.RelativeToParent(parent => parent.Width),
                     heightConstraint: Constraint.RelativeToParent(parent => parent.Height));
             }
@@ -102,9 +113,9 @@ namespace Common.UI.Pages
         {
             Subviews.ForEach(subview => subview.SetBindings());
 
-            if (_progressView != null)
+            if (ProgressBarRelativeLayout != null)
             {
-                _progressView.SetBinding(IsVisibleProperty, nameof(BasePageViewModel.IsLoading));
+                ProgressBarRelativeLayout.SetBinding(IsVisibleProperty, nameof(BasePageViewModel.IsLoading));
                 _progressLabel.SetBinding(Label.TextProperty, nameof(BasePageViewModel.ProgressBarText));
             }
         }

@@ -1,6 +1,5 @@
 using Android.Content;
 using Android.Views;
-using Common.UI.Dependencies;
 using System;
 using System.ComponentModel;
 using Xamarin.Forms;

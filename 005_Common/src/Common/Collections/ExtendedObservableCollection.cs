@@ -37,6 +37,17 @@ namespace Common.Collections
                 : new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
         }
 
+        public void InsertRange(int index, IEnumerable<T> items)
+        {
+            var inserted = items.ToList();
+            for (int i = 0; i < inserted.Count; i++)
+            {
+                Items.Insert(index + i, inserted[i]);
+            }
+
+            Notify(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, inserted, index));
+        }
+
         public void RemoveRange(IEnumerable<T> items, NotifyCollectionChangedAction notificationMode = NotifyCollectionChangedAction.Reset)
         {
             foreach (var item in items.ToList())

@@ -21,35 +21,35 @@ namespace Common.Infrastructure
         private readonly bool _isGlobal;
         private int _localLock;
 
-        public ThreadSafeCommand(Action execute, int delay = 0, bool isGlobal = false)
-            : this(arg => execute(), delay, isGlobal)
+        public ThreadSafeCommand(Action execute, int timeoutMs = 0, bool isGlobal = false)
+            : this(arg => execute(), timeoutMs, isGlobal)
         {
         }
 
-        public ThreadSafeCommand(Action execute, Func<bool> canExecute, int delay = 0, bool isGlobal = false)
-            : this(arg => execute(), delay, isGlobal)
+        public ThreadSafeCommand(Action execute, Func<bool> canExecute, int timeoutMs = 0, bool isGlobal = false)
+            : this(arg => execute(), timeoutMs, isGlobal)
         {
             _canExecute = canExecute;
         }
 
-        public ThreadSafeCommand(Action<object> execute, int delay = 0, bool isGlobal = false)
+        public ThreadSafeCommand(Action<object> execute, int timeoutMs = 0, bool isGlobal = false)
             : this(arg =>
             {
                 execute(arg);
                 return Task.CompletedTask;
-            }, delay, isGlobal)
+            }, timeoutMs, isGlobal)
         {
         }
 
-        public ThreadSafeCommand(Func<Task> execute, int delay = 0, bool isGlobal = false)
-            : this(arg => execute(), delay, isGlobal)
+        public ThreadSafeCommand(Func<Task> execute, int timeoutMs = 0, bool isGlobal = false)
+            : this(arg => execute(), timeoutMs, isGlobal)
         {
         }
 
-        public ThreadSafeCommand(Func<object, Task> execute, int delay = 0, bool isGlobal = false)
+        public ThreadSafeCommand(Func<object, Task> execute, int timeoutMs = 0, bool isGlobal = false)
         {
             _execute = execute ?? throw new ArgumentNullException(nameof(execute));
-            _delay = delay;
+            _delay = timeoutMs;
             _isGlobal = isGlobal;
         }
 

@@ -51,6 +51,30 @@ namespace Core.Extensions
             return -1;
         }
 
+        public static int ExIndexOf<T>(this IList<T> list, Func<T, bool> match)
+        {
+            return list.FindIndex(item => match(item));
+        }
+
+        /// <summary>
+        ///  The smallest element by the comparer, or the default when there is none.
+        /// </summary>
+        public static T MinElement<T>(this IEnumerable<T> source, IComparer<T> comparer)
+        {
+            var found = false;
+            var min = default(T);
+            foreach (var item in source)
+            {
+                if (!found || comparer.Compare(item, min) < 0)
+                {
+                    min = item;
+                    found = true;
+                }
+            }
+
+            return min;
+        }
+
         /// <summary>
         ///  The seed, then each next element, until one is null.
         /// </summary>

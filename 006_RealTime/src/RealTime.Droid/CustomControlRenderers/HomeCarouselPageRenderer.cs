@@ -4,7 +4,7 @@ using Android.Graphics;
 using Android.Graphics.Drawables;
 using Android.Views;
 using Android.Widget;
-using RealTime.Resources.AppResources;
+using static RealTime.Resources.AppResources;
 using System;
 using System.ComponentModel;
 using static Common.Resources.AppResources;

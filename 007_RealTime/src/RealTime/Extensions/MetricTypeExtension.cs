@@ -1,5 +1,4 @@
 using RealTime.Enums;
-using RealTime.Resources.MobileResources;
 using Xamarin.Forms;
 
 namespace RealTime.Infrastructure.Extensions

@@ -12,7 +12,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using Common.Helpers;
 using Common.Infrastructure.AppState;
-using Common.Infrastructure.PushNotifications.Interfaces;
 using Common.Managers.Interfaces;
 using Xamarin.Forms;
 using IPushNotificationHandler = Common.Infrastructure.Interfaces.PushNotifications.IPushNotificationHandler;

@@ -242,7 +242,7 @@ namespace RealTime.Providers
             else
             {
                 MetricManager.SwitchConsolidatedMode(false);
-                _ = await NavigationService.PushByAttributeAsync<HomeAttribute>().ConfigureAwait(false);
+                await NavigationService.PushByAttributeAsync<HomeAttribute>().ConfigureAwait(false);
             }
         }
 
@@ -259,7 +259,7 @@ namespace RealTime.Providers
             else
             {
                 viewModel.IsLoading = true;
-                long nodeId = SettingsService.GetJsonSetting<long>(SettingType.SelectedNodeId);
+                long nodeId = SettingsService.GetJsonSetting<long>(SettingType.LastSelectedNode);
 
                 if (nodeId > 0)
                 {
@@ -280,8 +280,8 @@ namespace RealTime.Providers
                     }
                 }
 
-                _ = await NavigationService.PushAsync<ChooseNodeViewModel, ChooseNodeViewModel.NavigationData>(
-                    new ChooseNodeViewModel.NavigationData()).ConfigureAwait(false);
+                await NavigationService.PushAsync<ChooseNodeViewModel, ChooseNodeViewModel.NavigationData>(
+                    new ChooseNodeViewModel.NavigationData(0)).ConfigureAwait(false);
 
                 viewModel.IsLoading = false;
             }
@@ -292,7 +292,7 @@ namespace RealTime.Providers
         /// </summary>
         private async void NavigateLocations()
         {
-            _ = await NavigationService.PushAsync<LocationsViewModel, SelectLocationNavigationData>(
+            await NavigationService.PushAsync<LocationsViewModel, SelectLocationNavigationData>(
                 new SelectLocationNavigationData(false)).ConfigureAwait(false);
         }
 
@@ -301,7 +301,7 @@ namespace RealTime.Providers
         /// </summary>
         private async void NavigateTasks()
         {
-            _ = await NavigationService.PushByAttributeAsync<TasksAttribute>().ConfigureAwait(false);
+            await NavigationService.PushByAttributeAsync<TasksAttribute>().ConfigureAwait(false);
         }
     }
 }

@@ -5,7 +5,7 @@ using static Common.Resources.AppResources;
 using Common.UI.CustomControls;
 using Common.UI.Pages.Master;
 
-using RealTime.Resources.AppResources;
+using static RealTime.Resources.AppResources;
 using RealTime.ViewModels;
 using RealTime.Views;
 
@@ -57,8 +57,9 @@ namespace RealTime.Pages
             base.Initialize();
 
             _burgerRecognizer = new TapGestureRecognizer();
-            _burgerImage = new Common.UI.CustomControls.Image(GetType().Name + "__burgerImage")
+            _burgerImage = new Xamarin.Forms.Image
             {
+                AutomationId = GetType().Name + "__burgerImage",
                 VerticalOptions = LayoutOptions.Center,
                 HeightRequest = (Common.Resources.AppResources.Constants.CarouselHeaderImageSize.IsEmpty == false) ? Common.Resources.AppResources.Constants.CarouselHeaderImageSize.Height : DeviceExtensions.DeviceValue(16),
                 WidthRequest = (Common.Resources.AppResources.Constants.CarouselHeaderImageSize.IsEmpty == false) ? Common.Resources.AppResources.Constants.CarouselHeaderImageSize.Width : DeviceExtensions.DeviceValue(25),

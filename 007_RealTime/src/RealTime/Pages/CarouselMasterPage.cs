@@ -28,7 +28,7 @@ namespace RealTime.Pages
         /// Binding property for the <see cref="AccessibleApplications"/>.
         /// </summary>
         private static readonly BindableProperty AccessibleApplicationsProperty =
-            BindingHelper.Create<CarouselMasterPage, IList<ApplicationItemViewModel>>(nameof(AccessibleApplications), propertyChanged: AccessibleApplicationsPropertyChanged);
+            BindingHelper.Create<CarouselMasterPage, IList<ApplicationItemViewModel>>(nameof(HomeMasterViewModel.AccessibleApplications), propertyChanged: AccessibleApplicationsPropertyChanged);
 
 
         /// <summary>
@@ -158,7 +158,7 @@ namespace RealTime.Pages
             /// <summary>
             /// Gets the menu options data template.
             /// </summary>
-            private DataTemplate MenuOptionsDataTemplate { get; } = new DataTemplate(()=> new MasterView(isTransparent: true));
+            private DataTemplate MenuOptionsDataTemplate { get; } = new DataTemplate(()=> new MasterView { BackgroundColor = Color.Transparent });
         }
     }
 }

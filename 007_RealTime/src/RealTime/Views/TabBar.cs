@@ -11,7 +11,6 @@ namespace RealTime.Views
     using Common.UI.Converters;
     using Common.UI.CustomControls;
     using Core.Extensions;
-    using Core.ViewModels;
     using RealTime.ViewModels;
     using Xamarin.Forms;
 

@@ -1,6 +1,5 @@
 using Common.Infrastructure.Interfaces;
 using Common.Resources;
-using Common.Resources.Text;
 using RealTime.Infrastructure.Metrics;
 using RealTime.ViewModels.DrillDownBase;
 using System;

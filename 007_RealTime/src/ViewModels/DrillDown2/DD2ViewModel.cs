@@ -136,7 +136,7 @@ namespace RealTime.ViewModels.DrillDown2
             if (_populateFromServer || differantLocations)
             {
                 await MetricManager.LoadStatisticsAsync(AppSettings.Instance.SelectedMetricLocation.Key, 
-                    AppSettings.Instance.DateForMetrics, onlyLocal: false, isDrillDown2: true)
+                    AppSettings.Instance.DateForMetrics, isFromDD2Page: true)
                     .ConfigureAwait(false);
                 _populateFromServer = false;
             }

@@ -125,7 +125,7 @@ namespace Common.UI.Views.Master
                                    };
 
 
-            this._optionsListView = new ExtendedListView(ListViewCachingStrategy.RetainElement, hasBackButton: false)
+            this._optionsListView = new ExtendedListView(ListViewCachingStrategy.RetainElement, hasUnevenRows: false)
                                         {
                                             AutomationId = this.GetType().Name
                                                            + "__optionsListView",

@@ -20,7 +20,7 @@ namespace Common.UI.CustomControls
             _sortAction = sortAction;
         }
 
-        public void Sort(int columnNum, bool isSortDescending)
+        public void Sort(int columnNum, bool isSortDescending = false)
         {
             if (_sortAction != null && Items?.Any() == true)
             {

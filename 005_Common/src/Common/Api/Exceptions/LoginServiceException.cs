@@ -3,13 +3,11 @@ namespace Common.Api.Exceptions
     /// <summary>
     ///  A log-in or session call the server refused.
     /// </summary>
-    public class LoginServiceException : ApiException
+    public class LoginServiceException : ServiceApiException
     {
         public LoginServiceException(string message)
+            : base(message)
         {
-            Title = CommonResources.ErrorTitle;
-            InnerMessage = message;
-            Message = ServiceApiException.ParseMessage(message);
         }
     }
 }

@@ -12,11 +12,24 @@ namespace Common.Api.Exceptions
     {
         public const string NullResponseCode = "error.null_response";
 
+        public ServiceApiException()
+        {
+            Title = CommonResources.ErrorTitle;
+        }
+
         public ServiceApiException(string message)
+            : this()
+        {
+            InnerMessage = message;
+            ParseMessage(message);
+        }
+
+        public ServiceApiException(string message, Exception innerException)
+            : base(message, innerException)
         {
             Title = CommonResources.ErrorTitle;
             InnerMessage = message;
-            Message = message == NullResponseCode ? ApiResources.null_response_from_server_message : ParseMessage(message);
+            ParseMessage(message);
         }
 
         public ServiceApiException(AggregateException exception)
@@ -30,8 +43,8 @@ namespace Common.Api.Exceptions
         }
 
         private ServiceApiException(WebException exception, string text)
+            : this()
         {
-            Title = CommonResources.ErrorTitle;
             InnerMessage = text;
 
             if (exception?.Response is HttpWebResponse response)
@@ -39,29 +52,30 @@ namespace Common.Api.Exceptions
                 IsUnauthorized = response.StatusCode == HttpStatusCode.Unauthorized;
                 Message = IsUnauthorized ? ApiResources.session_expired_error_message : ApiResources.connection_failed_message;
             }
-            else if (exception?.Status == WebExceptionStatus.Timeout)
-            {
-                NetworkStatus = NetworkStatus.Offline;
-                Message = ApiResources.time_out_message;
-            }
             else
             {
                 NetworkStatus = NetworkStatus.Offline;
-                Message = ApiResources.server_not_reachable_message;
+                Message = exception?.Status == WebExceptionStatus.Timeout ? ApiResources.time_out_message : ApiResources.server_not_reachable_message;
             }
         }
 
         /// <summary>
-        ///  The text for a code the server sends; a code without a text is shown as it is.
+        ///  Sets the text for a code the server sends; a code without a text is shown as it is.
         /// </summary>
-        public static string ParseMessage(string code)
+        protected virtual void ParseMessage(string message)
         {
-            if (string.IsNullOrEmpty(code))
+            if (string.IsNullOrEmpty(message))
             {
-                return ApiResources.connection_failed_message;
+                Message = ApiResources.connection_failed_message;
             }
-
-            return ApiResources.ResourceManager.GetString(code, ApiResources.Culture) ?? code;
+            else if (message == NullResponseCode)
+            {
+                Message = ApiResources.null_response_from_server_message;
+            }
+            else
+            {
+                Message = ApiResources.ResourceManager.GetString(message, ApiResources.Culture) ?? message;
+            }
         }
     }
 }

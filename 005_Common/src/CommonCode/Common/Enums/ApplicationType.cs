@@ -7,6 +7,9 @@ namespace Common.Enums
         Reconciler,
         Reconciler311,
         LineCheck,
-        KitchenSync
+        KitchenSync,
+        RealTime,
+        CreateVO,
+        CreateVORedesign
     }
 }

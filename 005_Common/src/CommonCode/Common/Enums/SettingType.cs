@@ -19,6 +19,7 @@ namespace Common.Enums
         ApplicationSubscriptions,
         CompanyType,
         ServerVersion,
+        LastUpdateTime,
 
         // Last selected node on Select Location page to handle long hierarchy issues
         LastSelectedNode = 200,

@@ -77,6 +77,7 @@ namespace Common.Resources
             public static int LoginFormWidth = DeviceExtensions.OnDevice(278, 355);
             public static int LoginFormHorizontalPadding = DeviceExtensions.OnDevice(14, 16);
             public static int CarouselPageFooterHeight = DeviceExtensions.OnDevice(44, 80);
+            public static System.Drawing.Size CarouselHeaderImageSize => System.Drawing.Size.Empty;
 
             public static int DeviceHasTopSafeAreaThreshold = 30;
 
@@ -595,7 +596,7 @@ namespace Common.Resources
 
         public enum FontType
         {
-            Light, Regular, Italic, Bold, CondensedBold
+            Light, Regular, Medium, Italic, Bold, CondensedBold
         }
     }
 }

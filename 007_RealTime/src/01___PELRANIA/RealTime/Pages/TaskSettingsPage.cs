@@ -1,6 +1,4 @@
 using Common.Helpers;
-using Common.UI.Base;
-using Common.UI.Base.ContentPage;
 using Common.UI.Converters;
 using Common.UI.CustomControls;
 using Common.UI.Extensions;

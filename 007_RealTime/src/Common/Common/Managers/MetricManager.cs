@@ -9,7 +9,6 @@ using Common.Infrastructure.DataServices.Interfaces;
 using Common.Infrastructure.Extensions;
 using Common.Infrastructure.Interfaces;
 using Core.Extensions;
-using Core.Infrastructure;
 using RealTime.Api.Concrete;
 using RealTime.Api.Models;
 using RealTime.DB.Concrete;
@@ -401,7 +400,7 @@ namespace RealTime.Managers
 
                 var presenter = new DD1Presenter(IsCurrencyConversionEnabled ? CorpCurrencySymbol : null);
 
-                var dbStatistics = statisticApiResult.ContentMap.Data.ConvertToStatisticDBModel().ToList();
+                var dbStatistics = API_DB_Profile.ConvertToStatisticDBModel(statisticApiResult.ContentMap.Data).ToList();
                 if (dbStatistics.Any() && dbStatistics.Count > 1)
                 {
                     var defaultCurrency = IsCurrencyConversionEnabled

@@ -61,7 +61,7 @@ namespace RealTime.Managers
         public static async void CheckInternetConnectionForWearable()
         {
             var result = await ApiService.CheckServerReachabilityAsync(5000).ConfigureAwait(false);
-            var success = result == NetworkStatus.Reachable;
+            var success = result == NetworkStatus.Online;
             SetConnectionStateForWearable(success, false);
         }
 

@@ -4,11 +4,14 @@ using Common.UI.Converters;
 using Common.UI.CustomControls;
 using Common.UI.CustomControls.ColorPicker.Abstract;
 using Common.UI.Extensions;
-using RealTime.Resources.AppResources;
+using static RealTime.Resources.AppResources;
 using RealTime.ViewModels.EditMetrics;
 using RealTime.Views.EditMetrics;
 using Xamarin.Forms;
 using ControlColors = Common.Resources.AppResources.Colors;
+using AppResources = RealTime.Resources.AppResources;
+using Constants = Common.Resources.AppResources.Constants;
+using SearchBarStyle = Common.Resources.AppResources.SearchBarStyle;
 
 namespace RealTime.Pages
 {
@@ -119,7 +122,7 @@ namespace RealTime.Pages
             base.ApplyStyles();
 
             _doneButton.SetStyle(AppResources.Styles.ButtonMain);
-            _searchCancelButton.SetStyle(AppResources.Styles.NavigationButtonStyle);
+            _searchCancelButton.SetStyle(Common.Resources.AppResources.Styles.NavigationButtonStyle);
             _searchBar.SetStyle(new SearchBarStyle
             {
                 Margin = new Thickness(Constants.HorizontalPadding, DeviceExtensions.DeviceValue(12), Constants.HorizontalPadding, DeviceExtensions.DeviceValue(12)),

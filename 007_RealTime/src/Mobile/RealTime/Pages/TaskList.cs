@@ -1,17 +1,16 @@
-using Common.Infrastructure.Commands;
-using Common.Infrastructure.EventManager;
 using Common.Infrastructure.Extensions;
 using Common.Resources;
 using Common.UI.CustomControls;
 using Common.UI.Extensions;
-using Common.UI.Services.Alert;
-using RealTime.Resources.AppResources;
+using static RealTime.Resources.AppResources;
 using RealTime.ViewModels.TaskList;
 using RealTime.Views.TaskList;
 using Xamarin.Forms;
 using static System.String;
 using AppStyles = RealTime.Resources.AppResources.Styles;
 using ControlColors = Common.Resources.AppResources.Colors;
+using AppResources = RealTime.Resources.AppResources;
+using Constants = Common.Resources.AppResources.Constants;
 
 namespace RealTime.Pages
 {

@@ -106,6 +106,8 @@ namespace RealTime.Enums
 
         PerPersonAverage = 105,
 
-        ActualNetSales = 106
+        ActualNetSales = 106,
+
+        BeginDateTime = 107
     }
 }

@@ -6,10 +6,9 @@ using Common.UI.Converters;
 using Common.UI.CustomControls;
 using Common.UI.Extensions;
 using Common.UI.Interfaces;
-using Common.UI.Selectors;
-using Common.UI.Validations;
 using RealTime.Enums;
-using RealTime.Resources.AppResources;
+using RealTime.ViewModels.NotificationSettings;
+using static RealTime.Resources.AppResources;
 using Xamarin.Forms;
 
 namespace RealTime.Views.Picker
@@ -135,11 +134,11 @@ namespace RealTime.Views.Picker
         {
             base.SetBindings();
 
-            _titleLabel.SetBinding(Label.TextProperty, nameof(PickerGroupItem.Title));
+            _titleLabel.SetBinding(Label.TextProperty, nameof(NotificationSettingsHeaderViewModel.Title));
 
             var selectionImageAutomationsPrefix = _selectionImage.AutomationId;
 
-            _selectionImage.SetBinding(Image.SourceProperty, nameof(PickerGroupItem.SelectionType), converter: new GenericValueConverter<SelectionType, ImageSource>(selectionType =>
+            _selectionImage.SetBinding(Image.SourceProperty, nameof(NotificationSettingsHeaderViewModel.SelectionType), converter: new GenericValueConverter<SelectionType, ImageSource>(selectionType =>
             {
                 var checkStateString = string.Empty;
 
@@ -155,12 +154,12 @@ namespace RealTime.Views.Picker
                 return ImageSource.FromFile($"{checkStateString}checked");
             }));
 
-            _selectionImage.SetBinding(AutomationIdProperty, nameof(MultiSelectItem.SelectionType), converter: new AutomationStatusConverter<SelectionType>(selectionImageAutomationsPrefix));
+            _selectionImage.SetBinding(AutomationIdProperty, nameof(NotificationSettingsHeaderViewModel.SelectionType), converter: new AutomationStatusConverter<SelectionType>(selectionImageAutomationsPrefix));
 
-            _expandImage.SetBinding(Image.SourceProperty, nameof(PickerGroupItem.IsExpandedStateIcon));
-            _expandTouchViewGestureRecognizer.SetBinding(TapGestureRecognizer.CommandProperty, nameof(PickerGroupItem.ChangeIsExpandedStateCommand));
+            _expandImage.SetBinding(Image.SourceProperty, nameof(NotificationSettingsHeaderViewModel.IsExpandedStateIcon));
+            _expandTouchViewGestureRecognizer.SetBinding(TapGestureRecognizer.CommandProperty, nameof(NotificationSettingsHeaderViewModel.ChangeIsExpandedStateCommand));
 
-            _selectionImageGestureRecognizer.SetBinding(TapGestureRecognizer.CommandProperty, nameof(PickerGroupItem.ChangeIsSelectedStateCommand));
+            _selectionImageGestureRecognizer.SetBinding(TapGestureRecognizer.CommandProperty, nameof(NotificationSettingsHeaderViewModel.ChangeIsSelectedStateCommand));
 
             SetBinding(SectionExpandedCommandProperty, new Binding(nameof(SectionExpandedCommand)));
         }

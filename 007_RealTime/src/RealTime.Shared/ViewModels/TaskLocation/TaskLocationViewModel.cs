@@ -50,7 +50,7 @@ namespace RealTime.ViewModels.TaskLocation
 			PopulateOptions.PopulateOnBack = false;
 			PopulateOptions.PopulateOnResume = false;
 
-            FeaturesConfigurationManager?.SubscribeOn(FeatureConfiguration.CreateVendorOrders, this);
+            FeaturesConfigurationManager?.SubscribeOn(FeatureConfiguration.NavigationInCreateVendorOrder, this);
         }
 
 		#endregion
@@ -170,7 +170,7 @@ namespace RealTime.ViewModels.TaskLocation
                                                                               TaskLocationContentViewModel.LocationId,
                                                                               taskModel.ExtraTaskDetailDate).ConfigureAwait(true);
 
-								if (vendorOrderState == VendorOrderState.Available)
+								if (vendorOrderState == VendorOrderState.Ok)
 								{
 									AnalyticsService.TrackEvent(new CrossAppNavigationEvent("Task_To_Reconciler", taskModel.TaskName));
 									var openParams = new
@@ -217,7 +217,7 @@ namespace RealTime.ViewModels.TaskLocation
         {
 			base.OnDisappearing();
 
-            FeaturesConfigurationManager.UnsubscribeFrom(FeatureConfiguration.CreateVendorOrders, this);
+            FeaturesConfigurationManager.UnsubscribeFrom(FeatureConfiguration.NavigationInCreateVendorOrder, this);
 		}
 
 		public void Prepare(TaskLocationContentViewModel.NavigationData navigationData)
@@ -249,7 +249,7 @@ namespace RealTime.ViewModels.TaskLocation
 
         public async void FeatureConfigurationWasUpdated(FeatureConfiguration feature)
         {
-            if (!IsLoading && !IsFirstPopulate && feature == FeatureConfiguration.CreateVendorOrders)
+            if (!IsLoading && !IsFirstPopulate && feature == FeatureConfiguration.NavigationInCreateVendorOrder)
             {
                 await TaskLocationContentViewModel.PopulateDataAsync().ConfigureAwait(false);
             }

@@ -22,7 +22,7 @@ namespace RealTime.Api.Concrete
                     Url = $"{BaseUrl}labor/todays/operation/metrics/location/{locationId}/period/{period.ToString("D")}"
                 },
                 obj => throw new RealTimeApiException(RealTimeApiException.GetDetailedStatisticsForLocationError),
-                handleAllApiExceptions ? ErrorHandlingFlags.All : ErrorHandlingFlags.None
+                handleAllApiExceptions ? ErrorHandlingFlags.AllErrors : ErrorHandlingFlags.None
             );
         }
 
@@ -52,7 +52,7 @@ namespace RealTime.Api.Concrete
             return GetApiResultAsync<ResultApiModel<DailyStatisticsApiContentMap, IEnumerable<DailyStatisticsApiModel>>>(
                 apiParams,
                 obj => throw new RealTimeApiException(RealTimeApiException.GetDailyStatisticsForNodeError),
-                handleAllApiExceptions ? ErrorHandlingFlags.All : ErrorHandlingFlags.None
+                handleAllApiExceptions ? ErrorHandlingFlags.AllErrors : ErrorHandlingFlags.None
             );
         }
 

@@ -1,3 +1,4 @@
+using Common.DB.Models;
 using Common.DB.Interfaces;
 using RealTime.DB.Models;
 using RealTime.Helpers;

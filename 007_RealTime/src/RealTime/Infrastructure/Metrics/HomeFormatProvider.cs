@@ -3,7 +3,6 @@ using System.Globalization;
 using Common.Helpers;
 
 using RealTime.Enums;
-using RealTime.Infrastructure.StaticLocalization;
 
 namespace RealTime.Infrastructure.Metrics
 {

@@ -4,13 +4,15 @@ using static Common.Resources.AppResources;
 using Common.UI.CustomControls;
 using Common.UI.Extensions;
 using Core.Extensions;
-using RealTime.Resources.AppResources;
+using static RealTime.Resources.AppResources;
 using RealTime.ViewModels.ChooseNode;
 using RealTime.Views.ChooseNode;
 using System;
 using System.Globalization;
 using System.Linq;
 using System.Runtime.CompilerServices;
+using Colors = Common.Resources.AppResources.Colors;
+using Styles = RealTime.Resources.AppResources.Styles;
 using Xamarin.Forms;
 
 namespace RealTime.Pages

@@ -79,7 +79,7 @@ namespace RealTime.Services
 
         private async Task CheckPermissionsAsync()
         {
-            var mobilePermissions = SettingsService.GetJsonSetting<IList<MobilePermission>>(SettingType.MobilePermissions)
+            var mobilePermissions = SettingsService.GetJsonSetting<IList<MobilePermission>>(SettingType.RequestedPermissions)
                                     ?? new List<MobilePermission>();
             var isNotificationAllowed = mobilePermissions.Contains(MobilePermission.Notifications);
             if (isNotificationAllowed)
@@ -95,7 +95,7 @@ namespace RealTime.Services
 
         private async Task RestoreTopPageAsync(IList<PageRestoreInfo> pagesRestoreInfo)
         {
-            var lastUsedAppVersion = SettingsService.GetSetting(SettingType.LastUsedAppVersion);
+            var lastUsedAppVersion = SettingsService.GetSetting(SettingType.LastApplicationVersion);
             var hasSplashScreen = NavigationService.NavigationStackCount > 0;
 
             var needPushReleaseNotes = NeedPushReleaseNotesPage(pagesRestoreInfo);

@@ -102,7 +102,7 @@ namespace RealTime.ViewModels.ChooseNode
             var selectedNode = _allNodes.SingleOrDefault(node => node.LocationId == NodeId && !node.IsLocation);
             AppSettings.Instance.SelectedNode = new KeyValuePair<long, string>(NodeId, selectedNode.Name);
             MetricManager.SwitchConsolidatedMode(true);
-            SettingsService.SetJsonSetting(SettingType.ConsolidatedNodeId, NodeId);
+            SettingsService.SetJsonSetting(SettingType.LastSelectedNode, NodeId);
             AnalyticsService.TrackScreen("Consolidated");
             Xamarin.Forms.Device.BeginInvokeOnMainThread(async () =>
             {

@@ -30,9 +30,9 @@ namespace RealTime.ViewModels.Clarification
 
         protected override Task PopulateDataAsync()
         {
-            var settings = SettingsService.GetJsonSetting<IList<MobilePermission>>(SettingType.MobilePermissions) ?? new List<MobilePermission>();
-            settings.Add(MobilePermission.AllowNotifications);
-            SettingsService.SetJsonSetting(SettingType.MobilePermissions, settings);
+            var settings = SettingsService.GetJsonSetting<IList<MobilePermission>>(SettingType.RequestedPermissions) ?? new List<MobilePermission>();
+            settings.Add(MobilePermission.Notifications);
+            SettingsService.SetJsonSetting(SettingType.RequestedPermissions, settings);
             return base.PopulateDataAsync();
         }
 

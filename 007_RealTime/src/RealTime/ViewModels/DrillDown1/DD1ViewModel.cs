@@ -56,7 +56,7 @@ namespace RealTime.ViewModels.DrillDown1
                 var itemIndex = StatisticsItems?.FindIndex(item => item.Id == AppSettings.Instance.CurrentLocation.Key);
                 return itemIndex == null || itemIndex == -1
                     ? null
-                    : new ScrolledIndexPathModel(itemIndex.Value);
+                    : new ScrolledIndexPathModel(itemIndex.Value, 0);
             }
         }
 

@@ -143,7 +143,7 @@ namespace RealTime.ViewModels.NotificationSettings
             if (ChildItems.Any(item => item.IsSelected))
             {
                 SelectionType = ChildItems.Any(item => !item.IsSelected)
-                    ? SelectionType.Indeterminate
+                    ? SelectionType.PartialSelected
                     : SelectionType.Selected;
             }
             else

@@ -165,7 +165,7 @@ namespace RealTime.ViewModels.Picker
             if (ChildItems.Any(item => item.IsSelected))
             {
                 SelectionType = ChildItems.Any(item => !item.IsSelected)
-                    ? SelectionType.Indeterminate
+                    ? SelectionType.PartialSelected
                     : SelectionType.Selected;
             }
             else

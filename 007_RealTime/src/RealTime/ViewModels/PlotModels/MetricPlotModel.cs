@@ -14,6 +14,7 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using Point = Xamarin.Forms.Point;
 using ExtendedLinearAxis = RealTime.CustomContorls.ExtendedLinearAxis;
+using Series = OxyPlot.Series.Series;
 
 namespace RealTime.ViewModels.PlotModels
 {

@@ -58,7 +58,7 @@ namespace RealTime.ViewModels.TaskLocation
 			PopulateOptions.PopulateOnBack = false;
 			PopulateOptions.PopulateOnResume = false;
 
-			FeaturesConfigurationManager?.SubscribeOn(FeatureConfiguration.AccessToResourceChecks, this);
+			FeaturesConfigurationManager?.SubscribeOn(FeatureConfiguration.NavigationInCreateVendorOrder, this);
 		}
 
 		#endregion
@@ -153,7 +153,7 @@ namespace RealTime.ViewModels.TaskLocation
 
 						switch (state)
 						{
-							case VendorOrderState.Reconcilable:
+							case VendorOrderState.Ok:
 								AnalyticsService.TrackEvent(new CrossAppNavigationEvent("Task_To_Reconciler", taskModel.TaskName));
 
 								var arg = new { taskModel.ExtraTaskDetailId, taskModel.ReconcilerActionType };
@@ -191,7 +191,7 @@ namespace RealTime.ViewModels.TaskLocation
 		{
 			base.OnDisappearing();
 
-			FeaturesConfigurationManager.UnsubscribeFrom(FeatureConfiguration.AccessToResourceChecks, this);
+			FeaturesConfigurationManager.UnsubscribeFrom(FeatureConfiguration.NavigationInCreateVendorOrder, this);
 		}
 
 		public void Prepare(TaskLocationContentViewModel.NavigationData navigationData)
@@ -230,7 +230,7 @@ namespace RealTime.ViewModels.TaskLocation
 			{
 				switch (feature)
 				{
-					case FeatureConfiguration.AccessToResourceChecks:
+					case FeatureConfiguration.NavigationInCreateVendorOrder:
 						await TaskLocationContentViewModel.PopulateDataAsync().ConfigureAwait(false);
 						break;
 				}

@@ -1,6 +1,6 @@
 using Common.UI.CustomControls;
 using Common.UI.Extensions;
-using RealTime.Resources.AppResources;
+using static RealTime.Resources.AppResources;
 using Xamarin.Forms;
 
 namespace RealTime.Views.ChooseNode

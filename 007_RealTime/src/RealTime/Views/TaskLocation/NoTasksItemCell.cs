@@ -2,7 +2,7 @@ using Common.Infrastructure.Extensions;
 using Common.UI.Converters;
 using Common.UI.CustomControls;
 using RealTime.ViewModels.TaskLocation;
-using RealTime.Resources.AppResources;
+using static RealTime.Resources.AppResources;
 using Xamarin.Forms;
 
 namespace RealTime.Views.TaskLocation

@@ -5,7 +5,7 @@ using RealTime.Models.TaskLocation;
 using Common.UI.CustomControls;
 using CommonConstants = Common.Resources.AppResources.Constants;
 using Colors = Common.Resources.AppResources.Colors;
-using RealTime.Resources.AppResources;
+using static RealTime.Resources.AppResources;
 
 namespace RealTime.Views.TaskLocation
 {

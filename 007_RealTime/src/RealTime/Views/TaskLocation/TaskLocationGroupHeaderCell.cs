@@ -1,5 +1,5 @@
 using RealTime.ViewModels.TaskLocation;
-using RealTime.Resources.AppResources;
+using static RealTime.Resources.AppResources;
 using CommonConstants = Common.Resources.AppResources.Constants;
 using Colors = Common.Resources.AppResources.Colors;
 using RealTime.Views.TaskSummary;

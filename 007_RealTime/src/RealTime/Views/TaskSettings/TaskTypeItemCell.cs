@@ -1,5 +1,5 @@
 using RealTime.ViewModels.TaskSettings;
-using RealTime.Resources.AppResources;
+using static RealTime.Resources.AppResources;
 using Constants = Common.Resources.AppResources.Constants;
 using Xamarin.Forms;
 using Common.Infrastructure.Extensions;

@@ -6,7 +6,7 @@ namespace RealTime.Views.TaskSummary
     using Common.Infrastructure.Extensions;
     using Common.Infrastructure.Interfaces;
     using Common.UI.CustomControls;
-    using RealTime.Resources.AppResources;
+    using static RealTime.Resources.AppResources;
     using Xamarin.Forms;
 
     public class TaskCounterView : StackLayout

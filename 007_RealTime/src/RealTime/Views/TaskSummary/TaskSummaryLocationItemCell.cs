@@ -1,7 +1,7 @@
 namespace RealTime.Views.TaskSummary
 {
     using Common.UI.CustomControls;
-    using RealTime.Resources.AppResources;
+    using static RealTime.Resources.AppResources;
     using RealTime.ViewModels.TaskSummary;
     using Xamarin.Forms;
 

@@ -5,10 +5,13 @@ using Common.Helpers;
 using Common.Infrastructure.Extensions;
 using Common.UI.Pages.Master;
 using static Common.Resources.AppResources;
-using RealTime.Resources.AppResources;
+using static RealTime.Resources.AppResources;
 using RealTime.ViewModels;
 using RealTime.ViewModels.Home.iOS;
 using RealTime.ViewModels.Home;
+using RealTime.Views;
+using Colors = Common.Resources.AppResources.Colors;
+using Constants = RealTime.Resources.AppResources.Constants;
 using Xamarin.Forms;
 
 

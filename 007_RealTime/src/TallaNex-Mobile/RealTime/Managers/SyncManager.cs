@@ -132,7 +132,7 @@ namespace RealTime.Managers
                         attempts = 0;
                     }
 
-                    if (this.NetworkStatus == NetworkStatus.Server)
+                    if (this.NetworkStatus == NetworkStatus.Online)
                     {
                         if (await RunSyncDataAsync(false).ConfigureAwait(false) && attempts < AttemptsBeforeNotice)
                         {

@@ -19,11 +19,11 @@ using Common.Enums;
 using RealTime.Services;
 using RealTime.Models.TaskSummary;
 using RealTime.Analytics;
+using Common.Services;
 using System.Globalization;
 using RealTime.Models.TaskSettings;
 using Common.Infrastructure.Interfaces;
 using Common.Infrastructure.DataServices.Interfaces;
-using Common.Models.Settings;
 using RealTime.LocalNotification;
 using RealTime.Helpers;
 using RealTime.Enums;
@@ -152,7 +152,7 @@ namespace RealTime.Managers
                     }
 
                     TaskDBService.SaveTasks(dbTasks, AppSettings.Instance.WearableAppSettings.CurrentLocation.Key);
-                    await PeriodicalActionsHelper.ExecuteDailyAction(SettingType.TaskListReceived, async () => await SendTaskListReceivedEventAsync(dbTasks.Count).ConfigureAwait(false)).ConfigureAwait(false);
+                    await PeriodicalActionsHelper.ExecuteDailyAction(SettingType.LastDailyActionDateTaskListReceived, async () => await SendTaskListReceivedEventAsync(dbTasks.Count).ConfigureAwait(false)).ConfigureAwait(false);
                 }
 
                 AppSettings.Instance.LastTaskSyncDateTime = DateTime.Now;
@@ -203,7 +203,7 @@ namespace RealTime.Managers
         /// <returns>The task settings.</returns>
         public TaskSettingsModel GetTaskSettings()
         {
-            var taskSettings = SettingsService.GetJsonSetting<TaskSettingsModel>(SettingType.TaskSummarySettings);
+            var taskSettings = SettingsService.GetJsonSetting<TaskSettingsModel>(SettingType.TaskSettings);
 
             if (taskSettings == null)
             {
@@ -222,7 +222,7 @@ namespace RealTime.Managers
         /// <param name="taskSettings">The task settings.</param>
         public void SetTaskSettings(TaskSettingsModel taskSettings)
         {
-            SettingsService.SetJsonSetting(SettingType.TaskSummarySettings, taskSettings);
+            SettingsService.SetJsonSetting(SettingType.TaskSettings, taskSettings);
         }
 
         /// <summary>
@@ -264,7 +264,7 @@ namespace RealTime.Managers
         {
             var result = await TaskApiService.GetOrderStateAsync(vendorOrderId, locationId).ConfigureAwait(false);
 
-            if (result != VendorOrderState.Active)
+            if (result != VendorOrderState.Ok)
             {
                 switch (result)
                 {

@@ -1,9 +1,7 @@
-using RealTime.ControlsLibrary.ViewModels;
 using RealTime.DB.Models;
 using RealTime.Infrastructure.Extensions;
 using RealTime.Models;
 using Xamarin.Essentials;
-using RealTime.Configurations;
 
 namespace RealTime.Infrastructure.Metrics.DayMetrics
 {

@@ -144,7 +144,7 @@ namespace RealTime.Pages
 
             _metricListView.SetBinding(
                 ExtendedListView.ScrolledIndexPathProperty,
-                nameof(ViewModel.CurrentIndexPath));
+                nameof(DD1ViewModel.CurrentIndexPath));
         }
 
         protected override void OnAppearing()

@@ -1,6 +1,6 @@
 namespace RealTime.Infrastructure.Metrics
 {
-    public interface IPresenter<out TD, in TS> where TD : IPresenterDest where TS : IPresenterSource
+    public interface IPresenter<out TD, in TS> where TS : IPresenterSource
     {
         TD Present(params TS[] sources);
     }

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Common.ViewModels;
 using RealTime.ViewModels;
+using BasePageViewModel = Common.ViewModels.BasePageViewModel;
 
 namespace RealTime.Providers.Interfaces
 {

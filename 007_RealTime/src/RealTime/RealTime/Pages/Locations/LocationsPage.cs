@@ -1,19 +1,16 @@
 using Common.Helpers;
 using Common.Infrastructure.Extensions;
 using static Common.Resources.AppResources;
-using Common.Resources.AppResources.Icons;
 using Common.UI.Converters;
 using Common.UI.Extensions;
 using Common.UI.Pages.SelectLocation;
-using Common.UI.TabBar;
 using RealTime.Pages.Home;
-using RealTime.Resources.AppResources;
-using Common.Infrastructure.Constants;
+using static RealTime.Resources.AppResources;
 using RealTime.ViewModels.Locations;
 using Xamarin.Forms;
+using AppResources = Common.Resources.AppResources;
 using Constants = RealTime.Resources.AppResources.Constants;
 using RealTime.Views;
-using Common.Infrastructure.Mvvm;
 
 namespace RealTime.Pages.Locations
 {

@@ -3,7 +3,7 @@ using static Common.Resources.AppResources;
 using Common.UI.Converters;
 using Common.UI.CustomControls;
 using Common.UI.Extensions;
-using RealTime.Resources.AppResources;
+using static RealTime.Resources.AppResources;
 using RealTime.ViewModels.NotificationSettings;
 using Common.Infrastructure.Converters;
 using Xamarin.Forms;

@@ -1,14 +1,12 @@
-using Common.Infrastructure.Constants;
 using static Common.Resources.AppResources;
 using Common.UI.Interfaces;
-using Common.UI.PopupMenu.Items;
-using Common.UI.ViewModels.Base;
 using Common.UI.Views;
 using RealTime.Infrastructure.Converters;
-using RealTime.Resources.AppResources;
+using static RealTime.Resources.AppResources;
 using RealTime.ViewModels.TaskLocation;
 using RealTime.Views.TaskLocation;
 using Xamarin.Forms;
+using AppResources = Common.Resources.AppResources;
 using Constants = RealTime.Resources.AppResources.Constants;
 
 namespace RealTime.Pages.TaskLocation

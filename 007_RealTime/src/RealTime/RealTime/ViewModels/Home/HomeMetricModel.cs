@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using Core.Extensions;
 using RealTime.Infrastructure.Metrics;

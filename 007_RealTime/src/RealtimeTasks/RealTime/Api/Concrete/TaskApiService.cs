@@ -27,7 +27,7 @@ namespace RealTime.Api.Concrete
             var model = await GetApiResultAsync<ResultApiModel<TasksApiContentMap, IEnumerable<TaskApiModel>>>(
                 apiParams,
                 obj => throw new ServiceApiException(string.Empty),
-                AppSettings.Instance.IsManualUpdate ? ErrorHandlingFlags.All ^ ErrorHandlingFlags.OfflineError : ErrorHandlingFlags.None).ConfigureAwait(false);
+                AppSettings.Instance.IsManualUpdate ? ErrorHandlingFlags.AllErrors ^ ErrorHandlingFlags.MissingNetworkErrors : ErrorHandlingFlags.None).ConfigureAwait(false);
             return model;
         }
 
@@ -52,7 +52,7 @@ namespace RealTime.Api.Concrete
                 TimeOut = 120000
             }, 
             obj => throw new ServiceApiException(string.Empty),
-             ErrorHandlingFlags.All ^ ErrorHandlingFlags.OfflineError).ConfigureAwait(false);
+             ErrorHandlingFlags.AllErrors ^ ErrorHandlingFlags.MissingNetworkErrors).ConfigureAwait(false);
             return model;
         }
 
@@ -63,7 +63,7 @@ namespace RealTime.Api.Concrete
                 Url = BaseUrl + "todaytasks/types",
                 TimeOut = 120000
             },
-                obj => throw new ServiceApiException(string.Empty), ErrorHandlingFlags.All ^ ErrorHandlingFlags.OfflineError).ConfigureAwait(false);
+                obj => throw new ServiceApiException(string.Empty), ErrorHandlingFlags.AllErrors ^ ErrorHandlingFlags.MissingNetworkErrors).ConfigureAwait(false);
             return model;
         }
 
@@ -91,7 +91,7 @@ namespace RealTime.Api.Concrete
                 },
                 TimeOut = 120000
             },
-                obj => throw new ServiceApiException(string.Empty), ErrorHandlingFlags.All ^ ErrorHandlingFlags.OfflineError).ConfigureAwait(false);
+                obj => throw new ServiceApiException(string.Empty), ErrorHandlingFlags.AllErrors ^ ErrorHandlingFlags.MissingNetworkErrors).ConfigureAwait(false);
             return model;
         }
 
@@ -120,7 +120,7 @@ namespace RealTime.Api.Concrete
                             state = VendorOrderState.Unknown;
                             throw new ServiceApiException(string.Empty);
                     }
-                }, ErrorHandlingFlags.All ^ ErrorHandlingFlags.OfflineError).ConfigureAwait(false);
+                }, ErrorHandlingFlags.AllErrors ^ ErrorHandlingFlags.MissingNetworkErrors).ConfigureAwait(false);
             return state;
         }
 
@@ -136,7 +136,7 @@ namespace RealTime.Api.Concrete
                         vendorId = vendorId,
                         locationId = locationId
                     }
-                }, null, ErrorHandlingFlags.All ^ ErrorHandlingFlags.OfflineError).ConfigureAwait(false);
+                }, null, ErrorHandlingFlags.AllErrors ^ ErrorHandlingFlags.MissingNetworkErrors).ConfigureAwait(false);
             return result;
         }
     }

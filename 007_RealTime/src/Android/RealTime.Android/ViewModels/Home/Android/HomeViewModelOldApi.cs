@@ -6,7 +6,6 @@ using Common.Attributes;
 using Common.Infrastructure;
 using Common.Infrastructure.DataServices.Interfaces;
 using Common.Infrastructure.Interfaces;
-using Common.UI.Infrastructure.Converters;
 using Core.Extensions;
 using RealTime.Managers;
 using RealTime.Providers.Interfaces;

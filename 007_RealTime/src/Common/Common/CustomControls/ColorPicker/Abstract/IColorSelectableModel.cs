@@ -6,6 +6,5 @@ namespace Common.UI.CustomControls.ColorPicker.Abstract
     public interface IColorSelectableModel
     {
         Color Color { get; set; }
-        IList<Color> SuggestedColors { get; }
     }
 }

@@ -2,7 +2,7 @@ using RealTime.Infrastructure.Metrics;
 
 namespace RealTime.Wearable.Models
 {
-    public class MetricModel : IPresenterDest
+    public class MetricModel
     {
         #region Properties
 

@@ -8,7 +8,6 @@ using RealTime.Infrastructure.Converters;
 using RealTime.ViewModels;
 using RealTime.ViewModels.TaskSummary;
 using RealTime.Views;
-using RealTime.Views.Locations;
 using RealTime.Views.TaskSummary;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -437,7 +436,7 @@ namespace RealTime.Pages
             _taskSettingsImage.SetBinding(Image.SourceProperty, nameof(ViewModel.IsFilterCustom), converter: new FilterIconConverter());
             _searchCancelButton.SetBinding(Button.CommandProperty, nameof(ViewModel.ChangeSearchModeCommand));
 
-            SetBinding(IsShowSearchBarProperty, nameof(ViewModel.IsSearchMode));
+            this.SetBinding(IsShowSearchBarProperty, nameof(ViewModel.IsSearchMode));
         }
 
 

@@ -1,5 +1,4 @@
 using AutoMapper;
-using Common.BusinessLogic.Extensions;
 using Common.Infrastructure.Extensions;
 using Common.Infrastructure.Interfaces;
 using RealTime.DB.Models;

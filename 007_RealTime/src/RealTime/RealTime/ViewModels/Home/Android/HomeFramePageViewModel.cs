@@ -1,7 +1,7 @@
 using Common.Infrastructure.Extensions;
 using Common.ViewModels;
 using RealTime.Pages.Home.Android;
-using RealTime.Resources.AppResources;
+using static RealTime.Resources.AppResources;
 using System.Collections.Generic;
 using System.Windows.Input;
 namespace RealTime.ViewModels.Home.Android

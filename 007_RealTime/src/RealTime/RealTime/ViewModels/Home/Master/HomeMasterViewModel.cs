@@ -3,7 +3,6 @@ using Common.Attributes;
 using Common.Infrastructure;
 using Common.Infrastructure.DataServices.Interfaces;
 using Common.Infrastructure.Interfaces;
-using Common.Resources.AppResources.Extensions;
 using Common.Services;
 using Common.UI;
 using Common.UI.Infrastructure.CrossAppNavigation.Interfaces;

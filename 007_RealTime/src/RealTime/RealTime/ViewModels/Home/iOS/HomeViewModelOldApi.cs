@@ -177,7 +177,7 @@ namespace RealTime.ViewModels.Home.iOS
                     metrics[i].OrderNumber = i;
                 }
             }
-            await MetricManager.UpdateHomeMetrics(metrics).ConfigureAwait(false);
+            await MetricManager.UpdateHomeMetrics(metrics, false).ConfigureAwait(false);
             _metricInitialModels = null;
         }
 

@@ -11,6 +11,7 @@ using Common.Infrastructure.DataServices.Interfaces;
 using Common.Infrastructure.Extensions;
 using Common.Infrastructure.Interfaces;
 using Common.UI.CustomControls.ColorPicker.Abstract;
+using Common.UI.Infrastructure.PageRestore;
 using Common.UI.Infrastructure.PageRestore.Interfaces;
 using Core.Extensions;
 using RealTime.Analytics;
@@ -19,7 +20,6 @@ using RealTime.Infrastructure.Extensions;
 using RealTime.Managers;
 using RealTime.Providers.Interfaces;
 using RealTime.Resources;
-using RealTime.Services.MetricsCalculation.Interfaces;
 using RealTime.ViewModels.ChooseNode;
 using RealTime.ViewModels.DrillDown1;
 using RealTime.ViewModels.DrillDown2;
@@ -368,7 +368,7 @@ namespace RealTime.ViewModels.Home
         {
             IsLoading = true;
 
-            var nodeId = SettingsService.GetJsonSetting<long>(SettingType.NodeId);
+            var nodeId = SettingsService.GetJsonSetting<long>(SettingType.LastSelectedNode);
 
             if (nodeId > 0)
             {
@@ -389,7 +389,7 @@ namespace RealTime.ViewModels.Home
             IsLoading = false;
         }));
 
-        public ICommand ChooseNodeCommand => _chooseNodeCommand ?? (_chooseNodeCommand = new ThreadSafeCommand(async () => await NavigationService.PushAsync<ChooseNodeViewModel, ChooseNodeViewModel.NavigationData>(new ChooseNodeViewModel.NavigationData(SettingsService.GetJsonSetting<long>(SettingType.NodeId))).ConfigureAwait(false)));
+        public ICommand ChooseNodeCommand => _chooseNodeCommand ?? (_chooseNodeCommand = new ThreadSafeCommand(async () => await NavigationService.PushAsync<ChooseNodeViewModel, ChooseNodeViewModel.NavigationData>(new ChooseNodeViewModel.NavigationData(SettingsService.GetJsonSetting<long>(SettingType.LastSelectedNode))).ConfigureAwait(false)));
 
         public void EnableRemoveAllMetricsPopup() =>
             ShowRemoveAllMetricsPopupAsync = IsNeedToRemoveAllMetrics;

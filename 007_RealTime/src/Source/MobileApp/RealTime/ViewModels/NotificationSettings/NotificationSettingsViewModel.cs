@@ -10,10 +10,7 @@ using Common.Infrastructure.Interfaces;
 using Common.Infrastructure.Services.Interfaces;
 using Common.UI.Infrastructure.PageRestore;
 using Common.UI.Infrastructure.PageRestore.Interfaces;
-using Common.Utils;
 using RealTime.Models.NotificationSettings;
-using RealTime.Services.Interfaces;
-using RealTime.ViewModels.NotificationSettings.SectionGroup;
 using RealTime.ViewModels.Picker;
 using Xamarin.Forms;
 

@@ -49,9 +49,9 @@ namespace RealTime.ViewModels.PlotModels
 			{
 				axis.TickStyle = TickStyle.None;
 				axis.AxislineStyle = LineStyle.Solid;
-				axis.AxislineThickness = OnDevice(2, 4);
-				axis.AxisTickToLabelDistance = OnDevice(6, 12);
-				axis.FontSize = OnDevice(9, 12);
+				axis.AxislineThickness = 2.OnDevice(4);
+				axis.AxisTickToLabelDistance = 6.OnDevice(12);
+				axis.FontSize = 9.OnDevice(12);
 				axis.AxislineColor = OxyColor.FromAColor(50, OxyColors.Black);
 			});
 		}

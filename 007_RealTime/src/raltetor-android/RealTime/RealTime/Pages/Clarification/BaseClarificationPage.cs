@@ -5,7 +5,7 @@ using Common.UI.Pages;
 using Xamarin.Forms;
 using Common.Infrastructure.Extensions;
 using Common.UI.Extensions;
-using RealTime.Resources.AppResources;
+using static RealTime.Resources.AppResources;
 using RealTime.ViewModels.Clarification;
 using AppResources = RealTime.Resources.AppResources;
 

@@ -6,7 +6,7 @@ using Xamarin.Forms;
 
 namespace RealTime.ViewModels.DrillDownBase
 {
-    public class DDBaseItemViewModel : BaseCellViewModel, IPresenterDest, IIdentifiedItem
+    public class DDBaseItemViewModel : BaseCellViewModel, IIdentifiedItem
     {
         private long _id;
 

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using Common.Enums;
 
-namespace Common.Infrastructure.Interfaces
+namespace Common.UI.Infrastructure.CrossAppNavigation.Interfaces
 {
     public interface IApplicationsManager
     {

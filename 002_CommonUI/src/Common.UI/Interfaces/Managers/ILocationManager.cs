@@ -1,7 +1,7 @@
 using System.Threading.Tasks;
 using Common.Api.Models.Login;
 
-namespace Common.Infrastructure.Interfaces
+namespace Common.UI.Interfaces.Managers
 {
     public interface ILocationManager
     {

@@ -1,0 +1,9 @@
+using Xamarin.Forms;
+
+namespace Common.Infrastructure.Interfaces
+{
+    public interface IViewSizeProvider
+    {
+        double GetTextWidth(Label label, string text);
+    }
+}
