@@ -141,3 +141,45 @@ namespace Xamarin.Essentials
             => new DisplayInfo(Xamarin.Forms.Device.Info.PixelScreenSize.Width, Xamarin.Forms.Device.Info.PixelScreenSize.Height, Xamarin.Forms.Device.Info.ScalingFactor);
     }
 }
+
+namespace Xamarin.Essentials
+{
+    public enum PermissionStatus
+    {
+        Unknown,
+        Denied,
+        Disabled,
+        Granted,
+        Restricted
+    }
+
+    /// <summary>The device's permissions: each is denied until the app asks for it; the stand-in user then grants it.</summary>
+    public static class Permissions
+    {
+        static readonly HashSet<Type> Granted = new HashSet<Type>();
+
+        public static Task<PermissionStatus> CheckStatusAsync<TPermission>() where TPermission : BasePermission, new()
+        {
+            lock (Granted)
+                return Task.FromResult(Granted.Contains(typeof(TPermission)) ? PermissionStatus.Granted : PermissionStatus.Denied);
+        }
+
+        public static Task<PermissionStatus> RequestAsync<TPermission>() where TPermission : BasePermission, new()
+        {
+            lock (Granted)
+                Granted.Add(typeof(TPermission));
+            return Task.FromResult(PermissionStatus.Granted);
+        }
+
+        public static bool ShouldShowRationale<TPermission>() where TPermission : BasePermission, new() => false;
+
+        public abstract class BasePermission
+        {
+        }
+
+        public abstract class BasePlatformPermission : BasePermission
+        {
+            public virtual (string androidPermission, bool isRuntime)[] RequiredPermissions => new (string, bool)[0];
+        }
+    }
+}

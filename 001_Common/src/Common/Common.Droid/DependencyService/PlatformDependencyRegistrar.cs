@@ -3,6 +3,8 @@ using Common.Droid.ActivityLifecycle.Interfaces;
 using Common.Infrastructure.Interfaces;
 
 
+[assembly: Xamarin.Forms.Dependency(typeof(Common.Droid.DependencyService.PlatformDependencyRegistrar))]
+
 namespace Common.Droid.DependencyService
 {
     class PlatformDependencyRegistrar : IPlatformDependencyRegistrar

@@ -4,6 +4,8 @@ using Common.Infrastructure.Interfaces;
 
 using Plugin.CurrentActivity;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Common.Droid.DependencyServices.RalbeTiaService))]
+
 namespace Common.Droid.DependencyServices
 {
     /// <summary>

@@ -14,6 +14,8 @@ using Microsoft.AppCenter.Crashes;
 
 using Plugin.CurrentActivity;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Common.Droid.DependencyService.AnalyticsService))]
+
 namespace Common.Droid.DependencyService
 {
     /// <summary>

@@ -14,6 +14,8 @@ using Xamarin.Forms;
 
 using Plugin.CurrentActivity;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Common.Droid.DependencyService.DeviceInfo))]
+
 namespace Common.Droid.DependencyService
 {
     /// <inheritdoc />

@@ -30,6 +30,8 @@ using Microsoft.AppCenter.Crashes;
 
 using ActivityFlags = Android.Content.ActivityFlags;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Common.Droid.DependencyService.NotificationService))]
+
 namespace Common.Droid.DependencyService
 {
     /// <summary>

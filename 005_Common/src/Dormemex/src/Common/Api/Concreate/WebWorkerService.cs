@@ -13,6 +13,8 @@ using Common.Enums;
 using Common.Infrastructure.Extensions;
 using Common.Services;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Common.Api.Concreate.WebWorkerService))]
+
 namespace Common.Api.Concreate
 {
     public class WebWorkerService : IWebWorkerService

@@ -1,0 +1,9 @@
+namespace Common.Infrastructure.Interfaces
+{
+    public interface IKeyboardHelper
+    {
+        bool ShowKeyboardOnFocus { set; }
+
+        void HideKeyboard();
+    }
+}
