@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.IO;
 using System.Linq;
 using Android.Content.PM;
 using Android.Runtime;
@@ -18,6 +19,23 @@ namespace Android
         public static class Permission
         {
             public const string PostNotifications = "android.permission.POST_NOTIFICATIONS";
+        }
+    }
+}
+
+namespace Android
+{
+    public static class Resource
+    {
+        public static class Attribute
+        {
+            public const int StateEnabled = 16842910;
+            public const int StatePressed = 16842919;
+        }
+
+        public static class Id
+        {
+            public const int Content = 16908290;
         }
     }
 }
@@ -61,22 +79,56 @@ namespace Android.App
 
         public Content.Intent Intent { get; set; }
 
+        public T FindViewById<T>(int id) where T : Views.View => Window.DecorView.FindViewById<T>(id);
+
+        public void AddContentView(Views.View view, Views.ViewGroup.LayoutParams layoutParams)
+        {
+        }
+
+        public bool IsFinishing { get; private set; }
+
         public void RunOnUiThread(Action action) => Device.BeginInvokeOnMainThread(action);
 
-        protected virtual void OnCreate(OS.Bundle savedInstanceState)
+        public void Finish() => IsFinishing = true;
+
+        protected internal virtual void OnCreate(OS.Bundle savedInstanceState)
         {
         }
 
-        protected virtual void OnStart()
+        protected internal virtual void OnStart()
         {
         }
 
-        protected virtual void OnResume()
+        protected internal virtual void OnResume()
         {
         }
 
-        protected virtual void OnNewIntent(Content.Intent intent)
+        protected internal virtual void OnPause()
         {
+        }
+
+        protected internal virtual void OnNewIntent(Content.Intent intent)
+        {
+        }
+    }
+
+    /// <summary>How the system drives an application and its activities through their lifecycle.</summary>
+    public class Instrumentation : Java.Lang.Object
+    {
+        public void CallApplicationOnCreate(Application application) => application.OnCreate();
+
+        public void CallActivityOnCreate(Activity activity, OS.Bundle icicle) => activity.OnCreate(icicle);
+
+        public void CallActivityOnStart(Activity activity) => activity.OnStart();
+
+        public void CallActivityOnResume(Activity activity) => activity.OnResume();
+
+        public void CallActivityOnPause(Activity activity) => activity.OnPause();
+
+        public void CallActivityOnNewIntent(Activity activity, Content.Intent intent)
+        {
+            activity.Intent = intent;
+            activity.OnNewIntent(intent);
         }
     }
 }
@@ -98,7 +150,12 @@ namespace Android.Content
 
         public ContentResolver ContentResolver { get; } = new ContentResolver();
 
+        /// <summary>The app's files folder: a setting of the stand-in device.</summary>
+        public Java.IO.File FilesDir => new Java.IO.File(Xamarin.Essentials.FileSystem.AppDataDirectory);
+
         public Res.Resources Resources { get; } = new Res.Resources();
+
+        public Res.AssetManager Assets { get; } = new Res.AssetManager();
 
         public ISharedPreferences GetSharedPreferences(string name, FileCreationMode mode) => new SharedPreferences(name);
 
@@ -112,6 +169,8 @@ namespace Android.Content
                     {
                         InputMethodService => new Views.InputMethods.InputMethodManager(),
                         NotificationService => new App.NotificationManager(),
+                        AlarmService => new App.AlarmManager(),
+                        LayoutInflaterService => new Views.LayoutInflater(),
                         _ => null
                     };
                     Services[name] = service;
@@ -127,6 +186,32 @@ namespace Android.Content
 
     public class ContentResolver : Java.Lang.Object
     {
+    }
+
+    public abstract class BroadcastReceiver : Java.Lang.Object
+    {
+        public abstract void OnReceive(Context context, Intent intent);
+    }
+
+    public class ClipData : Java.Lang.Object
+    {
+        public ClipData(string label, string[] mimeTypes, Item item)
+        {
+        }
+
+        public static ClipData NewPlainText(string label, string text) => new ClipData(label, new[] { ClipDescription.MimetypeTextPlain }, new Item(text));
+
+        public class Item : Java.Lang.Object
+        {
+            public Item(string text) => Text = text;
+
+            public string Text { get; }
+        }
+    }
+
+    public static class ClipDescription
+    {
+        public const string MimetypeTextPlain = "text/plain";
     }
 
     public class ActivityNotFoundException : Exception
@@ -185,6 +270,10 @@ namespace Android.Content
         public Intent PutExtra(string name, long value) => Put(name, value);
 
         public Intent PutExtra(string name, OS.IParcelable value) => Put(name, value);
+
+        public string GetStringExtra(string name) => Extras?.GetString(name);
+
+        public long GetLongExtra(string name, long defaultValue) => Extras != null && Extras.ContainsKey(name) ? (long)Extras.Get(name) : defaultValue;
 
         public Intent AddFlags(ActivityFlags flags) => this;
 
@@ -308,5 +397,28 @@ namespace Android.Content.Res
     public class Resources : Java.Lang.Object
     {
         public Util.DisplayMetrics DisplayMetrics { get; } = new Util.DisplayMetrics();
+
+        public int GetIdentifier(string name, string defType, string defPackage) => 0;
+
+        public string GetString(int id) => string.Empty;
+
+        public Graphics.Drawables.Drawable GetDrawable(int id, Theme theme) => new Graphics.Drawables.Drawable();
+
+        public class Theme : Java.Lang.Object
+        {
+        }
+    }
+
+    public class ColorStateList : Java.Lang.Object
+    {
+        public ColorStateList(int[][] states, int[] colors)
+        {
+        }
+    }
+
+    /// <summary>The app's assets: none ship with the stand-in, so each reads as empty.</summary>
+    public class AssetManager : Java.Lang.Object
+    {
+        public Stream Open(string fileName) => new MemoryStream();
     }
 }

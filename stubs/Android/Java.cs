@@ -18,6 +18,10 @@ namespace Java.Lang
 
         public IntPtr Handle { get; }
 
+        public Class Class => new Class(GetType());
+
+        public static explicit operator float(Object value) => ((Float)value).Value;
+
         public void Dispose()
         {
             Dispose(true);
@@ -27,6 +31,31 @@ namespace Java.Lang
         protected virtual void Dispose(bool disposing)
         {
         }
+    }
+
+    public interface ICharSequence
+    {
+    }
+
+    public sealed class Float : Object
+    {
+        public Float(float value) => Value = value;
+
+        public float Value { get; }
+    }
+
+    public class Class : Object
+    {
+        readonly Type _type;
+
+        public Class(Type type) => _type = type;
+
+        public Reflect.Field GetDeclaredField(string name) => new Reflect.Field(_type, name);
+    }
+
+    public static class JavaSystem
+    {
+        public static long CurrentTimeMillis() => DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
     }
 
     /// <summary>A Java string, as the results of Java calls hand it back.</summary>
@@ -40,6 +69,27 @@ namespace Java.Lang
     }
 }
 
+namespace Java.Lang.Reflect
+{
+    /// <summary>A field of a Java class: the stand-in's peers have none, so it reads as empty.</summary>
+    public class Field : Object
+    {
+        public Field(Type type, string name)
+        {
+        }
+
+        public bool Accessible { get; set; }
+
+        public Object Get(Object instance) => null;
+
+        public int GetInt(Object instance) => 0;
+
+        public void Set(Object instance, Object value)
+        {
+        }
+    }
+}
+
 namespace Java.IO
 {
     public class File : Java.Lang.Object
@@ -47,6 +97,8 @@ namespace Java.IO
         public File(string path) => Path = path;
 
         public string Path { get; }
+
+        public string AbsolutePath => System.IO.Path.GetFullPath(Path);
 
         public bool SetReadable(bool readable, bool ownerOnly) => true;
     }

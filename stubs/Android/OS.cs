@@ -104,6 +104,23 @@ namespace Android.Util
         public float ScaledDensity { get; set; } = 3;
     }
 
+    public interface IAttributeSet
+    {
+    }
+
+    public enum ComplexUnitType
+    {
+        Px = 0,
+        Dip = 1,
+        Sp = 2
+    }
+
+    public static class TypedValue
+    {
+        public static float ApplyDimension(ComplexUnitType unit, float value, DisplayMetrics metrics) =>
+            unit == ComplexUnitType.Px ? value : value * (unit == ComplexUnitType.Sp ? metrics.ScaledDensity : metrics.Density);
+    }
+
     public static class Log
     {
         public static int Debug(string tag, string message) => 0;

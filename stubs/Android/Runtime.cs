@@ -26,6 +26,17 @@ namespace Android.Runtime
         public bool AllMembers { get; set; }
     }
 
+    public static class JNIEnv
+    {
+        public static IntPtr FindClass(Type type) => IntPtr.Zero;
+
+        public static IntPtr GetFieldID(IntPtr jclass, string name, string signature) => IntPtr.Zero;
+
+        public static void SetField(IntPtr jobject, IntPtr jfieldID, int value)
+        {
+        }
+    }
+
     public static class ResourceIdManager
     {
         public static void UpdateIdValues()

@@ -41,6 +41,9 @@ namespace AndroidX.Core.App
         public static NotificationManagerCompat From(Context context) => new NotificationManagerCompat();
 
         public bool AreNotificationsEnabled() => StandInSettings.NotificationsEnabled;
+
+        public void Notify(int id, Android.App.Notification notification) =>
+            Xamarin.Forms.Internals.StandInDevice.Report($"notification {notification.Title}: {notification.Text}");
     }
 }
 

@@ -11,6 +11,8 @@ using System;
 using System.ComponentModel;
 using Xamarin.Forms.Platform.Android;
 #nullable disable
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Common.UI.CustomControls.VideoPlayer), typeof(Common.UI.Droid.CustomControlRenderers.VideoPlayerRenderer))]
+
 namespace Common.UI.Droid.CustomControlRenderers;
 
 public class VideoPlayerRenderer : ViewRenderer<VideoPlayer, RelativeLayout>, MediaPlayer.IOnPreparedListener, IJavaObject, IDisposable, Java.Interop.IJavaPeerable, MediaPlayer.IOnErrorListener

@@ -466,6 +466,8 @@ namespace Xamarin.Forms.Internals
             _owner = owner;
         }
 
+        public TItem this[int index] => (TItem)(object)((ListView)_owner).GetRows()[index].Cell;
+
         public int GetGlobalIndexOfItem(object item)
         {
             if (!(_owner is ListView list))

@@ -479,7 +479,7 @@ namespace Xamarin.Forms.Internals
                     {
                         case HandlerAttribute handler:
                             lock (Handlers)
-                                Handlers[handler.TargetType] = handler.HandlerType;
+                                Handlers[handler.HandlerType] = handler.TargetType;
                             break;
                         case ExportEffectAttribute effect:
                             lock (Effects)

@@ -33,7 +33,7 @@ namespace Xamarin.Forms
         public double B { get; }
         public double A { get; }
 
-        internal bool IsDefault => _isDefault;
+        public bool IsDefault => _isDefault;
 
         public static Color Default => new Color(true);
         public static Color Accent => FromRgb(0x33, 0x99, 0xFF);
@@ -317,6 +317,11 @@ namespace Xamarin.Forms
         public static Font OfSize(string name, double size) => new Font { FontFamily = name, FontSize = size };
         public Font WithAttributes(FontAttributes attributes) => new Font { FontFamily = FontFamily, FontSize = FontSize, FontAttributes = attributes };
         public Font WithSize(double size) => new Font { FontFamily = FontFamily, FontSize = size, FontAttributes = FontAttributes };
+
+        public static bool operator ==(Font left, Font right) => left.FontFamily == right.FontFamily && left.FontSize == right.FontSize && left.FontAttributes == right.FontAttributes;
+        public static bool operator !=(Font left, Font right) => !(left == right);
+        public override bool Equals(object obj) => obj is Font other && this == other;
+        public override int GetHashCode() => (FontFamily, FontSize, FontAttributes).GetHashCode();
     }
 
     public enum TextAlignment { Start, Center, End }

@@ -19,11 +19,16 @@ namespace Common.UI.CustomControls
         public static readonly BindableProperty HorizontalTextAlignmentProperty = BindingHelper.Create<ExtendedButton, TextAlignment>(nameof(HorizontalTextAlignment), TextAlignment.Center);
         public static readonly BindableProperty ImageInsetsProperty = BindingHelper.Create<ExtendedButton, Thickness>(nameof(ImageInsets));
         public static readonly BindableProperty ShouldReverseSubviewsProperty = BindingHelper.Create<ExtendedButton, bool>(nameof(ShouldReverseSubviews));
+        public static readonly BindableProperty CompoundDrawablePaddingProperty = BindableProperty.CreateAttached("CompoundDrawablePadding", typeof(double), typeof(ExtendedButton), 0d);
         public static readonly BindableProperty IncludeFontPaddingProperty = BindingHelper.Create<ExtendedButton, bool>(nameof(IncludeFontPadding), true);
 
         public ExtendedButton()
         {
         }
+
+        public static double GetCompoundDrawablePadding(BindableObject view) => (double)view.GetValue(CompoundDrawablePaddingProperty);
+
+        public static void SetCompoundDrawablePadding(BindableObject view, double padding) => view.SetValue(CompoundDrawablePaddingProperty, padding);
 
         public ExtendedButton(string AutomationId)
         {

@@ -11,9 +11,10 @@ namespace Common.UI.CustomControls
         public static readonly BindableProperty BorderWidthProperty = BindingHelper.Create<ExtendedEditor, double>(nameof(BorderWidth));
         public static readonly BindableProperty FontProperty = BindingHelper.Create<ExtendedEditor, Font>(nameof(Font));
         public static readonly BindableProperty PartialBorderSideProperty = BindingHelper.Create<ExtendedEditor, Sides?>(nameof(PartialBorderSide));
+        public static readonly BindableProperty MaxLinesProperty = BindingHelper.Create<ExtendedEditor, int>(nameof(MaxLines));
         public static readonly BindableProperty MaxVisibleLinesProperty = BindingHelper.Create<ExtendedEditor, int>(nameof(MaxVisibleLines));
-        public static readonly BindableProperty DisabledTextColorProperty = BindingHelper.Create<ExtendedEditor, Color>(nameof(DisabledTextColor), Color.Default);
-        public static readonly BindableProperty DisabledBackgroundColorProperty = BindingHelper.Create<ExtendedEditor, Color>(nameof(DisabledBackgroundColor), Color.Default);
+        public static readonly BindableProperty DisabledTextColorProperty = BindingHelper.Create<ExtendedEditor, Color?>(nameof(DisabledTextColor));
+        public static readonly BindableProperty DisabledBackgroundColorProperty = BindingHelper.Create<ExtendedEditor, Color?>(nameof(DisabledBackgroundColor));
         public static readonly BindableProperty CornerRadiusProperty = BindingHelper.Create<ExtendedEditor, float>(nameof(CornerRadius));
 
         public bool UseAndroidCustomShape { get => (bool)GetValue(UseAndroidCustomShapeProperty); set => SetValue(UseAndroidCustomShapeProperty, value); }
@@ -26,11 +27,13 @@ namespace Common.UI.CustomControls
 
         public Sides? PartialBorderSide { get => (Sides?)GetValue(PartialBorderSideProperty); set => SetValue(PartialBorderSideProperty, value); }
 
+        public int MaxLines { get => (int)GetValue(MaxLinesProperty); set => SetValue(MaxLinesProperty, value); }
+
         public int MaxVisibleLines { get => (int)GetValue(MaxVisibleLinesProperty); set => SetValue(MaxVisibleLinesProperty, value); }
 
-        public Color DisabledTextColor { get => (Color)GetValue(DisabledTextColorProperty); set => SetValue(DisabledTextColorProperty, value); }
+        public Color? DisabledTextColor { get => (Color?)GetValue(DisabledTextColorProperty); set => SetValue(DisabledTextColorProperty, value); }
 
-        public Color DisabledBackgroundColor { get => (Color)GetValue(DisabledBackgroundColorProperty); set => SetValue(DisabledBackgroundColorProperty, value); }
+        public Color? DisabledBackgroundColor { get => (Color?)GetValue(DisabledBackgroundColorProperty); set => SetValue(DisabledBackgroundColorProperty, value); }
 
         public float CornerRadius { get => (float)GetValue(CornerRadiusProperty); set => SetValue(CornerRadiusProperty, value); }
     }

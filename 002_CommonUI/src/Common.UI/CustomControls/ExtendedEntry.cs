@@ -20,7 +20,7 @@ namespace Common.UI.CustomControls
         public static readonly BindableProperty SymbolEnteredProperty = BindingHelper.Create<ExtendedEntry, string>(nameof(SymbolEntered));
         public static readonly BindableProperty HasCustomKeyboardProperty = BindingHelper.Create<ExtendedEntry, bool>(nameof(HasCustomKeyboard));
         public static readonly BindableProperty ValidatorProperty = BindingHelper.Create<ExtendedEntry, EntryInputValidator>(nameof(Validator));
-        public static readonly BindableProperty DisabledBackgroundColorProperty = BindingHelper.Create<ExtendedEntry, Color>(nameof(DisabledBackgroundColor), Color.Default);
+        public static readonly BindableProperty DisabledBackgroudColorProperty = BindingHelper.Create<ExtendedEntry, Color?>(nameof(DisabledBackgroundColor));
         public static readonly BindableProperty DisableTextColorProperty = BindingHelper.Create<ExtendedEntry, Color>(nameof(DisableTextColor), Color.Default);
         public static readonly BindableProperty XAlignProperty = BindingHelper.Create<ExtendedEntry, TextAlignment>(nameof(XAlign));
         public static readonly BindableProperty IsSelectedTextProperty = BindingHelper.Create<ExtendedEntry, bool>(nameof(IsSelectedText));
@@ -48,7 +48,7 @@ namespace Common.UI.CustomControls
 
         public EntryInputValidator Validator { get => (EntryInputValidator)GetValue(ValidatorProperty); set => SetValue(ValidatorProperty, value); }
 
-        public Color DisabledBackgroundColor { get => (Color)GetValue(DisabledBackgroundColorProperty); set => SetValue(DisabledBackgroundColorProperty, value); }
+        public Color? DisabledBackgroundColor { get => (Color?)GetValue(DisabledBackgroudColorProperty); set => SetValue(DisabledBackgroudColorProperty, value); }
 
         public Color DisableTextColor { get => (Color)GetValue(DisableTextColorProperty); set => SetValue(DisableTextColorProperty, value); }
 

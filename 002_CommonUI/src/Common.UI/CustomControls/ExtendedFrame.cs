@@ -9,13 +9,13 @@ namespace Common.UI.CustomControls
     /// </summary>
     public class ExtendedFrame : Frame
     {
-        public static readonly BindableProperty BorderWidthProperty = BindingHelper.Create<ExtendedFrame, double>(nameof(BorderWidth));
-        public static readonly BindableProperty CustomCornersProperty = BindingHelper.Create<ExtendedFrame, (ViewCorners, float)?>(nameof(CustomCorners));
+        public static readonly BindableProperty BorderWidthProperty = BindingHelper.Create<ExtendedFrame, float>(nameof(BorderWidth));
+        public static readonly BindableProperty CustomCornersProperty = BindingHelper.Create<ExtendedFrame, (ViewCorners corners, float radius)?>(nameof(CustomCorners));
         public static readonly BindableProperty IsCircleProperty = BindingHelper.Create<ExtendedFrame, bool>(nameof(IsCircle));
 
-        public double BorderWidth { get => (double)GetValue(BorderWidthProperty); set => SetValue(BorderWidthProperty, value); }
+        public float BorderWidth { get => (float)GetValue(BorderWidthProperty); set => SetValue(BorderWidthProperty, value); }
 
-        public (ViewCorners, float)? CustomCorners { get => ((ViewCorners, float)?)GetValue(CustomCornersProperty); set => SetValue(CustomCornersProperty, value); }
+        public (ViewCorners corners, float radius)? CustomCorners { get => ((ViewCorners corners, float radius)?)GetValue(CustomCornersProperty); set => SetValue(CustomCornersProperty, value); }
 
         public bool IsCircle { get => (bool)GetValue(IsCircleProperty); set => SetValue(IsCircleProperty, value); }
     }

@@ -255,13 +255,13 @@ namespace Common.UI.Droid.CustomControlRenderers
 		{
 			switch (Entry.XAlign)
 			{
-				case TextAlignment.Center:
+				case Xamarin.Forms.TextAlignment.Center:
 					Control.Gravity = GravityFlags.Center;
 					break;
-				case TextAlignment.End:
+				case Xamarin.Forms.TextAlignment.End:
 					Control.Gravity = GravityFlags.Right | GravityFlags.CenterVertical;
 					break;
-				case TextAlignment.Start:
+				case Xamarin.Forms.TextAlignment.Start:
 					Control.Gravity = GravityFlags.Left | GravityFlags.CenterVertical;
 					break;
 			}

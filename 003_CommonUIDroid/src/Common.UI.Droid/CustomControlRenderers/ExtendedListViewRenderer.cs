@@ -12,10 +12,10 @@ using ListView = Xamarin.Forms.ListView;
 using View = Android.Views.View;
 using Common.UI.Droid.Helpers;
 using Android.Views;
-using Java.Util;
 using Android.Graphics;
 using Common.UI.CustomControls;
 using AndroidX.SwipeRefreshLayout.Widget;
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Common.UI.CustomControls.ExtendedListView), typeof(Common.UI.Droid.CustomControlRenderers.ExtendedListViewRenderer))]
 
 namespace Common.UI.Droid.CustomControlRenderers
 {

@@ -1,3 +1,5 @@
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Common.UI.CustomControls.ExtendedPicker), typeof(Common.UI.Droid.CustomControlRenderers.ExtendedPickerRenderer))]
+
 namespace Common.UI.Droid.CustomControlRenderers
 {
     using System;
@@ -103,15 +105,15 @@ namespace Common.UI.Droid.CustomControlRenderers
 		{
 			switch (Picker.XAlign)
 			{
-				case TextAlignment.Center:
+				case Xamarin.Forms.TextAlignment.Center:
                     Control.Gravity = GravityFlags.Center;
                     break;
 
-				case TextAlignment.End:
+				case Xamarin.Forms.TextAlignment.End:
                     Control.Gravity = GravityFlags.CenterVertical | GravityFlags.Right;
                     break;
 
-				case TextAlignment.Start:
+				case Xamarin.Forms.TextAlignment.Start:
                     Control.Gravity = GravityFlags.CenterVertical | GravityFlags.Left;
                     break;
 			}

@@ -1,3 +1,5 @@
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Common.UI.CustomControls.ExtendedScrollView), typeof(Common.UI.Droid.CustomControlRenderers.ExtendedScrollViewRenderer))]
+
 namespace Common.UI.Droid.CustomControlRenderers
 {
     using System;

@@ -15,6 +15,7 @@ using Java.Lang.Reflect;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Color = Xamarin.Forms.Color;
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Common.UI.CustomControls.ExtendedSearchBar), typeof(Common.UI.Droid.CustomControlRenderers.ExtendedSearchBarRenderer))]
 
 namespace Common.UI.Droid.CustomControlRenderers
 {

@@ -1,3 +1,5 @@
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Common.UI.CustomContorls.ExtendedWebView), typeof(Common.UI.Droid.CustomControlRenderers.ExtendedWebViewRenderer))]
+
 namespace Common.UI.Droid.CustomControlRenderers
 {
     using System;

@@ -1,3 +1,5 @@
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Common.UI.Pages.GradientPage), typeof(Common.UI.Droid.CustomControlRenderers.GradientPageRenderer))]
+
 namespace Common.UI.Droid.CustomControlRenderers
 {
     using System;

@@ -1,3 +1,5 @@
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Xamarin.Forms.Image), typeof(Common.UI.Droid.CustomControlRenderers.ImageRenderer))]
+
 namespace Common.UI.Droid.CustomControlRenderers
 {
     using System;

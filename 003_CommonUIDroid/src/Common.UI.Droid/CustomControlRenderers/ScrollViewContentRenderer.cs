@@ -3,6 +3,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Common.UI.CustomControls;
 using Common.UI.Droid.CustomControlRenderers;
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Common.UI.CustomControls.ScrollViewContent), typeof(Common.UI.Droid.CustomControlRenderers.ScrollViewContentRenderer))]
 
 namespace Common.UI.Droid.CustomControlRenderers
 {

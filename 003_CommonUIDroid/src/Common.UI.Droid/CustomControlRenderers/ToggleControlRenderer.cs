@@ -11,6 +11,7 @@ using Common.UI.CustomControls;
 using Common.UI.Droid.CustomControlRenderers;
 using Xamarin.Forms.Platform.Android;
 using View = Android.Views.View;
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Common.UI.CustomControls.ToggleControl), typeof(Common.UI.Droid.CustomControlRenderers.ToggleControlRenderer))]
 
 namespace Common.UI.Droid.CustomControlRenderers
 {

@@ -4,6 +4,7 @@ using Common.Droid;
 using Common.UI.CustomControls;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Common.UI.CustomControls.VersionLabel), typeof(Common.UI.Droid.CustomControlRenderers.VersionLabelRenderer))]
 
 namespace Common.UI.Droid.CustomControlRenderers
 {

@@ -6,6 +6,7 @@ using Common.Resources;
 using Common.UI.CustomControls;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Common.UI.CustomControls.ExtendedSwitch), typeof(Common.UI.Droid.CustomControlRenderers.ExtendedSwitchRenderer))]
 
 namespace Common.UI.Droid.CustomControlRenderers
 {

@@ -15,6 +15,8 @@ using System.Windows.Input;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 #nullable disable
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Common.UI.CustomControls.ExtendedButton), typeof(Common.UI.Droid.CustomControlRenderers.ExtendedButtonRenderer))]
+
 namespace Common.UI.Droid.CustomControlRenderers;
 
 public class ExtendedButtonRenderer : ButtonRenderer

@@ -8,6 +8,8 @@ using System.ComponentModel;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 #nullable disable
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Common.UI.CustomControls.ExtendedDatePicker), typeof(Common.UI.Droid.CustomControlRenderers.ExtendedDatePickerRenderer))]
+
 namespace Common.UI.Droid.CustomControlRenderers;
 
 public class ExtendedDatePickerRenderer : DatePickerRenderer

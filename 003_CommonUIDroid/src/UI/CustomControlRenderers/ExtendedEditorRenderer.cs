@@ -11,6 +11,8 @@ using System.ComponentModel;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 #nullable disable
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Common.UI.CustomControls.ExtendedEditor), typeof(Common.UI.Droid.CustomControlRenderers.ExtendedEditorRenderer))]
+
 namespace Common.UI.Droid.CustomControlRenderers;
 
 public class ExtendedEditorRenderer : EditorRenderer

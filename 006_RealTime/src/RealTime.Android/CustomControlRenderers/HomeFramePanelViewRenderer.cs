@@ -7,12 +7,14 @@ using Android.Widget;
 using Common.Infrastructure.Extensions;
 using Core.Extensions;
 using RealTime.Droid.Views;
-using RealTime.Infrastructure.Metrics.Models;
 using RealTime.ViewModels.Home;
 using RealTime.Views.Home.Android;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Point = Xamarin.Forms.Point;
+using View = Xamarin.Forms.View;
+
+[assembly: Xamarin.Forms.ExportRenderer(typeof(RealTime.Views.Home.Android.HomeFramePanelView), typeof(RealTime.Droid.CustomControlRenderers.HomeFramePanelViewRenderer))]
 
 namespace RealTime.Droid.CustomControlRenderers
 {

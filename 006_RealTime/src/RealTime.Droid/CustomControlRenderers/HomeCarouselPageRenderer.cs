@@ -7,7 +7,6 @@ using Android.Widget;
 using static RealTime.Resources.AppResources;
 using System;
 using System.ComponentModel;
-using static Common.Resources.AppResources;
 using Common.UI.Droid.CustomControlRenderers;
 using Common.UI.Pages;
 using RealTime.Droid.Views;
@@ -17,6 +16,8 @@ using TabBarView = RealTime.Droid.Views.TabBarView;
 using Common.Infrastructure.Extensions;
 using Xamarin.Forms.Platform.Android;
 using Environment = System.Environment;
+
+[assembly: Xamarin.Forms.ExportRenderer(typeof(RealTime.Pages.Home.Android.HomePage), typeof(RealTime.Droid.CustomControlRenderers.HomeCarouselPageRenderer))]
 
 namespace RealTime.Droid.CustomControlRenderers
 {

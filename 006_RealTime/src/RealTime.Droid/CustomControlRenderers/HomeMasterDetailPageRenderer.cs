@@ -7,6 +7,8 @@ using Xamarin.Forms.Platform.Android;
 using Android.Views;
 using Java.Lang;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(RealTime.Pages.Home.HomeMasterDetailPage), typeof(RealTime.Droid.CustomControlRenderers.HomeMasterDetailPageRenderer))]
+
 namespace RealTime.Droid.CustomControlRenderers
 {
     public class HomeMasterDetailPageRenderer : BaseExtendedMasterDetailPageRenderer

@@ -10,6 +10,8 @@ using Java.Lang;
 using RealTime.Wearable.Enums;
 using RealTime.Wearable.Models;
 
+[assembly: Xamarin.Forms.Dependency(typeof(RealTime.Droid.Dependency.LocalNotificationService))]
+
 namespace RealTime.Droid.Dependency
 {
     public class LocalNotificationService : LocalNotification.ILocalNotificationService

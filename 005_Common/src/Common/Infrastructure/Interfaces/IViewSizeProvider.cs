@@ -1,9 +1,12 @@
 using Xamarin.Forms;
+using Xamarin.Forms.Internals;
 
 namespace Common.Infrastructure.Interfaces
 {
     public interface IViewSizeProvider
     {
-        double GetTextWidth(Label label, string text);
+        Rectangle GetViewRectangle(View view);
+
+        float GetTextWidth(IFontElement element, string text);
     }
 }

@@ -6,7 +6,6 @@ using Android.Widget;
 using System;
 using System.Collections.Generic;
 using Common.Resources;
-using Common.UI.Droid.Attributes;
 using Common.ViewModels;
 using RealTime.ViewModels;
 using Xamarin.Forms.Internals;

@@ -6,7 +6,6 @@ namespace RealTime.Droid {
 	/// <summary>
 	///  Значения, указанные в пространстве имен android.Resource
 	/// </summary>
-	[global::System.CodeDom.Compiler.GeneratedCodeAttribute("Xamarin.Android.Build.Tasks", "13.1.0.5")]
 	public partial class Resource {
 		
 		static Resource() {

@@ -9,6 +9,7 @@ using Common.UI.CustomControls;
 using Xamarin.Forms.Platform.Android;
 using AView = Android.Views.View;
 using Image = Xamarin.Forms.Image;
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Common.UI.CustomControls.CachedImage), typeof(Common.UI.Droid.CustomControlRenderers.CachedImageRenderer))]
 
 namespace Common.UI.Droid.CustomControlRenderers
 {

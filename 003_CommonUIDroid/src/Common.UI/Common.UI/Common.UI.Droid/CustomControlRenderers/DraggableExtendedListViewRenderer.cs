@@ -6,6 +6,7 @@ using Android.Views;
 using Android.Widget;
 using Common.UI.CustomControls;
 using Xamarin.Forms.Platform.Android;
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Common.UI.CustomControls.DraggableExtendedListView), typeof(Common.UI.Droid.CustomControlRenderers.DraggableExtendedListViewRenderer))]
 
 namespace Common.UI.Droid.CustomControlRenderers
 {

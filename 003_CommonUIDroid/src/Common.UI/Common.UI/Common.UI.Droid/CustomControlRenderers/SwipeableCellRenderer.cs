@@ -10,6 +10,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using static System.Math;
 using AView = Android.Views.View;
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Common.UI.Views.SwipeableCell), typeof(Common.UI.Droid.CustomControlRenderers.SwipeableCellRenderer))]
 
 namespace Common.UI.Droid.CustomControlRenderers
 {

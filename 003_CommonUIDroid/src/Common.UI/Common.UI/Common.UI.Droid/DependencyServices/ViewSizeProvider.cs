@@ -5,6 +5,7 @@ using Common.UI.Droid.Helpers;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using Xamarin.Forms.Platform.Android;
+[assembly: Xamarin.Forms.Dependency(typeof(Common.UI.Droid.DependencyServices.ViewSizeProvider))]
 
 namespace Common.UI.Droid.DependencyServices
 {

@@ -3,17 +3,18 @@ using Android.App;
 using Android.Content;
 using Android.Util;
 using Xamarin.Forms;
+using Application = Android.App.Application;
 
 namespace Common.UI.Droid.Helpers
 {
     public static class DimensionHelper
     {
-        public static int DpToPx(float dp)
+        public static int DpToPx(this float dp)
         {
             return DpToPx(dp, Application.Context);
         }
         
-        public static int DpToPx(float dp, Context context)
+        public static int DpToPx(this float dp, Context context)
         {
             if (context == null)
             {
@@ -23,6 +24,11 @@ namespace Common.UI.Droid.Helpers
             var px = TypedValue.ApplyDimension(ComplexUnitType.Dip, dp, context.Resources.DisplayMetrics);
             
             return Convert.ToInt32(px);
+        }
+
+        public static int DpToPx(this double dp)
+        {
+            return DpToPx((float)dp);
         }
 
         public static float PxToDp(int px)
@@ -59,7 +65,7 @@ namespace Common.UI.Droid.Helpers
             return px;
         }
 
-        public static Thickness DpToPx(Thickness thickness)
+        public static Thickness DpToPx(this Thickness thickness)
         {
             return new Thickness(
                 DpToPx((int)thickness.Left), 

@@ -22,7 +22,7 @@ namespace Common.UI.Droid.Helpers
             {
                 GetCornerRadius(corners, ViewCorners.TopLeft, radius), GetCornerRadius(corners, ViewCorners.TopLeft, radius),
                 GetCornerRadius(corners, ViewCorners.TopRight, radius), GetCornerRadius(corners, ViewCorners.TopRight, radius),
-                GetCornerRadius(corners, ViewCorners.BottomRigth, radius), GetCornerRadius(corners, ViewCorners.BottomRigth, radius),
+                GetCornerRadius(corners, ViewCorners.BottomRight, radius), GetCornerRadius(corners, ViewCorners.BottomRight, radius),
                 GetCornerRadius(corners, ViewCorners.BottomLeft, radius), GetCornerRadius(corners, ViewCorners.BottomLeft, radius)
             });
         }

@@ -1,6 +1,7 @@
 using System.IO;
 using Android.App;
 using Common.UI.Providers.Interfaces;
+[assembly: Xamarin.Forms.Dependency(typeof(Common.UI.Droid.Providers.SplashScreenContentProvider))]
 
 namespace Common.UI.Droid.Providers
 {

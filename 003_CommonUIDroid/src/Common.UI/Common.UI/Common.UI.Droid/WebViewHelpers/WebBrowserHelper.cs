@@ -1,6 +1,7 @@
 using System.Threading.Tasks;
 using Android.Webkit;
 using Common.UI.Interfaces;
+[assembly: Xamarin.Forms.Dependency(typeof(Common.UI.Droid.DependencyServices.WebBrowserHelper))]
 
 namespace Common.UI.Droid.DependencyServices
 {

@@ -2,6 +2,8 @@ using Android.Runtime;
 using Android.Views;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
+[assembly: Xamarin.Forms.ResolutionGroupName("Common")]
+[assembly: Xamarin.Forms.ExportEffect(typeof(Common.UI.Droid.Effects.BounceDisabledEffect), "BounceDisabledEffect")]
 
 namespace Common.UI.Droid.Effects
 {

@@ -2,6 +2,7 @@ using Common.UI.Droid.Extensions;
 using Common.UI.Interfaces;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
+[assembly: Xamarin.Forms.Dependency(typeof(Common.UI.Droid.DependencyServices.ListViewPlatformHelper))]
 
 namespace Common.UI.Droid.DependencyServices
 {

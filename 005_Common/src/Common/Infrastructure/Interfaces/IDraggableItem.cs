@@ -1,0 +1,9 @@
+using Common.Models;
+
+namespace Common.Infrastructure.Interfaces
+{
+    public interface IDraggableItem
+    {
+        ScrolledIndexPathModel IndexPath { get; }
+    }
+}
