@@ -36,6 +36,8 @@ namespace Xamarin.Forms
 
         public event EventHandler Tapped;
 
+        internal bool HasHandlers => Tapped != null;
+
         public void SendTapped(View sender)
         {
             var command = Command;

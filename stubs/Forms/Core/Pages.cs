@@ -163,6 +163,12 @@ namespace Xamarin.Forms
             if (_hasAppeared)
                 return;
             _hasAppeared = true;
+            if (Width <= 0 || Height <= 0)
+            {
+                // A page shown on the screen gets the screen's size.
+                var screen = Device.Info.ScaledScreenSize;
+                Layout(new Rectangle(0, 0, screen.Width, screen.Height));
+            }
             OnAppearing();
             Appearing?.Invoke(this, EventArgs.Empty);
         }

@@ -79,15 +79,35 @@ namespace Xamarin.Forms
             return tcs.Task;
         }
 
+        static int _shortTimers;
+
+        /// <summary>Timers of two seconds or less that have not yet stopped: the text host waits for them.</summary>
+        internal static int PendingShortTimers => Volatile.Read(ref _shortTimers);
+
         public static void StartTimer(TimeSpan interval, Func<bool> callback)
         {
+            var isShort = interval <= TimeSpan.FromSeconds(2);
+            if (isShort)
+                Interlocked.Increment(ref _shortTimers);
             Timer timer = null;
             timer = new Timer(_ => MainThreadQueue.Post(() =>
             {
-                if (!callback())
-                    timer.Dispose();
-                else
-                    timer.Change(interval, Timeout.InfiniteTimeSpan);
+                var again = false;
+                try
+                {
+                    again = callback();
+                }
+                finally
+                {
+                    if (again)
+                        timer.Change(interval, Timeout.InfiniteTimeSpan);
+                    else
+                    {
+                        timer.Dispose();
+                        if (isShort)
+                            Interlocked.Decrement(ref _shortTimers);
+                    }
+                }
             }), null, interval, Timeout.InfiniteTimeSpan);
         }
 

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using AutoMapper;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using Common.Enums;
@@ -14,6 +15,7 @@ namespace Common.ViewModels
 
         public event PropertyChangedEventHandler PropertyChanged;
 
+        [IgnoreMap]
         public PageOrientations Orientation
         {
             get => _orientation;
