@@ -1,0 +1,55 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
+using System.Threading;
+using RealTime.Tests.Start;
+
+namespace RealTime.Tests.Server
+{
+    /// <summary>The back-office stand-in (stubs/Server) on a free loopback port, for the time of a test class.</summary>
+    public sealed class ServerProcess : IDisposable
+    {
+        private readonly Process _process;
+
+        public ServerProcess()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            Url = $"http://127.0.0.1:{port}";
+
+            var program = Path.Combine(AppProcess.RepositoryRoot(), "stubs", "Server", "bin", new DirectoryInfo(AppContext.BaseDirectory).Parent.Name, "net10.0", "RealTime.Server.dll");
+            _process = Process.Start(new ProcessStartInfo("dotnet", $"\"{program}\" --urls {Url}") { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
+            using var client = new HttpClient();
+            for (var attempt = 0; attempt < 200; attempt++)
+            {
+                try
+                {
+                    if (client.GetAsync(Url).Result.IsSuccessStatusCode)
+                    {
+                        return;
+                    }
+                }
+                catch (AggregateException)
+                {
+                }
+
+                Thread.Sleep(100);
+            }
+
+            throw new InvalidOperationException("The server did not start.");
+        }
+
+        public string Url { get; }
+
+        public void Dispose()
+        {
+            _process.Kill(true);
+            _process.Dispose();
+        }
+    }
+}
