@@ -276,7 +276,7 @@ namespace RealTime.Server
 
         static Session Session(Store store, HttpContext context)
         {
-            var id = context.Request.Cookies["JSESSIONID"] ?? context.Request.Cookies["hazelcast.sessionId"];
+            var id = context.Request.Cookies["JSESSIONID"] ?? context.Request.Cookies["hazelcast.sessionId"] ?? context.Request.Cookies["session_idUTF"];
             return id != null && store.Sessions.TryGetValue(id, out var session) ? session : null;
         }
 

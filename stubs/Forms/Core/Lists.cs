@@ -431,8 +431,8 @@ namespace Xamarin.Forms
                     foreach (var binding in selected.Bindings)
                         cell.SetBinding(binding.Key, binding.Value);
                 }
-                AddLogicalChild(cell);
                 cell.BindingContext = item;
+                AddLogicalChild(cell);
                 cache[key] = cell;
                 cell.SendAppearing();
                 if (!isHeader)

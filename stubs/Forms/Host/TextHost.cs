@@ -81,6 +81,8 @@ namespace Xamarin.Forms.Internals
 
         static string Act(Screen screen, string command, string argument)
         {
+            if (command != "answer" && Alerts.Pending.Any())
+                return "an alert is open: answer it first";
             switch (command)
             {
                 case "back":
@@ -285,8 +287,10 @@ namespace Xamarin.Forms.Internals
                 done.Wait();
             }
 
+            if (error != null && typeof(T) == typeof(string))
+                return (T)(object)("! " + error.GetBaseException().Message);
             if (error != null)
-                return typeof(T) == typeof(string) ? (T)(object)("! " + error.GetBaseException().Message) : throw error;
+                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(error).Throw();
             return result;
         }
 

@@ -1,5 +1,6 @@
 namespace Common.Attributes
 {
+    [System.AttributeUsage(System.AttributeTargets.Class, Inherited = false)]
     public sealed class SelectLocationAttribute : NavigationAttribute
     {
     }

@@ -74,7 +74,7 @@ namespace Common.UI.Views.Login
         }
 
         public static readonly BindableProperty IsSsoEnabledProperty =
-            BindingHelper.Create<ExtendedListView, bool>(nameof(IsSsoEnabled), false);
+            BindingHelper.Create<ExtendedListView, bool>(nameof(IsSsoEnabled), false, (bindable, oldValue, newValue) => ((LoginForm)bindable).SetupContent((bool)newValue));
 
         public bool IsSsoEnabled
         {
