@@ -1,7 +1,7 @@
 // Stand-in for the back-office server that RealTime talks to: the endpoints under
 // /webservices/rest/mobile/ (E1-E27) and the ping (E0), optionally under a company's path
 // (http://host:port/acme/...), with sessions in cookies and every answer computed from seed.json and what the
-// app posted. Start: dotnet run --project stubs/Server -- --urls http://127.0.0.1:5080
+// app posted. Start: dotnet run --project stubs/Server -- --urls http://127.0.0.1:5080 [--time 14:30]
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -24,6 +24,9 @@ namespace RealTime.Server
 
         static readonly JsonSerializerOptions Json = new(JsonSerializerDefaults.Web);
 
+        // --time HH:mm fixes the server's time of day (its date stays today's), so that a run sees the same hours begun
+        static TimeSpan? _time;
+
         public static void Main(string[] args)
         {
             var builder = WebApplication.CreateBuilder(args);
@@ -32,6 +35,7 @@ namespace RealTime.Server
             var app = builder.Build();
             app.UseRequestDecompression();
 
+            _time = builder.Configuration["time"] is string time ? TimeSpan.Parse(time, CultureInfo.InvariantCulture) : null;
             var seedFile = builder.Configuration["seed"] ?? Path.Combine(AppContext.BaseDirectory, "seed.json");
             var store = new Store(JsonSerializer.Deserialize<Seed>(File.ReadAllText(seedFile), Json));
             app.Map("/{**path}", context => Handle(store, context));
@@ -76,7 +80,7 @@ namespace RealTime.Server
 
         static object Answer(Store store, HttpContext context, string company, string endpoint, string body, Session session)
         {
-            var now = DateTime.Now;
+            var now = _time is TimeSpan timeOfDay ? DateTime.Today + timeOfDay : DateTime.Now;
             var query = context.Request.Query;
             Match match;
             switch (endpoint)
@@ -136,8 +140,8 @@ namespace RealTime.Server
                             data = Statistics.Slices(store, place, day, now, int.Parse(match.Groups[3].Value, CultureInfo.InvariantCulture)),
                             currentDateTime = now.ToString("s", CultureInfo.InvariantCulture),
                             locationName = place.Name,
-                            currencySymbol = "$",
-                            currencyRatio = 1.0,
+                            currencySymbol = place.Currency,
+                            currencyRatio = place.CurrencyRatio,
                             corpCurrencySymbol = "$",
                             actualNetSales = Statistics.NetSales(store, place, day, now)
                         }
@@ -152,9 +156,9 @@ namespace RealTime.Server
                         contentMap = new
                         {
                             data = nodeLocations.Select(id => Statistics.Day(store, store.Location(id), Date(query["date"]), now)),
-                            currencySymbol = "$",
+                            currencySymbol = nodeLocations.Select(id => store.Location(id).Currency).FirstOrDefault() ?? "$",
                             corpCurrencySymbol = "$",
-                            currencyRatio = 1.0
+                            currencyRatio = nodeLocations.Select(id => store.Location(id).CurrencyRatio).FirstOrDefault(1)
                         }
                     };
                 case "GET labor/operation/metrics/usermetrics":
@@ -293,7 +297,7 @@ namespace RealTime.Server
                 ["sessionState"] = new
                 {
                     groupingSeparator = ",",
-                    currencySymbol = "$",
+                    currencySymbol = location?.Currency ?? "$",
                     decimalPoint = ".",
                     customerId = 1,
                     locationFullAddress = location?.Name,

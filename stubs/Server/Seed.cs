@@ -51,6 +51,8 @@ namespace RealTime.Server
         public long FranchiseId { get; set; }
         public double Scale { get; set; }
         public double Wage { get; set; }
+        public string Currency { get; set; } = "$";
+        public double CurrencyRatio { get; set; } = 1;
     }
 
     public sealed class Hierarchy

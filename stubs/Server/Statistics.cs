@@ -53,7 +53,7 @@ namespace RealTime.Server
             var day = new Dictionary<string, object>();
             foreach (var name in Summed.Concat(new[] { "forecastedSales", "forecastedGuests", "forecastedChecks", "schLab", "schHrs", "fohSchLab", "fohSchHrs", "bohSchLab", "bohSchHrs" }).Distinct())
             {
-                var values = slices.Select(slice => slice[name]).Where(value => value != null).Select(value => Convert.ToDouble(value, CultureInfo.InvariantCulture)).ToList();
+                var values = slices.Where(slice => slice["sales"] != null).Select(slice => slice[name]).Where(value => value != null).Select(value => Convert.ToDouble(value, CultureInfo.InvariantCulture)).ToList();
                 day[name] = values.Count == 0 ? null : IsMoney(name) ? Math.Round(values.Sum()) : Math.Round(values.Sum(), 2);
             }
 
@@ -69,8 +69,8 @@ namespace RealTime.Server
                 day[name] = latest[name];
             day["locationId"] = location.Id;
             day["locationName"] = location.Name;
-            day["currencySymbol"] = "$";
-            day["currencyRatio"] = 1.0;
+            day["currencySymbol"] = location.Currency;
+            day["currencyRatio"] = location.CurrencyRatio;
             day["actualNetSales"] = Math.Round(sales * NetSalesShare, 2);
             day["forecastedNetSales"] = Math.Round(Convert.ToDouble(day["forecastedSales"] ?? 0d) * NetSalesShare, 2);
             day["recentSales"] = latest["sales"];

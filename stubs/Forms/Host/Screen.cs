@@ -139,14 +139,15 @@ namespace Xamarin.Forms.Internals
                 Element(header, depth);
             if (list.IsPullToRefreshEnabled && list.RefreshCommand != null)
                 Line(depth, Number(list) + (list.IsRefreshing ? "(refreshing...)" : "(pull to refresh)"));
-            foreach (var row in list.GetRows())
+            var rows = list.GetRows().Where(row => (row.Cell as ViewCell)?.View?.IsVisible != false).ToList();
+            // a row in another shade than most (the latest hour, the current location) is marked "* "
+            var usual = rows.Where(row => !row.IsGroupHeader).GroupBy(row => Shade((row.Cell as ViewCell)?.View)).OrderByDescending(shade => shade.Count()).FirstOrDefault()?.Key;
+            foreach (var row in rows)
             {
                 var view = (row.Cell as ViewCell)?.View;
-                if (view != null && !view.IsVisible)
-                    continue;
                 var summary = row.Cell is TextCell textCell ? Join(textCell.Text, textCell.Detail) : view == null ? Convert.ToString(row.Item, CultureInfo.CurrentCulture) : Summary(view);
                 var rowTarget = row.IsGroupHeader ? null : (object)(list, row);
-                Line(depth, Number(rowTarget) + (row.IsGroupHeader ? "# " : "- ") + summary);
+                Line(depth, Number(rowTarget) + (row.IsGroupHeader ? "# " : Shade(view) != usual ? "* " : "- ") + summary);
                 if (view != null)
                     Interactive(view, depth + 1);
             }
@@ -165,7 +166,7 @@ namespace Xamarin.Forms.Internals
                     return NotEmpty(LabelText(label));
                 case Button button:
                     target = button.IsEnabled ? button : null;
-                    return "(" + (NotEmpty(button.Text) ?? Image(button.ImageSource) ?? button.AutomationId ?? "button") + ")" + (button.IsEnabled ? string.Empty : " disabled")
+                    return "(" + (NotEmpty(button.Text) ?? Image(button.ImageSource) ?? (button.BackgroundColor.IsDefault ? null : "colour " + button.BackgroundColor) ?? button.AutomationId ?? "button") + ")" + (button.IsEnabled ? string.Empty : " disabled")
                         + (element.GetType().GetProperty("LongTapCommand")?.GetValue(element) != null ? " long" : string.Empty);
                 case ImageButton imageButton:
                     target = imageButton.IsEnabled ? imageButton : null;
@@ -203,6 +204,10 @@ namespace Xamarin.Forms.Internals
             }
         }
 
+        static Color? Shade(Element element) =>
+            element is VisualElement visual && !visual.BackgroundColor.IsDefault ? visual.BackgroundColor
+                : element?.LogicalChildren.Select(Shade).FirstOrDefault(shade => shade != null);
+
         static IEnumerable<Element> Children(Element element)
         {
             switch (element)
@@ -215,6 +220,10 @@ namespace Xamarin.Forms.Internals
                     return carousel.CurrentView == null ? Enumerable.Empty<Element>() : new Element[] { carousel.CurrentView };
                 case ListView:
                     return Enumerable.Empty<Element>();
+                case Layout<View> cards when cards.Parent is ScrollView { Orientation: ScrollOrientation.Horizontal } scroll
+                    && scroll.Parent?.GetType().GetProperty("SelectedItemIndex")?.GetValue(scroll.Parent) is int index:
+                    // a row of cards scrolled to its selected one: only that one is in view
+                    return cards.Children.Skip(index).Take(1);
                 default:
                     return element.LogicalChildren;
             }

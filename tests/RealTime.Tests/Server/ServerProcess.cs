@@ -23,7 +23,7 @@ namespace RealTime.Tests.Server
             Url = $"http://127.0.0.1:{port}";
 
             var program = Path.Combine(AppProcess.RepositoryRoot(), "stubs", "Server", "bin", new DirectoryInfo(AppContext.BaseDirectory).Parent.Name, "net10.0", "RealTime.Server.dll");
-            _process = Process.Start(new ProcessStartInfo("dotnet", $"\"{program}\" --urls {Url}") { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
+            _process = Process.Start(new ProcessStartInfo("dotnet", $"\"{program}\" --urls {Url} --time {Time}") { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
             using var client = new HttpClient();
             for (var attempt = 0; attempt < 200; attempt++)
             {
@@ -45,6 +45,9 @@ namespace RealTime.Tests.Server
         }
 
         public string Url { get; }
+
+        /// <summary>The server's time of day: the hours before it have their actuals, the tasks due before it are overdue.</summary>
+        public static TimeSpan Time { get; } = new TimeSpan(14, 30, 0);
 
         public void Dispose()
         {

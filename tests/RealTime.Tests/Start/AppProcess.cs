@@ -41,6 +41,13 @@ namespace RealTime.Tests.Start
             return output.Result + error.Result;
         }
 
+        /// <summary>The commands that sign in from a first start: Continue on the notifications page, the server address in admin mode, then user name and password.</summary>
+        public static string SignIn(string address, string user, string password) =>
+            $"tap 1\ntap 6\nlong 1\ntype 2 {address}\ntap 4\ntype 1 {user}\ntype 2 {password}";
+
+        /// <summary>The last screen that a run showed of a page.</summary>
+        public static string Last(string screen, string page) => screen.Substring(screen.LastIndexOf("== " + page, StringComparison.Ordinal));
+
         private static string Configuration() => new DirectoryInfo(AppContext.BaseDirectory).Parent.Name;
 
         internal static string RepositoryRoot()

@@ -19,11 +19,9 @@ namespace RealTime.Tests.Start
             _server = server;
         }
 
-        /// <summary>Continue on the notifications page, the server address in admin mode, then user name and password.</summary>
-        private string SignIn(string user, string password, string address = null) =>
-            $"tap 1\ntap 6\nlong 1\ntype 2 {address ?? _server.Url}\ntap 4\ntype 1 {user}\ntype 2 {password}";
+        private string SignIn(string user, string password, string address = null) => AppProcess.SignIn(address ?? _server.Url, user, password);
 
-        private static string Last(string screen, string page) => screen.Substring(screen.LastIndexOf("== " + page, StringComparison.Ordinal));
+        private static string Last(string screen, string page) => AppProcess.Last(screen, page);
 
         [Fact]
         public void ServerAddress_IsValidated_AndSingleSignOnNeedsACompanyThatHasIt()
@@ -119,7 +117,9 @@ namespace RealTime.Tests.Start
                 AppProcess.Run("type 1 clerk\ntype 2 clerk1", folder);
             }
 
-            Assert.Contains("+-- alert: No connection", AppProcess.Run("show", folder));
+            var offline = AppProcess.Run("show", folder);
+            Assert.Contains("+-- alert: No connection", offline);
+            Assert.Contains("(Sales: C$", offline);
         }
 
         private static string Setting(string folder, SettingType key)

@@ -1083,7 +1083,7 @@ namespace RealTime {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to At least one metric must stay on the dashboard..
+        ///   Looks up a localized string similar to Do you want to remove all metrics from the dashboard?.
         /// </summary>
         public static string RemoveAllMetricsErrorMessage {
             get {

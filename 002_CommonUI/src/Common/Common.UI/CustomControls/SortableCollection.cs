@@ -7,7 +7,7 @@ namespace Common.UI.CustomControls
 {
     public class SortableCollection<T> : Common.Collections.ExtendedObservableCollection<T> where T : IIdentifiedItem
     {
-        private readonly Func<IList<T>, int, bool, IList<T>> _sortAction;
+        private Func<IList<T>, int, bool, IList<T>> _sortAction;
 
         public SortableCollection(Func<IList<T>, int, bool, IList<T>> sortAction = null)
         {
@@ -18,6 +18,12 @@ namespace Common.UI.CustomControls
             : base(collection)
         {
             _sortAction = sortAction;
+        }
+
+        public new void ReplaceRange(IEnumerable<T> items)
+        {
+            _sortAction = (items as SortableCollection<T>)?._sortAction ?? _sortAction;
+            base.ReplaceRange(items);
         }
 
         public void Sort(int columnNum, bool isSortDescending = false)

@@ -10,7 +10,7 @@ namespace RealTime.Views.Home.Android
     /// <summary>
     /// One frame of the Android home carousel: a grid of metric tiles, each with its name and today's value, and
     /// a slot that adds metrics while there is room. A tap opens the metric's drill-down, a long press its hourly
-    /// view; in edit mode a tile can be removed or recoloured. On a device HomeFramePanelViewRenderer draws it.
+    /// view; in edit mode a tile can be moved, removed or recoloured. On a device HomeFramePanelViewRenderer draws it.
     /// </summary>
     public class HomeFramePanelView : ContentView
     {
@@ -47,6 +47,8 @@ namespace RealTime.Views.Home.Android
 
         #endregion
 
+        private int? _draggedOrderNumber;
+
         #region Methods
 
         private static void Rebuild(BindableObject bindable, object oldValue, object newValue)
@@ -72,6 +74,14 @@ namespace RealTime.Views.Home.Android
                     LongTapCommand = LongPressCommand,
                     LongTapCommandParameter = model.MetricId
                 };
+                if (EditModeEnabled)
+                {
+                    // as the renderer's drag and drop: a long press picks a tile up, a tap on another drops it there
+                    var orderNumber = model.OrderNumber;
+                    tile.LongTapCommand = new Command(() => _draggedOrderNumber = orderNumber);
+                    tile.Command = new Command(() => Drop(orderNumber));
+                }
+
                 var frame = EditModeEnabled
                     ? new StackLayout
                     {
@@ -94,6 +104,16 @@ namespace RealTime.Views.Home.Android
             }
 
             Content = grid;
+        }
+
+        private void Drop(int orderNumber)
+        {
+            if (_draggedOrderNumber is int moved && moved != orderNumber)
+            {
+                MoveCommand?.Execute(new FrameMoveArgs { PositionMoved = moved, PositionInsert = orderNumber });
+            }
+
+            _draggedOrderNumber = null;
         }
 
         #endregion
