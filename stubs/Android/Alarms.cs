@@ -1,6 +1,6 @@
 // Stand-in for Android.App's alarms, notifications and date picker dialog, and AndroidX's NotificationCompat:
-// alarms are kept, with their pending intents, until they are due or cancelled; a posted notification is handed
-// to the stand-in device, which the text host prints as one line.
+// alarms are kept, with their pending intents, until they are due or cancelled; an alarm set and a posted
+// notification are handed to the stand-in device, which the text host prints as one line.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -34,6 +34,8 @@ namespace Android.App
                 var delay = Math.Max(0, info.TriggerTime - Java.Lang.JavaSystem.CurrentTimeMillis());
                 Timers[operation] = new System.Threading.Timer(_ => Fire(operation), null, delay, System.Threading.Timeout.Infinite);
             }
+
+            StandInDevice.Report("alarm set for " + DateTimeOffset.FromUnixTimeMilliseconds(info.TriggerTime).LocalDateTime.ToString("HH:mm", System.Globalization.CultureInfo.InvariantCulture));
         }
 
         public void Cancel(PendingIntent operation)

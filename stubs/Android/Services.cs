@@ -42,8 +42,24 @@ namespace AndroidX.Core.App
 
         public bool AreNotificationsEnabled() => StandInSettings.NotificationsEnabled;
 
-        public void Notify(int id, Android.App.Notification notification) =>
+        static readonly System.Collections.Generic.List<Android.App.Notification> PostedList = new System.Collections.Generic.List<Android.App.Notification>();
+
+        /// <summary>The notifications posted so far, oldest first, with the intents that opening them starts.</summary>
+        public static System.Collections.Generic.IReadOnlyList<Android.App.Notification> Posted
+        {
+            get
+            {
+                lock (PostedList)
+                    return PostedList.ToArray();
+            }
+        }
+
+        public void Notify(int id, Android.App.Notification notification)
+        {
+            lock (PostedList)
+                PostedList.Add(notification);
             Xamarin.Forms.Internals.StandInDevice.Report($"notification {notification.Title}: {notification.Text}");
+        }
     }
 }
 

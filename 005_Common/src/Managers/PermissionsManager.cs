@@ -14,7 +14,11 @@ namespace Common.Managers
                                                                                                    { "264|568", PermissionTypes.C_Access },
                                                                                                    { "269|575", PermissionTypes.R_Access },
                                                                                                    { "145|45", PermissionTypes.R_PurchasingSubmit },
-                                                                                                   { "123|243", PermissionTypes.R_DailyStoreTasksVendorOrder }
+                                                                                                   { "123|243", PermissionTypes.R_DailyStoreTasksVendorOrder },
+                                                                                                   // the back office's codes of these three are not in the commit: this build's own
+                                                                                                   { "281|601", PermissionTypes.ManageCounts },
+                                                                                                   { "282|602", PermissionTypes.ManageCheckReconciliations },
+                                                                                                   { "283|603", PermissionTypes.ManageApProcessedSalesInvoices }
                                                                                            };
 
         private PermissionTypes _permissions = PermissionTypes.Undefined;

@@ -9,7 +9,10 @@ namespace Xamarin.Forms.Internals
     public static class StandInDevice
     {
         static readonly List<string> Handed = new List<string>();
-        static readonly HashSet<string> InstalledSchemes = new HashSet<string>(StringComparer.OrdinalIgnoreCase) { "http", "https", "market", "mailto" };
+        // a browser, the store and mail, and the other apps named by the setting STANDIN_INSTALLED_APPS (their URL schemes, comma-separated)
+        static readonly HashSet<string> InstalledSchemes = new HashSet<string>(
+            new[] { "http", "https", "market", "mailto" }.Concat((Environment.GetEnvironmentVariable("STANDIN_INSTALLED_APPS") ?? string.Empty).Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries)),
+            StringComparer.OrdinalIgnoreCase);
 
         /// <summary>Raised for each thing the app hands to the device.</summary>
         public static event Action<string> Handling;
@@ -37,7 +40,7 @@ namespace Xamarin.Forms.Internals
                 return uri != null && InstalledSchemes.Contains(uri.Scheme);
         }
 
-        public static void Open(Uri uri) => Report("open " + uri);
+        public static void Open(Uri uri) => Report("open " + uri.OriginalString);
 
         public static void Report(string line)
         {

@@ -163,6 +163,7 @@ namespace Xamarin.Forms.Internals
             switch (element)
             {
                 case Label label:
+                    target = label.IsEnabled && label.GestureRecognizers.OfType<TapGestureRecognizer>().Any(r => r.Command != null || r.HasHandlers) ? label : null;
                     return NotEmpty(LabelText(label));
                 case Button button:
                     target = button.IsEnabled ? button : null;

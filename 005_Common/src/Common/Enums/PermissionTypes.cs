@@ -46,13 +46,13 @@ namespace Common.Enums
         ManageCheckReconciliations = 1 << 6,
 
         /// <summary>
-        ///  Manage vendor orders
+        ///  Manage vendor orders: the View &amp; Create Vendor Order permission
         /// </summary>
-        ManageVendorOrders = 1 << 7,
+        ManageVendorOrders = R_DailyStoreTasksVendorOrder,
 
         /// <summary>
         ///  Manage AP processed sales invoices
         /// </summary>
-        ManageApProcessedSalesInvoices = 1 << 8
+        ManageApProcessedSalesInvoices = 1 << 7
     }
 }

@@ -63,6 +63,10 @@ namespace Common.UI.Infrastructure.CrossAppNavigation
                     return "ctreconciler";
                 case ApplicationType.Reconciler311:
                     return "ctreconciler-3.1.1";
+                case ApplicationType.CreateVO:
+                    return "ctreconciler-createvo";
+                case ApplicationType.CreateVORedesign:
+                    return "ctreconciler-createvo-redesign";
                 default:
                     return null;
             }
@@ -77,6 +81,8 @@ namespace Common.UI.Infrastructure.CrossAppNavigation
                     return "impact";
                 case ApplicationType.Reconciler:
                 case ApplicationType.Reconciler311:
+                case ApplicationType.CreateVO:
+                case ApplicationType.CreateVORedesign:
                     return "reconciler";
                 default:
                     return null;

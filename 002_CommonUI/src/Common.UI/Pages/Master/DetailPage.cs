@@ -4,9 +4,9 @@ using Xamarin.Forms;
 namespace Common.UI.Pages.Master
 {
     /// <summary>
-    ///  A page shown as the detail of the side-menu flyout.
+    ///  A page shown as the detail of the side-menu flyout; like the other pages it shows the API error alerts.
     /// </summary>
-    public abstract class DetailPage<T> : BasePage<T> where T : DetailPageViewModel
+    public abstract class DetailPage<T> : BaseNotifiedPage<T> where T : DetailPageViewModel
     {
         public static readonly BindableProperty IsLoadingProperty =
             BindableProperty.Create(nameof(IsLoading), typeof(bool), typeof(DetailPage<T>), false);

@@ -73,6 +73,10 @@ namespace RealTime.Managers
         public async Task<bool> SyncDataAsync(bool shouldCheckServerReachability)
         {
             bool result = false;
+            if (shouldCheckServerReachability)
+            {
+                BaseAppSettings.Instance.NeedToCheckConnectionStatus = true;
+            }
 
             if (AppSettings.Instance.IsManualUpdate || (DateTime.Now - AppSettings.Instance.LastTaskSyncDateTime).TotalMinutes >= 10)
             {

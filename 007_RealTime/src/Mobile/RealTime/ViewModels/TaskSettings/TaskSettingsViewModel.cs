@@ -19,6 +19,8 @@ namespace RealTime.ViewModels.TaskSettings
     {
         private bool _hasChanges;
 
+        private bool _isLocationFilterSettings;
+
         private TaskSettingsModel _taskSettingsModel;
 
         private ObservableCollection<TaskTypeItemViewModel> _taskTypeItems;
@@ -46,7 +48,11 @@ namespace RealTime.ViewModels.TaskSettings
 
         protected TaskManager TaskManager { get; }
 
-        public bool IsLocationFilterSettings { get; set; }
+        public bool IsLocationFilterSettings
+        {
+            get => _isLocationFilterSettings;
+            set => SetProperty(ref _isLocationFilterSettings, value);
+        }
 
         public bool IsFirstSortChecked => _taskSettingsModel?.LocationSort == LocationSort.Name;
 

@@ -2,6 +2,7 @@ using AutoMapper;
 using Common.Infrastructure.Extensions;
 using RealTime.Api.Models;
 using RealTime.Models.TaskLocation;
+using RealTime.Models.TaskSummary;
 
 namespace RealTime.Infrastructure.AutoMapperProfiles
 {
@@ -13,6 +14,11 @@ namespace RealTime.Infrastructure.AutoMapperProfiles
                 .ForMember(d => d.OverdueTasks, s => s.OverdueTasks)
                 .ForMember(d => d.TodoTasks, s => s.TodoTasks)
                 .ForMember(d => d.LocationName, s => s.LocationName);
+
+            CreateMap<TaskSummaryApiContentMap, TaskSummaryModel>()
+                .ForMember(d => d.Total, s => s.TodoCount + s.OverdueCount);
+
+            CreateMap<TaskSummaryLocationApiModel, TaskSummaryLocationModel>();
         }
     }
 }
