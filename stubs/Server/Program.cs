@@ -1,7 +1,8 @@
 // Stand-in for the back-office server that RealTime talks to: the endpoints under
 // /webservices/rest/mobile/ (E1-E27) and the ping (E0), optionally under a company's path
 // (http://host:port/acme/...), with sessions in cookies and every answer computed from seed.json and what the
-// app posted. Start: dotnet run --project stubs/Server -- --urls http://127.0.0.1:5080 [--time 14:30]
+// app posted; each API request is printed as a line (method, path, body). Start:
+// dotnet run --project stubs/Server -- --urls http://127.0.0.1:5080 [--time 14:30]
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -61,6 +62,7 @@ namespace RealTime.Server
 
             var endpoint = context.Request.Method + " " + path.Substring(api + ApiRoot.Length);
             var body = await new StreamReader(context.Request.Body, Encoding.UTF8).ReadToEndAsync();
+            Console.WriteLine(body.Length == 0 ? endpoint : endpoint + " " + body);
             var session = Session(store, context);
             var open = endpoint is "POST login/login1" or "POST login/saml-sso-configuration" or "POST login/login1samlsso";
             if (!open && session == null)

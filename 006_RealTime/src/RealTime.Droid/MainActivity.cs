@@ -10,8 +10,8 @@ using Xamarin.Forms.Platform.Android;
 namespace RealTime.Droid
 {
     /// <summary>
-    /// The app's activity: it starts Xamarin.Forms and the app, and hands each intent it gets (a deep link,
-    /// a tapped push notification) to the intent handler.
+    /// The app's activity: it starts Xamarin.Forms, analytics, the watch link and the app, and hands each intent it
+    /// gets (a deep link, a tapped push notification) to the intent handler.
     /// </summary>
     public class MainActivity : FormsAppCompatActivity
     {
@@ -22,6 +22,8 @@ namespace RealTime.Droid
             BaseApp.LocalDirectory = FilesDir.AbsolutePath;
             CrossCurrentActivity.Current.Init(this, savedInstanceState);
             Forms.Init(this, savedInstanceState);
+            Common.Services.AnalyticsService.Instance.Initialize(Resources.GetString(Resource.String.app_center_secret));
+            DependencyService.Get<RealTime.Wearable.IWearableCommunicationService>();
             LoadApplication(new App());
 
             HandleIntent(Intent);

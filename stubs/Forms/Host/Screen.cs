@@ -140,14 +140,15 @@ namespace Xamarin.Forms.Internals
             if (list.IsPullToRefreshEnabled && list.RefreshCommand != null)
                 Line(depth, Number(list) + (list.IsRefreshing ? "(refreshing...)" : "(pull to refresh)"));
             var rows = list.GetRows().Where(row => (row.Cell as ViewCell)?.View?.IsVisible != false).ToList();
-            // a row in another shade than most (the latest hour, the current location) is marked "* "
-            var usual = rows.Where(row => !row.IsGroupHeader).GroupBy(row => Shade((row.Cell as ViewCell)?.View)).OrderByDescending(shade => shade.Count()).FirstOrDefault()?.Key;
+            // the one row in another shade than the others (the latest hour, the current location) is marked "* "
+            var shades = rows.Where(row => !row.IsGroupHeader).GroupBy(row => Shade((row.Cell as ViewCell)?.View)).ToList();
+            var marked = shades.Count == 2 && shades.Min(shade => shade.Count()) == 1 ? shades.First(shade => shade.Count() == 1).Key : null;
             foreach (var row in rows)
             {
                 var view = (row.Cell as ViewCell)?.View;
                 var summary = row.Cell is TextCell textCell ? Join(textCell.Text, textCell.Detail) : view == null ? Convert.ToString(row.Item, CultureInfo.CurrentCulture) : Summary(view);
                 var rowTarget = row.IsGroupHeader ? null : (object)(list, row);
-                Line(depth, Number(rowTarget) + (row.IsGroupHeader ? "# " : Shade(view) != usual ? "* " : "- ") + summary);
+                Line(depth, Number(rowTarget) + (row.IsGroupHeader ? "# " : marked != null && Shade(view) == marked ? "* " : "- ") + summary);
                 if (view != null)
                     Interactive(view, depth + 1);
             }

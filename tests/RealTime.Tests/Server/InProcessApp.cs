@@ -52,6 +52,35 @@ namespace RealTime.Tests.Server
             }
         }
 
+        /// <summary>Runs an action on the app's main thread, as Android runs its callbacks, and waits for it.</summary>
+        public static void OnMain(Action action)
+        {
+            using var finished = new ManualResetEventSlim();
+            MainThreadQueue.Post(() =>
+            {
+                try
+                {
+                    action();
+                }
+                finally
+                {
+                    finished.Set();
+                }
+            });
+            finished.Wait();
+        }
+
+        /// <summary>Waits, up to fifteen seconds, until the app has done what the condition says.</summary>
+        public static void WaitFor(Func<bool> done)
+        {
+            for (var attempt = 0; attempt < 300 && !done(); attempt++)
+            {
+                Thread.Sleep(50);
+            }
+
+            Xunit.Assert.True(done());
+        }
+
         public static T Resolve<T>()
         {
             if (!(BaseAppSettings.Instance is AppSettings))

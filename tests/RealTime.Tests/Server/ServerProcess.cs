@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
@@ -24,6 +25,9 @@ namespace RealTime.Tests.Server
 
             var program = Path.Combine(AppProcess.RepositoryRoot(), "stubs", "Server", "bin", new DirectoryInfo(AppContext.BaseDirectory).Parent.Name, "net10.0", "RealTime.Server.dll");
             _process = Process.Start(new ProcessStartInfo("dotnet", $"\"{program}\" --urls {Url} --time {Time}") { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
+            _process.OutputDataReceived += (sender, line) => Requests.Enqueue(line.Data);
+            _process.BeginOutputReadLine();
+            _process.BeginErrorReadLine();
             using var client = new HttpClient();
             for (var attempt = 0; attempt < 200; attempt++)
             {
@@ -45,6 +49,9 @@ namespace RealTime.Tests.Server
         }
 
         public string Url { get; }
+
+        /// <summary>The API requests that the server got, a line each: method, path and body.</summary>
+        public ConcurrentQueue<string> Requests { get; } = new();
 
         /// <summary>The server's time of day: the hours before it have their actuals, the tasks due before it are overdue.</summary>
         public static TimeSpan Time { get; } = new TimeSpan(14, 30, 0);

@@ -39,7 +39,8 @@ namespace RealTime.Tests.Server
             Assert.True(await InProcessApp.Resolve<ILocationManager>().SelectLocation(1002, false));
 
             Open(new Intent(Android.App.Application.Context, typeof(global::RealTime.Droid.TasksActivity)));
-            var list = WaitFor(() => Visible<TaskListViewModel>(), list => list.Items?.Count() == 3);
+            InProcessApp.WaitFor(() => Visible<TaskListViewModel>()?.Items?.Count() == 3);
+            var list = Visible<TaskListViewModel>();
 
             Assert.Equal(new[] { "Mop the floors", "Produce delivery", "Dairy order" }, list.Items.Select(task => task.Description.Split('\n')[0]));
             var sync = InProcessApp.Resolve<ISyncManager>();
@@ -53,19 +54,19 @@ namespace RealTime.Tests.Server
                 Assert.Equal(typeof(AlarmHandler), alarm.Operation.Intent.Component);
                 var posted = NotificationManagerCompat.Posted.Count;
 
-                OnMain(() => new AlarmHandler().OnReceive(Android.App.Application.Context, alarm.Operation.Intent));
+                InProcessApp.OnMain(() => new AlarmHandler().OnReceive(Android.App.Application.Context, alarm.Operation.Intent));
                 var reminder = NotificationManagerCompat.Posted.Skip(posted).Single();
                 Assert.StartsWith("Vendor Order", reminder.Title);
 
                 await InProcessApp.Resolve<INavigationService>().PushByAttributeAsync<HomeAttribute>();
-                WaitFor(() => Visible<object>(), shown => !(shown is TaskListViewModel));
+                InProcessApp.WaitFor(() => Visible<object>() != null && !(Visible<object>() is TaskListViewModel));
                 Open(reminder.ContentIntent.Intent);
-                WaitFor(() => Visible<TaskListViewModel>(), shown => shown.Items?.Count() == 3);
+                InProcessApp.WaitFor(() => Visible<TaskListViewModel>()?.Items?.Count() == 3);
             }
         }
 
         /// <summary>Android starts the activity of an intent: a tapped reminder's, or one that the app starts.</summary>
-        private static void Open(Intent intent) => OnMain(() =>
+        private static void Open(Intent intent) => InProcessApp.OnMain(() =>
         {
             var activity = (Activity)Activator.CreateInstance(intent.Component);
             activity.Intent = intent;
@@ -74,38 +75,5 @@ namespace RealTime.Tests.Server
 
         private static T Visible<T>() where T : class =>
             ((Xamarin.Forms.Application.Current.MainPage as NavigationPage)?.CurrentPage is FlyoutPage flyout ? flyout.Detail : null)?.BindingContext as T;
-
-        private static T WaitFor<T>(Func<T> read, Func<T, bool> done) where T : class
-        {
-            for (var attempt = 0; attempt < 300; attempt++)
-            {
-                var value = read();
-                if (value != null && done(value))
-                {
-                    return value;
-                }
-
-                Thread.Sleep(50);
-            }
-
-            throw new TimeoutException("The task list did not show.");
-        }
-
-        private static void OnMain(Action action)
-        {
-            using var done = new ManualResetEventSlim();
-            MainThreadQueue.Post(() =>
-            {
-                try
-                {
-                    action();
-                }
-                finally
-                {
-                    done.Set();
-                }
-            });
-            done.Wait();
-        }
     }
 }
