@@ -22,10 +22,10 @@ namespace RealTime.Tests.Droid
         public void LocalNotifications_ScheduleAReminderAlarm_PostADueOneAtOnce_AndCancelAll()
         {
             var service = new LocalNotificationService();
-            service.CancelAllTaskNotifications();
+            var others = AlarmManager.Scheduled;
 
             service.SetTaskNotification(7, "Count the safe", "Before close", 1800, "TEAMWORX", TaskState.Normal);
-            var alarm = Assert.Single(AlarmManager.Scheduled);
+            var alarm = Assert.Single(AlarmManager.Scheduled.Except(others));
             Assert.InRange(alarm.TriggerTime - Java.Lang.JavaSystem.CurrentTimeMillis(), 1790_000, 1800_000);
             Assert.Equal(typeof(AlarmHandler), alarm.Operation.Intent.Component);
 
@@ -33,14 +33,14 @@ namespace RealTime.Tests.Droid
             Assert.Contains("notification Order bread: Now", StandInDevice.HandedOver);
 
             service.CancelAllTaskNotifications();
-            Assert.Empty(AlarmManager.Scheduled);
+            Assert.Empty(AlarmManager.Scheduled.Except(others));
         }
 
         [Fact]
         public void DueReminderAlarm_PostsItsNotification()
         {
             var service = new LocalNotificationService();
-            service.CancelAllTaskNotifications();
+            var others = AlarmManager.Scheduled;
 
             service.SetTaskNotification(9, "Check fryer", "In 15 minutes", 0.2, "TEAMWORX", TaskState.Critical);
 
@@ -51,7 +51,7 @@ namespace RealTime.Tests.Droid
             }
 
             Assert.Contains("notification Check fryer: In 15 minutes", StandInDevice.HandedOver);
-            Assert.Empty(AlarmManager.Scheduled);
+            Assert.Empty(AlarmManager.Scheduled.Except(others));
         }
     }
 }
