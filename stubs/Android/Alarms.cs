@@ -38,7 +38,9 @@ namespace Android.App
             StandInDevice.Report("alarm set for " + DateTimeOffset.FromUnixTimeMilliseconds(info.TriggerTime).LocalDateTime.ToString("HH:mm", System.Globalization.CultureInfo.InvariantCulture));
         }
 
-        public void Cancel(PendingIntent operation)
+        public void Cancel(PendingIntent operation) => Remove(operation);
+
+        static void Remove(PendingIntent operation)
         {
             lock (Alarms)
             {
@@ -48,13 +50,23 @@ namespace Android.App
             }
         }
 
-        void Fire(PendingIntent operation)
+        /// <summary>Time passes until the soonest alarm: it goes off now. False when no alarm is set.</summary>
+        public static bool GoOffNext()
+        {
+            var next = Scheduled.FirstOrDefault();
+            if (next.Operation == null)
+                return false;
+            Fire(next.Operation);
+            return true;
+        }
+
+        static void Fire(PendingIntent operation)
         {
             lock (Alarms)
             {
                 if (!Alarms.Any(alarm => alarm.Operation.Equals(operation)))
                     return;
-                Cancel(operation);
+                Remove(operation);
             }
 
             if (operation.IsBroadcast && operation.Intent.Component != null)

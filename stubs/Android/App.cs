@@ -124,12 +124,6 @@ namespace Android.App
         public void CallActivityOnResume(Activity activity) => activity.OnResume();
 
         public void CallActivityOnPause(Activity activity) => activity.OnPause();
-
-        public void CallActivityOnNewIntent(Activity activity, Content.Intent intent)
-        {
-            activity.Intent = intent;
-            activity.OnNewIntent(intent);
-        }
     }
 }
 

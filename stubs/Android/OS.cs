@@ -14,13 +14,10 @@ namespace Android.OS
         {
             public static BuildVersionCodes SdkInt => (BuildVersionCodes)StandInSettings.SdkLevel;
 
-            public static string Release => SdkInt switch
-            {
-                >= BuildVersionCodes.Tiramisu => "13",
-                >= BuildVersionCodes.R => "11",
-                >= BuildVersionCodes.N => "7.0",
-                _ => "5.0"
-            };
+            // the release of each API level from 21 (Lollipop) to 36
+            static readonly string[] Releases = { "5.0", "5.1", "6.0", "7.0", "7.1", "8.0", "8.1", "9", "10", "11", "12", "12", "13", "14", "15", "16" };
+
+            public static string Release => Releases[System.Math.Clamp((int)SdkInt - 21, 0, Releases.Length - 1)];
         }
     }
 

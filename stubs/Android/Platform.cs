@@ -171,17 +171,6 @@ namespace Xamarin.Forms.Platform.Android
 
         public AView View => this;
 
-        public void SetElement(TElement element)
-        {
-            var old = Element;
-            if (old != null)
-                old.PropertyChanged -= OnElementPropertyChanged;
-            Element = element;
-            if (element != null)
-                element.PropertyChanged += OnElementPropertyChanged;
-            OnElementChanged(new ElementChangedEventArgs<TElement>(old, element));
-        }
-
         protected virtual void OnElementChanged(ElementChangedEventArgs<TElement> e) { }
 
         protected virtual void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e) { }

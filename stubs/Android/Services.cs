@@ -1,7 +1,11 @@
-// Stand-in for the services around the app that can't be had here: Google Play's tasks, Firebase (analytics
-// events are kept; the messaging service issues a token of this device), AndroidX's notification manager and
-// file provider, the Abbi SDK (it keeps the user and whether it runs) and Plugin.CurrentActivity.
+// Stand-in for the services around the app that can't be had here: Google Play's tasks, Firebase (what analytics
+// records is handed to the stand-in device, which the text host prints; the messaging service issues a token of
+// this device), AndroidX's notification manager and file provider, the Abbi SDK (it keeps the user and whether it
+// runs) and Plugin.CurrentActivity.
 using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
 using Android.App;
 using Android.Content;
 using Android.OS;
@@ -56,9 +60,14 @@ namespace AndroidX.Core.App
 
         public void Notify(int id, Android.App.Notification notification)
         {
+            int number;
             lock (PostedList)
+            {
                 PostedList.Add(notification);
-            Xamarin.Forms.Internals.StandInDevice.Report($"notification {notification.Title}: {notification.Text}");
+                number = PostedList.Count;
+            }
+
+            Xamarin.Forms.Internals.StandInDevice.Report($"notification {number} {notification.Title}: {notification.Text}");
         }
     }
 }
@@ -96,13 +105,10 @@ namespace Firebase.Analytics
 
         public static FirebaseAnalytics GetInstance(Context context) => Instance;
 
-        public IDictionary<string, string> UserProperties { get; } = new Dictionary<string, string>();
+        public void SetUserProperty(string name, string value) => Xamarin.Forms.Internals.StandInDevice.Report($"firebase user property {name}={value}");
 
-        public IList<(string Name, Bundle Parameters)> LoggedEvents { get; } = new List<(string, Bundle)>();
-
-        public void SetUserProperty(string name, string value) => UserProperties[name] = value;
-
-        public void LogEvent(string name, Bundle parameters) => LoggedEvents.Add((name, parameters));
+        public void LogEvent(string name, Bundle parameters) =>
+            Xamarin.Forms.Internals.StandInDevice.Report($"firebase event {name} {{{string.Join(", ", parameters.KeySet().Select(key => key + "=" + parameters.GetString(key)))}}}");
 
         public static class Param
         {
@@ -118,25 +124,36 @@ namespace Firebase.Analytics
 
 namespace Firebase.Messaging
 {
-    /// <summary>Issues this device's token; a deleted token is replaced by a new one when asked again.</summary>
+    /// <summary>
+    /// Issues this device's token, kept in the device's files as Firebase keeps it; a deleted token is replaced by a
+    /// new one, which differs from each before it, when asked again.
+    /// </summary>
     public class FirebaseMessaging : Java.Lang.Object
     {
-        int _generation;
-        string _token;
-
         public static FirebaseMessaging Instance { get; } = new FirebaseMessaging();
 
         public bool AutoInitEnabled { get; set; }
 
+        // the number of tokens issued on the device, then the current token unless it was deleted
+        static string TokenFile => Path.Combine(Xamarin.Essentials.FileSystem.AppDataDirectory, "fcm_token");
+
         public Android.Gms.Tasks.Task GetToken()
         {
-            _token = _token ?? $"fcm-{StandInSettings.AndroidId}-{++_generation}";
-            return new Android.Gms.Tasks.Task(new Java.Lang.JavaString(_token));
+            var state = File.Exists(TokenFile) ? File.ReadAllText(TokenFile).Split(' ') : new[] { "0" };
+            if (state.Length < 2)
+            {
+                var issued = int.Parse(state[0], CultureInfo.InvariantCulture) + 1;
+                state = new[] { issued.ToString(CultureInfo.InvariantCulture), $"fcm-{StandInSettings.AndroidId}-{issued}" };
+                File.WriteAllText(TokenFile, string.Join(" ", state));
+            }
+
+            return new Android.Gms.Tasks.Task(new Java.Lang.JavaString(state[1]));
         }
 
         public Android.Gms.Tasks.Task DeleteToken()
         {
-            _token = null;
+            if (File.Exists(TokenFile))
+                File.WriteAllText(TokenFile, File.ReadAllText(TokenFile).Split(' ')[0]);
             return new Android.Gms.Tasks.Task(null);
         }
     }

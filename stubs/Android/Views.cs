@@ -102,7 +102,6 @@ namespace Android.Views
         public void Invalidate() { }
         public bool Post(Action action) { Xamarin.Forms.Device.BeginInvokeOnMainThread(action); return true; }
         public bool PerformLongClick() { LongClick?.Invoke(this, new LongClickEventArgs()); return true; }
-        public bool PerformClick() { Click?.Invoke(this, EventArgs.Empty); return true; }
         public bool RequestFocus() => IsFocused = true;
         public void ClearFocus() => IsFocused = false;
         public void GetLocationOnScreen(int[] location) { location[0] = Left; location[1] = Top; }

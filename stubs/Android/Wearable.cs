@@ -1,6 +1,6 @@
 // Stand-in for Xamarin.GooglePlayServices.Wearable's message API, and for the watch at the other end: the phone's
 // listeners get what the watch sends (StandInWatch.Send, as a paired watch would), and what the phone sends to the
-// watch is kept (StandInWatch.Received) and handed to the stand-in device, which the text host prints as a line.
+// watch is handed to the stand-in device, which the text host prints as a line.
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
@@ -21,6 +21,7 @@ namespace Android.Gms.Wearable
     public class MessageClient : Java.Lang.Object
     {
         internal static readonly List<IOnMessageReceivedListener> Listeners = new List<IOnMessageReceivedListener>();
+        static int _sent;
 
         public interface IOnMessageReceivedListener
         {
@@ -36,11 +37,8 @@ namespace Android.Gms.Wearable
 
         public Task<int> SendMessage(string nodeId, string path, byte[] data)
         {
-            var text = data == null ? null : Encoding.UTF8.GetString(data);
-            lock (StandInWatch.Messages)
-                StandInWatch.Messages.Add((path, text));
-            Xamarin.Forms.Internals.StandInDevice.Report($"watch {nodeId} gets {path}: {text}");
-            return Task.FromResult(StandInWatch.Messages.Count);
+            Xamarin.Forms.Internals.StandInDevice.Report($"watch {nodeId} gets {path}: {(data == null ? null : Encoding.UTF8.GetString(data))}");
+            return Task.FromResult(System.Threading.Interlocked.Increment(ref _sent));
         }
     }
 
@@ -49,22 +47,10 @@ namespace Android.Gms.Wearable
         public static MessageClient GetMessageClient(Context context) => new MessageClient();
     }
 
-    /// <summary>The paired watch: it sends requests to the phone and keeps the phone's messages.</summary>
+    /// <summary>The paired watch: it sends requests to the phone.</summary>
     public static class StandInWatch
     {
         public const string NodeId = "watch";
-
-        internal static readonly List<(string Path, string Data)> Messages = new List<(string, string)>();
-
-        /// <summary>What the phone sent to the watch, oldest first: the message path and its data as text.</summary>
-        public static IReadOnlyList<(string Path, string Data)> Received
-        {
-            get
-            {
-                lock (Messages)
-                    return Messages.ToList();
-            }
-        }
 
         /// <summary>Sends a message to the phone, as the watch's app does: its path names the request, its data carries the argument.</summary>
         public static void Send(string path, string data = null)

@@ -102,9 +102,9 @@ namespace RealTime.Server
                     ssoResult["username"] = ssoUser.Username;
                     return ssoResult;
                 case "POST login/saml-sso-configuration":
-                    var sso = store.Seed.Companies.First(c => c.Name == company).Sso;
+                    var sso = store.Company(company);
                     var idp = $"{context.Request.Scheme}://{context.Request.Host}/{company}/sso/idp";
-                    return new { success = true, ssoEnabled = sso, spInitiationUrl = sso ? idp : null, idpInitiationUrl = sso ? idp : null, spInitiationEnabled = sso, idpInitiationEnabled = false };
+                    return new { success = true, ssoEnabled = sso.Sso, spInitiationUrl = sso.Sso ? idp : null, idpInitiationUrl = sso.Sso ? idp : null, spInitiationEnabled = sso.Sso, idpInitiationEnabled = sso.IdpInitiationEnabled };
                 case "POST login/login2":
                     var locationId = long.Parse(body.Trim(), CultureInfo.InvariantCulture);
                     if (!session.User.Locations.Contains(locationId))
@@ -144,7 +144,7 @@ namespace RealTime.Server
                             locationName = place.Name,
                             currencySymbol = place.Currency,
                             currencyRatio = place.CurrencyRatio,
-                            corpCurrencySymbol = "$",
+                            corpCurrencySymbol = store.Company(company).CorpCurrencySymbol,
                             actualNetSales = Statistics.NetSales(store, place, day, now)
                         }
                     };
@@ -158,8 +158,8 @@ namespace RealTime.Server
                         contentMap = new
                         {
                             data = nodeLocations.Select(id => Statistics.Day(store, store.Location(id), Date(query["date"]), now)),
-                            currencySymbol = nodeLocations.Select(id => store.Location(id).Currency).FirstOrDefault() ?? "$",
-                            corpCurrencySymbol = "$",
+                            currencySymbol = nodeLocations.Select(id => store.Location(id).Currency).FirstOrDefault() ?? store.Company(company).CorpCurrencySymbol,
+                            corpCurrencySymbol = store.Company(company).CorpCurrencySymbol,
                             currencyRatio = nodeLocations.Select(id => store.Location(id).CurrencyRatio).FirstOrDefault(1)
                         }
                     };
@@ -199,7 +199,7 @@ namespace RealTime.Server
                         contentMap = new
                         {
                             data = Tasks(store, new[] { session.LocationId }, null).Select(t => TaskApiModel(store, t, now)),
-                            locationLaborData = Enum.GetNames(typeof(DayOfWeek)).ToDictionary(d => "openTimeSetup" + d.Substring(0, 3), d => "06:30")
+                            locationLaborData = store.Location(session.LocationId).OpenTimes.ToDictionary(day => "openTimeSetup" + day.Key, day => day.Value)
                         }
                     };
                 case "POST todaytasks/locations":
@@ -250,7 +250,11 @@ namespace RealTime.Server
         static Task Page(Store store, HttpContext context, string company, string page)
         {
             if (page.Length == 0)
+            {
+                Console.WriteLine(context.Request.Method + " ping");
                 return Task.CompletedTask;
+            }
+
             var user = store.Seed.Users.FirstOrDefault(u => u.Company == company && u.Password.Length == 0);
             if (page != "sso/idp" || user == null)
             {
@@ -290,30 +294,30 @@ namespace RealTime.Server
         {
             var user = session.User;
             var location = store.Location(session.LocationId);
-            var link = $"https://{(company.Length == 0 ? "www" : company)}.example.com/";
+            var settings = store.Company(company);
             return new Dictionary<string, object>
             {
                 ["success"] = true,
                 ["loginLocations"] = user.Locations.Select(id => new { locationId = id, locationName = store.Location(id).Name }).ToList(),
-                ["siteInfo"] = new { editableLanguageCode = "en", siteName = store.Seed.SiteName, activeLanguages = new[] { "en" }, companyName = company, cesVersion = store.Seed.Version },
+                ["siteInfo"] = new { editableLanguageCode = settings.LanguageCode, siteName = store.Seed.SiteName, activeLanguages = new[] { settings.LanguageCode }, companyName = company, cesVersion = store.Seed.Version },
                 ["sessionState"] = new
                 {
-                    groupingSeparator = ",",
-                    currencySymbol = location?.Currency ?? "$",
-                    decimalPoint = ".",
-                    customerId = 1,
+                    groupingSeparator = settings.GroupingSeparator,
+                    currencySymbol = location?.Currency ?? settings.CorpCurrencySymbol,
+                    decimalPoint = settings.DecimalPoint,
+                    customerId = settings.CustomerId,
                     locationFullAddress = location?.Name,
                     locationName = location?.Name,
                     locationId = session.LocationId,
                     corporate = false,
                     sessionString = session.Id,
                     sessionIdUtf = session.Id,
-                    dateFormat = "MM/dd/yyyy",
+                    dateFormat = settings.DateFormat,
                     locationCityName = string.Empty,
                     locationAddress1 = string.Empty,
                     locationAddress2 = string.Empty,
                     locationCode = location?.Code,
-                    businessDayBeginTime = "00:00:00",
+                    businessDayBeginTime = settings.BusinessDayBeginTime,
                     franchiseId = location?.FranchiseId ?? 0,
                     sessionUser = new
                     {
@@ -323,18 +327,18 @@ namespace RealTime.Server
                         userFirstName = user.FirstName,
                         userLastName = user.LastName,
                         userFullName = user.FirstName + " " + user.LastName,
-                        userLanguage = "en",
-                        userGroupId = 1,
+                        userLanguage = user.Language,
+                        userGroupId = user.UserGroupId,
                         hasMultipleLocations = user.Locations.Count > 1,
                         permissionList = user.Permissions
                     }
                 },
                 ["applicationShortVersion"] = store.Seed.Version,
-                ["privacyNotice"] = link + "privacy",
-                ["conditionsOfUse"] = link + "terms",
+                ["privacyNotice"] = settings.PrivacyNotice,
+                ["conditionsOfUse"] = settings.ConditionsOfUse,
                 ["subscriptions"] = user.Subscriptions,
-                ["companyType"] = store.Seed.Companies.First(c => c.Name == company).CompanyType,
-                ["isOCREnabled"] = false
+                ["companyType"] = settings.CompanyType,
+                ["isOCREnabled"] = settings.OcrEnabled
             };
         }
 
@@ -347,14 +351,13 @@ namespace RealTime.Server
             taskTypeName = TypeName(store, task),
             description = task.Description,
             dueDate = (now.Date + task.DueTime).ToString("s", CultureInfo.InvariantCulture),
-            displayDueTime = true,
+            displayDueTime = task.DisplayDueTime,
             locationId = task.LocationId,
             locationName = store.Location(task.LocationId).Name,
             taskType = task.TaskType,
-            date1 = (now.Date + task.DueTime - TimeSpan.FromHours(1)).ToString("s", CultureInfo.InvariantCulture),
+            date1 = (now.Date + task.StartTime).ToString("s", CultureInfo.InvariantCulture),
             overdue = now.Date + task.DueTime < now,
-            isOverdue = now.Date + task.DueTime < now,
-            today = true
+            isOverdue = now.Date + task.DueTime < now
         };
 
         static object TaskModel(Store store, SeedTask task, DateTime now) => new
@@ -362,10 +365,10 @@ namespace RealTime.Server
             taskName = TypeName(store, task),
             taskDescription = task.Description,
             dueDate = (now.Date + task.DueTime).ToString("s", CultureInfo.InvariantCulture),
-            displayDueTime = true,
+            displayDueTime = task.DisplayDueTime,
             franchiseId = store.Location(task.LocationId).FranchiseId,
             extraTaskDetailId = task.VendorOrderId,
-            extraTaskDetailDate = task.VendorOrderId == null ? null : now.Date.ToString("s", CultureInfo.InvariantCulture),
+            extraTaskDetailDate = task.VendorOrderId == null ? null : now.Date.AddDays(task.VendorOrderInDays).ToString("s", CultureInfo.InvariantCulture),
             vendorId = task.VendorId,
             taskId = task.TaskId
         };

@@ -17,6 +17,7 @@ namespace RealTime.Server
         public List<Location> Locations { get; set; } = new();
         public List<Hierarchy> Hierarchies { get; set; } = new();
         public List<HourProfile> Hours { get; set; } = new();
+        public StatisticsModel Statistics { get; set; }
         public List<TaskType> TaskTypes { get; set; } = new();
         public List<SeedTask> Tasks { get; set; } = new();
         public List<NotificationGroup> NotificationGroups { get; set; } = new();
@@ -27,6 +28,17 @@ namespace RealTime.Server
         public string Name { get; set; }
         public string CompanyType { get; set; }
         public bool Sso { get; set; }
+        public bool IdpInitiationEnabled { get; set; }
+        public bool OcrEnabled { get; set; }
+        public long CustomerId { get; set; }
+        public string LanguageCode { get; set; }
+        public string GroupingSeparator { get; set; }
+        public string DecimalPoint { get; set; }
+        public string DateFormat { get; set; }
+        public string BusinessDayBeginTime { get; set; }
+        public string CorpCurrencySymbol { get; set; }
+        public string PrivacyNotice { get; set; }
+        public string ConditionsOfUse { get; set; }
     }
 
     public sealed class User
@@ -40,6 +52,8 @@ namespace RealTime.Server
         public List<string> Permissions { get; set; } = new();
         public List<long> Locations { get; set; } = new();
         public long LocationId { get; set; }
+        public long UserGroupId { get; set; }
+        public string Language { get; set; }
         public Dictionary<string, bool> Subscriptions { get; set; } = new();
     }
 
@@ -51,8 +65,10 @@ namespace RealTime.Server
         public long FranchiseId { get; set; }
         public double Scale { get; set; }
         public double Wage { get; set; }
-        public string Currency { get; set; } = "$";
-        public double CurrencyRatio { get; set; } = 1;
+        public string Currency { get; set; }
+        public double CurrencyRatio { get; set; }
+        /// <summary>The opening time of each day of the week, by the day's first three letters (Mon...Sun).</summary>
+        public Dictionary<string, string> OpenTimes { get; set; } = new();
     }
 
     public sealed class Hierarchy
@@ -84,6 +100,19 @@ namespace RealTime.Server
         public double Staff { get; set; }
     }
 
+    /// <summary>How an hour's statistics follow from its profile: the shares and rates of the server's model.</summary>
+    public sealed class StatisticsModel
+    {
+        public double FohShare { get; set; }
+        public double SalesPerEarnedHour { get; set; }
+        public double NetSalesShare { get; set; }
+        public double FohStaffShare { get; set; }
+        public double BohStaffShare { get; set; }
+        public double MgmtStaffShare { get; set; }
+        /// <summary>How far each day of the week is from the profile, by the day's first three letters (Mon...Sun).</summary>
+        public Dictionary<string, double> DayFactors { get; set; } = new();
+    }
+
     public sealed class TaskType
     {
         public long TaskTypeId { get; set; }
@@ -97,8 +126,12 @@ namespace RealTime.Server
         public long TaskTypeId { get; set; }
         public string Description { get; set; }
         public TimeSpan DueTime { get; set; }
+        public bool DisplayDueTime { get; set; }
+        public TimeSpan StartTime { get; set; }
         public string TaskType { get; set; }
         public long? VendorOrderId { get; set; }
+        /// <summary>The vendor order's date, in days from today.</summary>
+        public int VendorOrderInDays { get; set; }
         public long? VendorId { get; set; }
         public string VendorOrderState { get; set; }
         public string CreateCheckError { get; set; }
@@ -145,6 +178,8 @@ namespace RealTime.Server
         public ConcurrentDictionary<long, List<Dictionary<string, object>>> Devices { get; } = new();
 
         public Location Location(long id) => Seed.Locations.FirstOrDefault(location => location.Id == id);
+
+        public Company Company(string name) => Seed.Companies.First(company => company.Name == name);
 
         public List<NotificationGroup> NotificationsOf(User user) => NotificationSettings.GetOrAdd(user.UserId, _ =>
             Seed.NotificationGroups.Select(group => new NotificationGroup

@@ -1,5 +1,5 @@
 // Stand-in for the back-office server: a location's operation statistics, computed from the seed's hourly
-// profile for any day. Hours that have not begun yet on the server's clock have a forecast and no actuals.
+// profile and statistics model for any day. Hours that have not begun yet on the server's clock have a forecast and no actuals.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -9,16 +9,12 @@ namespace RealTime.Server
 {
     public static class Statistics
     {
-        const double FohShare = 0.6;
-        const double SalesPerEarnedHour = 100;
-        const double NetSalesShare = 0.92;
-
         /// <summary>The slices of a day of a location, one per period of minutes, with their running totals.</summary>
         public static List<Dictionary<string, object>> Slices(Store store, Location location, DateTime date, DateTime now, int period)
         {
             var rows = new List<Dictionary<string, object>>();
             var totals = new Dictionary<string, double>();
-            var factor = location.Scale * (1 + ((date.DayOfYear * 31 + location.Id) % 11 - 5) / 100.0);
+            var factor = location.Scale * store.Seed.Statistics.DayFactors[date.DayOfWeek.ToString().Substring(0, 3)];
             var perHour = 60 / Math.Clamp(period, 15, 60);
 
             foreach (var hour in store.Seed.Hours)
@@ -28,7 +24,7 @@ namespace RealTime.Server
                     var start = TimeSpan.FromHours(hour.Hour) + TimeSpan.FromMinutes(part * 60 / perHour);
                     var end = start + TimeSpan.FromMinutes(60 / perHour);
                     var share = factor / perHour;
-                    var row = Values(location, hour, share, date.Date + start <= now);
+                    var row = Values(store.Seed.Statistics, location, hour, share, date.Date + start <= now);
                     row["locationId"] = location.Id;
                     row["startTime"] = start.ToString(@"hh\:mm", CultureInfo.InvariantCulture);
                     row["endTime"] = (end.TotalHours >= 24 ? TimeSpan.Zero : end).ToString(@"hh\:mm", CultureInfo.InvariantCulture);
@@ -71,8 +67,8 @@ namespace RealTime.Server
             day["locationName"] = location.Name;
             day["currencySymbol"] = location.Currency;
             day["currencyRatio"] = location.CurrencyRatio;
-            day["actualNetSales"] = Math.Round(sales * NetSalesShare, 2);
-            day["forecastedNetSales"] = Math.Round(Convert.ToDouble(day["forecastedSales"] ?? 0d) * NetSalesShare, 2);
+            day["actualNetSales"] = Math.Round(sales * store.Seed.Statistics.NetSalesShare, 2);
+            day["forecastedNetSales"] = Math.Round(Convert.ToDouble(day["forecastedSales"] ?? 0d) * store.Seed.Statistics.NetSalesShare, 2);
             day["recentSales"] = latest["sales"];
             day["recentForecastSales"] = latest["forecastedSales"];
             day["recentGuests"] = latest["guests"];
@@ -91,7 +87,7 @@ namespace RealTime.Server
         }
 
         public static double NetSales(Store store, Location location, DateTime date, DateTime now) =>
-            Math.Round(Slices(store, location, date, now, 60).Sum(slice => Convert.ToDouble(slice["sales"] ?? 0d)) * NetSalesShare, 2);
+            Math.Round(Slices(store, location, date, now, 60).Sum(slice => Convert.ToDouble(slice["sales"] ?? 0d)) * store.Seed.Statistics.NetSalesShare, 2);
 
         static readonly string[] Summed =
         {
@@ -104,8 +100,9 @@ namespace RealTime.Server
         static bool IsMoney(string name) => name is "sales" or "forecastedSales" or "varSales" or "checks" or "forecastedChecks" or "varChecks"
             or "guests" or "forecastedGuests" or "varGuests" or "actLab" or "schLab" or "varLab";
 
-        static Dictionary<string, object> Values(Location location, HourProfile hour, double share, bool begun)
+        static Dictionary<string, object> Values(StatisticsModel model, Location location, HourProfile hour, double share, bool begun)
         {
+            var fohShare = model.FohShare;
             long Count(double value) => (long)Math.Round(value * share);
             double Hours(double value) => Math.Round(value * share, 2);
             object Actual(object value) => begun ? value : null;
@@ -115,8 +112,11 @@ namespace RealTime.Server
             var schHrs = Hours(hour.SchHrs);
             var actLab = (long)Math.Round(actHrs * location.Wage);
             var schLab = (long)Math.Round(schHrs * location.Wage);
-            var earned = Math.Round(sales / SalesPerEarnedHour, 2);
+            var earned = Math.Round(sales / model.SalesPerEarnedHour, 2);
             var staff = hour.Staff * location.Scale;
+            var foh = (long)Math.Round(staff * model.FohStaffShare);
+            var boh = (long)Math.Round(staff * model.BohStaffShare);
+            var mgmt = Math.Max(1, (long)Math.Round(staff * model.MgmtStaffShare));
 
             return new Dictionary<string, object>
             {
@@ -132,39 +132,39 @@ namespace RealTime.Server
                 ["actLab"] = Actual(actLab),
                 ["schLab"] = schLab,
                 ["varLab"] = Actual(actLab - schLab),
-                ["fohActLab"] = Actual(Math.Round(actLab * FohShare, 2)),
-                ["fohSchLab"] = Math.Round(schLab * FohShare, 2),
-                ["varFohLab"] = Actual(Math.Round((actLab - schLab) * FohShare, 2)),
-                ["bohActLab"] = Actual(Math.Round(actLab * (1 - FohShare), 2)),
-                ["bohSchLab"] = Math.Round(schLab * (1 - FohShare), 2),
-                ["varBohLab"] = Actual(Math.Round((actLab - schLab) * (1 - FohShare), 2)),
+                ["fohActLab"] = Actual(Math.Round(actLab * fohShare, 2)),
+                ["fohSchLab"] = Math.Round(schLab * fohShare, 2),
+                ["varFohLab"] = Actual(Math.Round((actLab - schLab) * fohShare, 2)),
+                ["bohActLab"] = Actual(Math.Round(actLab * (1 - fohShare), 2)),
+                ["bohSchLab"] = Math.Round(schLab * (1 - fohShare), 2),
+                ["varBohLab"] = Actual(Math.Round((actLab - schLab) * (1 - fohShare), 2)),
                 ["actHrs"] = Actual(actHrs),
                 ["schHrs"] = schHrs,
                 ["varHrs"] = Actual(Math.Round(actHrs - schHrs, 2)),
-                ["fohActHrs"] = Actual(Math.Round(actHrs * FohShare, 2)),
-                ["fohSchHrs"] = Math.Round(schHrs * FohShare, 2),
-                ["varFohHrs"] = Actual(Math.Round((actHrs - schHrs) * FohShare, 2)),
-                ["bohActHrs"] = Actual(Math.Round(actHrs * (1 - FohShare), 2)),
-                ["bohSchHrs"] = Math.Round(schHrs * (1 - FohShare), 2),
-                ["varBohHrs"] = Actual(Math.Round((actHrs - schHrs) * (1 - FohShare), 2)),
+                ["fohActHrs"] = Actual(Math.Round(actHrs * fohShare, 2)),
+                ["fohSchHrs"] = Math.Round(schHrs * fohShare, 2),
+                ["varFohHrs"] = Actual(Math.Round((actHrs - schHrs) * fohShare, 2)),
+                ["bohActHrs"] = Actual(Math.Round(actHrs * (1 - fohShare), 2)),
+                ["bohSchHrs"] = Math.Round(schHrs * (1 - fohShare), 2),
+                ["varBohHrs"] = Actual(Math.Round((actHrs - schHrs) * (1 - fohShare), 2)),
                 ["earnedHrs"] = Actual(earned),
                 ["varEarnedHrs"] = Actual(Math.Round(actHrs - earned, 2)),
-                ["fohEarnedHrs"] = Actual(Math.Round(earned * FohShare, 2)),
-                ["varFohEarnedHrs"] = Actual(Math.Round((actHrs - earned) * FohShare, 2)),
-                ["bohEarnedHrs"] = Actual(Math.Round(earned * (1 - FohShare), 2)),
-                ["varBohEarnedHrs"] = Actual(Math.Round((actHrs - earned) * (1 - FohShare), 2)),
+                ["fohEarnedHrs"] = Actual(Math.Round(earned * fohShare, 2)),
+                ["varFohEarnedHrs"] = Actual(Math.Round((actHrs - earned) * fohShare, 2)),
+                ["bohEarnedHrs"] = Actual(Math.Round(earned * (1 - fohShare), 2)),
+                ["varBohEarnedHrs"] = Actual(Math.Round((actHrs - earned) * (1 - fohShare), 2)),
                 ["actLaborPercent"] = Actual(sales > 0 ? Math.Round(actLab / (double)sales, 4) : null),
-                ["actFohPercent"] = Actual(sales > 0 ? Math.Round(actLab * FohShare / sales, 4) : null),
-                ["actBohPercent"] = Actual(sales > 0 ? Math.Round(actLab * (1 - FohShare) / sales, 4) : null),
+                ["actFohPercent"] = Actual(sales > 0 ? Math.Round(actLab * fohShare / sales, 4) : null),
+                ["actBohPercent"] = Actual(sales > 0 ? Math.Round(actLab * (1 - fohShare) / sales, 4) : null),
                 ["salesPer"] = Actual(actHrs > 0 ? Math.Round(sales / actHrs, 2) : null),
-                ["fohNumber"] = Actual((long)Math.Round(staff * 0.6)),
-                ["bohNumber"] = Actual((long)Math.Round(staff * 0.3)),
-                ["mgmtNumber"] = Actual(Math.Max(1, (long)Math.Round(staff * 0.1))),
-                ["fohNumberSch"] = (long)Math.Round(staff * 0.6),
-                ["bohNumberSch"] = (long)Math.Round(staff * 0.3),
-                ["mgmtNumberSch"] = Math.Max(1, (long)Math.Round(staff * 0.1)),
-                ["totalClockedInNumber"] = Actual((long)Math.Round(staff * 0.6) + (long)Math.Round(staff * 0.3) + Math.Max(1, (long)Math.Round(staff * 0.1))),
-                ["totalClockedInSchNumber"] = (long)Math.Round(staff * 0.6) + (long)Math.Round(staff * 0.3) + Math.Max(1, (long)Math.Round(staff * 0.1))
+                ["fohNumber"] = Actual(foh),
+                ["bohNumber"] = Actual(boh),
+                ["mgmtNumber"] = Actual(mgmt),
+                ["fohNumberSch"] = foh,
+                ["bohNumberSch"] = boh,
+                ["mgmtNumberSch"] = mgmt,
+                ["totalClockedInNumber"] = Actual(foh + boh + mgmt),
+                ["totalClockedInSchNumber"] = foh + boh + mgmt
             };
         }
     }

@@ -26,8 +26,6 @@ namespace Xamarin.Forms
         public delegate object CoerceValueDelegate(BindableObject bindable, object value);
         public delegate object CreateDefaultValueDelegate(BindableObject bindable);
 
-        public static readonly object UnsetValue = new object();
-
         BindableProperty(string propertyName, Type returnType, Type declaringType, object defaultValue, BindingMode defaultBindingMode,
             ValidateValueDelegate validateValue, BindingPropertyChangedDelegate propertyChanged, BindingPropertyChangingDelegate propertyChanging,
             CoerceValueDelegate coerceValue, CreateDefaultValueDelegate defaultValueCreator)
@@ -155,19 +153,6 @@ namespace Xamarin.Forms
 
         public void SetValue(BindableProperty property, object value) => SetValueCore(property, value, true);
 
-        public void ClearValue(BindableProperty property)
-        {
-            lock (_values)
-                _values.Remove(property);
-            OnPropertyChanged(property.PropertyName);
-        }
-
-        public bool IsSet(BindableProperty property)
-        {
-            lock (_values)
-                return _values.ContainsKey(property);
-        }
-
         internal void SetValueFromBinding(BindableProperty property, object value) => SetValueCore(property, value, false);
 
         void SetValueCore(BindableProperty property, object value, bool pushToSource)
@@ -263,8 +248,6 @@ namespace Xamarin.Forms
 
         protected virtual void OnPropertyChanging([CallerMemberName] string propertyName = null)
             => PropertyChanging?.Invoke(this, new PropertyChangingEventArgs(propertyName));
-
-        public void Dispatch(Action action) => Device.BeginInvokeOnMainThread(action);
     }
 
     public abstract class BindingBase
@@ -277,8 +260,6 @@ namespace Xamarin.Forms
 
     public sealed class Binding : BindingBase
     {
-        public const string SelfPath = ".";
-
         public Binding()
         {
         }

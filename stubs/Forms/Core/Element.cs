@@ -33,8 +33,6 @@ namespace Xamarin.Forms
             set => SetValue(AutomationIdProperty, value);
         }
 
-        public string StyleId { get; set; }
-
         public Element Parent
         {
             get => _parent;

@@ -69,9 +69,7 @@ namespace Xamarin.Forms
 
     public sealed class PanGestureRecognizer : GestureRecognizer
     {
-        public int TouchPoints { get; set; } = 1;
         public event EventHandler<PanUpdatedEventArgs> PanUpdated;
-        public void SendPan(View sender, PanUpdatedEventArgs args) => PanUpdated?.Invoke(sender, args);
     }
 
     public class PinchGestureUpdatedEventArgs : EventArgs
@@ -91,7 +89,6 @@ namespace Xamarin.Forms
     public sealed class PinchGestureRecognizer : GestureRecognizer
     {
         public event EventHandler<PinchGestureUpdatedEventArgs> PinchUpdated;
-        public void SendPinch(View sender, PinchGestureUpdatedEventArgs args) => PinchUpdated?.Invoke(sender, args);
     }
 
     public class Command : ICommand
@@ -128,8 +125,6 @@ namespace Xamarin.Forms
         public bool CanExecute(object parameter) => _canExecute == null || _canExecute(parameter);
 
         public void Execute(object parameter) => _execute(parameter);
-
-        public void ChangeCanExecute() => CanExecuteChanged?.Invoke(this, EventArgs.Empty);
     }
 
     public sealed class Command<T> : Command

@@ -117,9 +117,6 @@ namespace Xamarin.Forms.PlatformConfiguration.AndroidSpecific
             config.Element.SetValue(WindowSoftInputModeAdjustProperty, value);
             return config;
         }
-
-        public static WindowSoftInputModeAdjust GetWindowSoftInputModeAdjust(this IPlatformElementConfiguration<PlatformConfiguration.Android, Xamarin.Forms.Application> config)
-            => (WindowSoftInputModeAdjust)config.Element.GetValue(WindowSoftInputModeAdjustProperty);
     }
 
     public static class VisualElement

@@ -59,8 +59,6 @@ namespace Xamarin.Forms
         protected void UpdateChildrenLayout()
         {
         }
-
-        public static void LayoutChildIntoBoundingRegion(VisualElement child, Rectangle region) => child.Layout(region);
     }
 
     public abstract class Layout<T> : Layout where T : View
@@ -209,8 +207,6 @@ namespace Xamarin.Forms
 
         public static int GetRow(BindableObject bindable) => (int)bindable.GetValue(RowProperty);
         public static int GetColumn(BindableObject bindable) => (int)bindable.GetValue(ColumnProperty);
-        public static int GetRowSpan(BindableObject bindable) => (int)bindable.GetValue(RowSpanProperty);
-        public static int GetColumnSpan(BindableObject bindable) => (int)bindable.GetValue(ColumnSpanProperty);
         public static void SetRow(BindableObject bindable, int value) => bindable.SetValue(RowProperty, value);
         public static void SetColumn(BindableObject bindable, int value) => bindable.SetValue(ColumnProperty, value);
         public static void SetRowSpan(BindableObject bindable, int value) => bindable.SetValue(RowSpanProperty, value);
@@ -327,7 +323,6 @@ namespace Xamarin.Forms
         public new IRelativeList<View> Children => _relativeChildren;
 
         public static void SetBoundsConstraint(BindableObject bindable, BoundsConstraint value) => bindable.SetValue(BoundsConstraintProperty, value);
-        public static BoundsConstraint GetBoundsConstraint(BindableObject bindable) => (BoundsConstraint)bindable.GetValue(BoundsConstraintProperty);
         public static void SetXConstraint(BindableObject bindable, Constraint value) => bindable.SetValue(XConstraintProperty, value);
         public static void SetYConstraint(BindableObject bindable, Constraint value) => bindable.SetValue(YConstraintProperty, value);
         public static void SetWidthConstraint(BindableObject bindable, Constraint value) => bindable.SetValue(WidthConstraintProperty, value);
@@ -397,9 +392,7 @@ namespace Xamarin.Forms
         public static double AutoSize => -1;
 
         public static void SetLayoutBounds(BindableObject bindable, Rectangle bounds) => bindable.SetValue(LayoutBoundsProperty, bounds);
-        public static Rectangle GetLayoutBounds(BindableObject bindable) => (Rectangle)bindable.GetValue(LayoutBoundsProperty);
         public static void SetLayoutFlags(BindableObject bindable, AbsoluteLayoutFlags flags) => bindable.SetValue(LayoutFlagsProperty, flags);
-        public static AbsoluteLayoutFlags GetLayoutFlags(BindableObject bindable) => (AbsoluteLayoutFlags)bindable.GetValue(LayoutFlagsProperty);
     }
 
     public class TemplatedView : Layout

@@ -74,7 +74,6 @@ namespace Xamarin.Forms
         public string Text { get; set; }
         public ICommand Command { get; set; }
         public object CommandParameter { get; set; }
-        public bool IsDestructive { get; set; }
         public event EventHandler Clicked;
         internal void Activate() => Clicked?.Invoke(this, EventArgs.Empty);
     }
@@ -97,17 +96,11 @@ namespace Xamarin.Forms
         }
 
         public double RenderHeight => Height > 0 ? Height : DefaultCellHeight;
-        public bool HasContextActions => ContextActions.Count > 0;
         public bool IsEnabled { get => (bool)GetValue(IsEnabledProperty); set => SetValue(IsEnabledProperty, value); }
-        public IList<MenuItem> ContextActions { get; } = new List<MenuItem>();
 
         public event EventHandler Tapped;
         public event EventHandler Appearing;
         public event EventHandler Disappearing;
-
-        public void ForceUpdateSize()
-        {
-        }
 
         protected virtual void OnTapped() => Tapped?.Invoke(this, EventArgs.Empty);
 
@@ -302,14 +295,10 @@ namespace Xamarin.Forms
         public ICommand RefreshCommand { get => (ICommand)GetValue(RefreshCommandProperty); set => SetValue(RefreshCommandProperty, value); }
         public object Header { get => GetValue(HeaderProperty); set => SetValue(HeaderProperty, value); }
         public object Footer { get => GetValue(FooterProperty); set => SetValue(FooterProperty, value); }
-        public DataTemplate HeaderTemplate { get; set; }
-        public DataTemplate FooterTemplate { get; set; }
         public bool HasUnevenRows { get => (bool)GetValue(HasUnevenRowsProperty); set => SetValue(HasUnevenRowsProperty, value); }
         public int RowHeight { get => (int)GetValue(RowHeightProperty); set => SetValue(RowHeightProperty, value); }
         public bool IsGroupingEnabled { get => (bool)GetValue(IsGroupingEnabledProperty); set => SetValue(IsGroupingEnabledProperty, value); }
         public DataTemplate GroupHeaderTemplate { get => (DataTemplate)GetValue(GroupHeaderTemplateProperty); set => SetValue(GroupHeaderTemplateProperty, value); }
-        public BindingBase GroupDisplayBinding { get; set; }
-        public BindingBase GroupShortNameBinding { get; set; }
         public SeparatorVisibility SeparatorVisibility { get => (SeparatorVisibility)GetValue(SeparatorVisibilityProperty); set => SetValue(SeparatorVisibilityProperty, value); }
         public Color SeparatorColor { get => (Color)GetValue(SeparatorColorProperty); set => SetValue(SeparatorColorProperty, value); }
         public Color RefreshControlColor { get => (Color)GetValue(RefreshControlColorProperty); set => SetValue(RefreshControlColorProperty, value); }
@@ -318,7 +307,6 @@ namespace Xamarin.Forms
         public event EventHandler<ItemTappedEventArgs> ItemTapped;
         public event EventHandler<SelectedItemChangedEventArgs> ItemSelected;
         public event EventHandler<ItemVisibilityEventArgs> ItemAppearing;
-        public event EventHandler<ItemVisibilityEventArgs> ItemDisappearing;
         public event EventHandler Refreshing;
         public event EventHandler<ScrollToRequestedEventArgs> ScrollToRequested;
 
@@ -329,8 +317,6 @@ namespace Xamarin.Forms
             if (RefreshCommand?.CanExecute(null) == true)
                 RefreshCommand.Execute(null);
         }
-
-        public void EndRefresh() => IsRefreshing = false;
 
         public void ScrollTo(object item, ScrollToPosition position, bool animated)
             => ScrollToRequested?.Invoke(this, new ScrollToRequestedEventArgs(item, null, position, animated));

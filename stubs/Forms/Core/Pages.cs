@@ -57,8 +57,6 @@ namespace Xamarin.Forms
             }
         }
 
-        public Task SavePropertiesAsync() => Task.CompletedTask;
-
         public IPlatformElementConfiguration<T, Application> On<T>() where T : IConfigPlatform => new PlatformElementConfiguration<T, Application>(this);
 
         protected virtual void OnStart()
@@ -136,7 +134,6 @@ namespace Xamarin.Forms
         public bool IsBusy { get => (bool)GetValue(IsBusyProperty); set => SetValue(IsBusyProperty, value); }
         public ImageSource IconImageSource { get => (ImageSource)GetValue(IconImageSourceProperty); set => SetValue(IconImageSourceProperty, value); }
         public ImageSource BackgroundImageSource { get => (ImageSource)GetValue(BackgroundImageSourceProperty); set => SetValue(BackgroundImageSourceProperty, value); }
-        public IList<ToolbarItem> ToolbarItems { get; } = new List<ToolbarItem>();
 
         /// <summary>True between SendAppearing and SendDisappearing.</summary>
         public bool HasAppeared => _hasAppeared;
@@ -153,10 +150,6 @@ namespace Xamarin.Forms
 
         public Task<string> DisplayActionSheet(string title, string cancel, string destruction, params string[] buttons)
             => Alerts.Show(new AlertRequest(this, title, null, null, cancel, destruction, buttons ?? new string[0], true));
-
-        public Task<string> DisplayPromptAsync(string title, string message, string accept = "OK", string cancel = "Cancel",
-            string placeholder = null, int maxLength = -1, Keyboard keyboard = default, string initialValue = "")
-            => Alerts.Show(new AlertRequest(this, title, message, accept, cancel, null, new string[0]));
 
         public virtual void SendAppearing()
         {
@@ -231,9 +224,6 @@ namespace Xamarin.Forms
     public class NavigationPage : Page, IPageContainer<Page>
     {
         public static readonly BindableProperty HasNavigationBarProperty = BindableProperty.CreateAttached("HasNavigationBar", typeof(bool), typeof(NavigationPage), true);
-        public static readonly BindableProperty HasBackButtonProperty = BindableProperty.CreateAttached("HasBackButton", typeof(bool), typeof(NavigationPage), true);
-        public static readonly BindableProperty BackButtonTitleProperty = BindableProperty.CreateAttached("BackButtonTitle", typeof(string), typeof(NavigationPage));
-        public static readonly BindableProperty TitleViewProperty = BindableProperty.CreateAttached("TitleView", typeof(View), typeof(NavigationPage));
         public static readonly BindableProperty BarBackgroundColorProperty = BindableProperty.Create(nameof(BarBackgroundColor), typeof(Color), typeof(NavigationPage), Color.Default);
         public static readonly BindableProperty BarTextColorProperty = BindableProperty.Create(nameof(BarTextColor), typeof(Color), typeof(NavigationPage), Color.Default);
 
@@ -263,15 +253,6 @@ namespace Xamarin.Forms
             }
         }
 
-        public Page RootPage
-        {
-            get
-            {
-                lock (_stack)
-                    return _stack.FirstOrDefault();
-            }
-        }
-
         public IReadOnlyList<Page> Stack
         {
             get
@@ -284,14 +265,7 @@ namespace Xamarin.Forms
         public event EventHandler<NavigationEventArgs> Pushed;
         public event EventHandler<NavigationEventArgs> Popped;
         public event EventHandler<NavigationEventArgs> PoppedToRoot;
-
-        public static bool GetHasNavigationBar(BindableObject page) => (bool)page.GetValue(HasNavigationBarProperty);
         public static void SetHasNavigationBar(BindableObject page, bool value) => page.SetValue(HasNavigationBarProperty, value);
-        public static bool GetHasBackButton(BindableObject page) => (bool)page.GetValue(HasBackButtonProperty);
-        public static void SetHasBackButton(BindableObject page, bool value) => page.SetValue(HasBackButtonProperty, value);
-        public static void SetBackButtonTitle(BindableObject page, string value) => page.SetValue(BackButtonTitleProperty, value);
-        public static void SetTitleView(BindableObject page, View value) => page.SetValue(TitleViewProperty, value);
-        public static View GetTitleView(BindableObject page) => (View)page.GetValue(TitleViewProperty);
 
         public Task PushAsync(Page page) => PushAsync(page, true);
 
@@ -537,8 +511,6 @@ namespace Xamarin.Forms
         public FlyoutLayoutBehavior FlyoutLayoutBehavior { get => (FlyoutLayoutBehavior)GetValue(FlyoutLayoutBehaviorProperty); set => SetValue(FlyoutLayoutBehaviorProperty, value); }
 
         public event EventHandler IsPresentedChanged;
-
-        public virtual bool ShouldShowToolbarButton() => true;
 
         public override void SendAppearing()
         {

@@ -111,18 +111,6 @@ namespace Xamarin.Forms
             }), null, interval, Timeout.InfiniteTimeSpan);
         }
 
-        public static double GetNamedSize(NamedSize size, Type targetElementType)
-        {
-            switch (size)
-            {
-                case NamedSize.Micro: return 10;
-                case NamedSize.Small: return 14;
-                case NamedSize.Large: return 22;
-                case NamedSize.Title: return 24;
-                default: return 17;
-            }
-        }
-
         sealed class ScreenInfo : DeviceInfo
         {
             public override Size ScaledScreenSize => new Size(360, 640);
@@ -179,16 +167,6 @@ namespace Xamarin.Forms
         public static void Register<T>() where T : class => Register(typeof(T));
 
         public static void Register<T, TImpl>() where T : class where TImpl : class, T => Register(typeof(TImpl));
-
-        public static void RegisterSingleton<T>(T instance) where T : class
-        {
-            lock (Lock)
-            {
-                Implementors.Remove(instance.GetType());
-                Implementors.Add(instance.GetType());
-                Instances[instance.GetType()] = instance;
-            }
-        }
 
         internal static void Register(Type implementor)
         {
@@ -304,28 +282,11 @@ namespace Xamarin.Forms
 
     public enum AnimationRepeat { None }
 
+    /// <summary>Animations finish at once, so an easing is only named.</summary>
     public class Easing
     {
-        readonly Func<double, double> _easingFunc;
-
-        public Easing(Func<double, double> easingFunc)
-        {
-            _easingFunc = easingFunc;
-        }
-
-        public double Ease(double v) => _easingFunc(v);
-
-        public static readonly Easing Linear = new Easing(x => x);
-        public static readonly Easing SinOut = new Easing(x => Math.Sin(x * Math.PI / 2));
-        public static readonly Easing SinIn = new Easing(x => 1 - Math.Cos(x * Math.PI / 2));
-        public static readonly Easing SinInOut = new Easing(x => -Math.Cos(Math.PI * x) / 2 + .5);
-        public static readonly Easing CubicIn = new Easing(x => x * x * x);
-        public static readonly Easing CubicOut = new Easing(x => Math.Pow(x - 1, 3) + 1);
-        public static readonly Easing CubicInOut = new Easing(x => x < .5 ? Math.Pow(x * 2, 3) / 2 : (Math.Pow((x - 1) * 2, 3) + 2) / 2);
-        public static readonly Easing BounceOut = new Easing(x => x);
-        public static readonly Easing BounceIn = new Easing(x => x);
-        public static readonly Easing SpringIn = new Easing(x => x);
-        public static readonly Easing SpringOut = new Easing(x => x);
+        public static readonly Easing Linear = new Easing();
+        public static readonly Easing SpringOut = new Easing();
     }
 
     /// <summary>An animation that applies its end value and finishes at once.</summary>
@@ -351,12 +312,6 @@ namespace Xamarin.Forms
 
         public void Add(double beginAt, double finishAt, Animation animation) => _children.Add(animation);
 
-        public Animation WithConcurrent(Animation animation, double beginAt = 0, double finishAt = 1)
-        {
-            _children.Add(animation);
-            return this;
-        }
-
         public void Commit(IAnimatable owner, string name, uint rate = 16, uint length = 250, Easing easing = null,
             Action<double, bool> finished = null, Func<bool> repeat = null)
         {
@@ -371,21 +326,6 @@ namespace Xamarin.Forms
                 child.Run();
             _finished?.Invoke();
         }
-    }
-
-    public static class AnimationExtensions
-    {
-        public static bool AbortAnimation(this IAnimatable self, string handle) => false;
-
-        public static bool AnimationIsRunning(this IAnimatable self, string handle) => false;
-
-        public static void Animate(this IAnimatable self, string name, Action<double> callback, double start, double end,
-            uint rate = 16, uint length = 250, Easing easing = null, Action<double, bool> finished = null, Func<bool> repeat = null)
-            => new Animation(callback, start, end).Commit(self, name, rate, length, easing, finished, repeat);
-
-        public static void Animate(this IAnimatable self, string name, Animation animation, uint rate = 16, uint length = 250,
-            Easing easing = null, Action<double, bool> finished = null, Func<bool> repeat = null)
-            => animation.Commit(self, name, rate, length, easing, finished, repeat);
     }
 
     public static class ViewExtensions
@@ -408,27 +348,11 @@ namespace Xamarin.Forms
             return Task.FromResult(true);
         }
 
-        public static Task<bool> RelScaleTo(this VisualElement view, double dscale, uint length = 250, Easing easing = null)
-        {
-            view.Scale += dscale;
-            return Task.FromResult(true);
-        }
-
         public static Task<bool> TranslateTo(this VisualElement view, double x, double y, uint length = 250, Easing easing = null)
         {
             view.TranslationX = x;
             view.TranslationY = y;
             return Task.FromResult(true);
-        }
-
-        public static Task<bool> RotateTo(this VisualElement view, double rotation, uint length = 250, Easing easing = null)
-        {
-            view.Rotation = rotation;
-            return Task.FromResult(true);
-        }
-
-        public static void CancelAnimations(this VisualElement view)
-        {
         }
     }
 }
@@ -439,9 +363,6 @@ namespace Xamarin.Forms.Internals
 
     public static class DeviceOrientationExtensions
     {
-        public static bool IsLandscape(this DeviceOrientation orientation)
-            => orientation == DeviceOrientation.Landscape || orientation == DeviceOrientation.LandscapeLeft || orientation == DeviceOrientation.LandscapeRight;
-
         public static bool IsPortrait(this DeviceOrientation orientation)
             => orientation == DeviceOrientation.Portrait || orientation == DeviceOrientation.PortraitUp || orientation == DeviceOrientation.PortraitDown;
     }
@@ -452,7 +373,6 @@ namespace Xamarin.Forms.Internals
         public abstract Size PixelScreenSize { get; }
         public abstract double ScalingFactor { get; }
         public DeviceOrientation CurrentOrientation { get; set; } = DeviceOrientation.Portrait;
-        public virtual double DisplayRound(double value) => Math.Round(value);
     }
 
     public abstract class HandlerAttribute : Attribute
@@ -473,8 +393,6 @@ namespace Xamarin.Forms.Internals
         static readonly Dictionary<Type, Type> Handlers = new Dictionary<Type, Type>();
         static readonly Dictionary<string, Type> Effects = new Dictionary<string, Type>();
         static readonly HashSet<Assembly> Scanned = new HashSet<Assembly>();
-
-        public static IReadOnlyDictionary<string, Type> RegisteredEffects => Effects;
 
         public static void RegisterAll(IEnumerable<Assembly> assemblies)
         {
@@ -511,16 +429,6 @@ namespace Xamarin.Forms.Internals
                     }
                 }
             }
-        }
-
-        /// <summary>The renderer registered for a type or its nearest base type.</summary>
-        public static Type GetHandlerType(Type target)
-        {
-            lock (Handlers)
-                for (var type = target; type != null; type = type.BaseType)
-                    if (Handlers.TryGetValue(type, out var handler))
-                        return handler;
-            return null;
         }
 
         internal static Type GetEffectType(string name)

@@ -189,9 +189,6 @@ namespace Xamarin.Forms
 
         public double Value { get; }
         public GridUnitType GridUnitType { get; }
-        public bool IsAbsolute => GridUnitType == GridUnitType.Absolute;
-        public bool IsAuto => GridUnitType == GridUnitType.Auto;
-        public bool IsStar => GridUnitType == GridUnitType.Star;
 
         public static GridLength Auto => new GridLength(1, GridUnitType.Auto);
         public static GridLength Star => new GridLength(1, GridUnitType.Star);
@@ -316,7 +313,6 @@ namespace Xamarin.Forms
         public static Font SystemFontOfSize(double size, FontAttributes attributes) => new Font { FontSize = size, FontAttributes = attributes };
         public static Font OfSize(string name, double size) => new Font { FontFamily = name, FontSize = size };
         public Font WithAttributes(FontAttributes attributes) => new Font { FontFamily = FontFamily, FontSize = FontSize, FontAttributes = attributes };
-        public Font WithSize(double size) => new Font { FontFamily = FontFamily, FontSize = size, FontAttributes = FontAttributes };
 
         public static bool operator ==(Font left, Font right) => left.FontFamily == right.FontFamily && left.FontSize == right.FontSize && left.FontAttributes == right.FontAttributes;
         public static bool operator !=(Font left, Font right) => !(left == right);

@@ -26,8 +26,6 @@ namespace Xamarin.Essentials
                 return path;
             }
         }
-
-        public static string CacheDirectory => Path.Combine(AppDataDirectory, "cache");
     }
 
     public static class Preferences

@@ -257,12 +257,17 @@ namespace Xamarin.Forms.Internals
 
         string Number(object target)
         {
-            if (target == null)
+            if (target == null || IsInputTransparent(target as Element, target))
                 return string.Empty;
             var n = Targets.Count + 1;
             Targets[n] = target;
             return $"[{n}] ";
         }
+
+        // An input-transparent view takes no touch, nor does what is inside a layout that passes its transparency on.
+        static bool IsInputTransparent(Element element, object target) => element != null
+            && (element is VisualElement { InputTransparent: true } visual && (visual == target || visual is Layout { CascadeInputTransparent: true })
+                || IsInputTransparent(element.Parent, target));
 
         void Line(int depth, string text)
         {

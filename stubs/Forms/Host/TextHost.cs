@@ -22,13 +22,17 @@ namespace Xamarin.Forms.Internals
 
         static readonly object OutputLock = new object();
         static int _httpInFlight;
+        static IReadOnlyDictionary<string, Func<string, string>> _deviceCommands;
 
         /// <summary>
         ///  Runs the app until the input ends or says quit: <paramref name="start"/> plays the system's start of
-        ///  the app, <paramref name="sleep"/> and <paramref name="resume"/> its going to the background and back.
+        ///  the app, <paramref name="sleep"/> and <paramref name="resume"/> its going to the background and back;
+        ///  <paramref name="deviceCommands"/> are what else the device does, each run on the main thread with the
+        ///  rest of its command line, returning null when done or else what went wrong.
         /// </summary>
-        public static void Run(TextReader input, TextWriter output, Action start, Action sleep, Action resume)
+        public static void Run(TextReader input, TextWriter output, Action start, Action sleep, Action resume, IReadOnlyDictionary<string, Func<string, string>> deviceCommands)
         {
+            _deviceCommands = deviceCommands;
             WatchHttp();
             StandInDevice.Handling += line => Write(output, "» " + line);
             MainThreadQueue.UnhandledException += exception => Write(output, "! " + exception.GetBaseException().Message);
@@ -81,6 +85,8 @@ namespace Xamarin.Forms.Internals
 
         static string Act(Screen screen, string command, string argument)
         {
+            if (_deviceCommands.TryGetValue(command, out var deviceCommand))
+                return deviceCommand(argument);
             if (command != "answer" && Alerts.Pending.Any())
                 return "an alert is open: answer it first";
             switch (command)
@@ -118,7 +124,7 @@ namespace Xamarin.Forms.Internals
                         : command == "type" ? Type(target, rest)
                         : Pick(target, rest);
                 default:
-                    return Help;
+                    return Help + string.Concat(_deviceCommands.Keys.Select(name => " | " + name));
             }
         }
 
@@ -215,35 +221,31 @@ namespace Xamarin.Forms.Internals
                 || element.GetType().GetProperty("SelectedItemIndex")?.PropertyType == typeof(int));
             if (swipeable == null)
                 return "nothing here can be swiped";
+            // a carousel of views, or a row of cards in a horizontal scroll view; either stops at its ends
             var property = swipeable is CarouselView ? swipeable.GetType().GetProperty(nameof(CarouselView.Position)) : swipeable.GetType().GetProperty("SelectedItemIndex");
-            property.SetValue(swipeable, Math.Max(0, (int)property.GetValue(swipeable) + step));
+            var count = swipeable is CarouselView carouselView ? carouselView.Count
+                : Screen.Visible(swipeable).OfType<ScrollView>().FirstOrDefault()?.Content is Layout<View> cards ? cards.Children.Count : 0;
+            var next = (int)property.GetValue(swipeable) + step;
+            if (next >= 0 && next < count)
+                property.SetValue(swipeable, next);
             return null;
         }
 
+        // The app is idle when nothing has been queued or running on the main thread or the thread pool, no short
+        // timer is pending and no HTTP request is on its way, for a moment long enough to cover the hand-over from
+        // one piece of work to its continuation.
         static void WaitForIdle()
         {
             var deadline = Stopwatch.StartNew();
             var quiet = Stopwatch.StartNew();
-            string last = null;
-            while (deadline.Elapsed < TimeSpan.FromSeconds(30))
+            while (deadline.Elapsed < TimeSpan.FromSeconds(30) && quiet.Elapsed < TimeSpan.FromMilliseconds(200))
             {
-                Thread.Sleep(25);
-                if (!MainThreadQueue.IsIdle || Device.PendingShortTimers > 0 || Volatile.Read(ref _httpInFlight) > 0 || ThreadPool.PendingWorkItemCount > 0)
-                {
+                Thread.Sleep(10);
+                ThreadPool.GetMaxThreads(out var maxThreads, out _);
+                ThreadPool.GetAvailableThreads(out var availableThreads, out _);
+                if (!MainThreadQueue.IsIdle || Device.PendingShortTimers > 0 || Volatile.Read(ref _httpInFlight) > 0
+                    || ThreadPool.PendingWorkItemCount > 0 || maxThreads > availableThreads)
                     quiet.Restart();
-                    continue;
-                }
-
-                if (quiet.Elapsed < TimeSpan.FromMilliseconds(150))
-                    continue;
-                var text = OnMain(Screen.Take).Text;
-                if (text != last)
-                {
-                    last = text;
-                    quiet.Restart();
-                }
-                else if (quiet.Elapsed >= TimeSpan.FromMilliseconds(400))
-                    return;
             }
         }
 

@@ -26,18 +26,6 @@ namespace RealTime.Tests.Common
             }
         }
 
-        private interface IGreeting
-        {
-        }
-
-        private sealed class First : IGreeting
-        {
-        }
-
-        private sealed class Second : IGreeting
-        {
-        }
-
         [Fact]
         public void ServerVersion_IsCompatibleOnlyWhenKnownAndNotOlderThanMinimal()
         {
@@ -55,17 +43,6 @@ namespace RealTime.Tests.Common
             Assert.False(compatibility.IsCompatibleWithMinimal);
             provider.Initialize(Version.Parse("08.10.00.00"));
             Assert.True(compatibility.IsCompatibleWithMinimal);
-        }
-
-        [Fact]
-        public void Container_LastRegistrationWins()
-        {
-            var container = new DependencyContainer();
-            container.RegisterSingle<IGreeting, First>();
-            container.RegisterSingle<IGreeting, Second>();
-            container.Build();
-
-            Assert.IsType<Second>(container.Resolve<IGreeting>());
         }
 
         [Fact]

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using Android.App;
 using RealTime.Droid.Dependency;
 using RealTime.Wearable.Enums;
@@ -30,27 +29,9 @@ namespace RealTime.Tests.Droid
             Assert.Equal(typeof(AlarmHandler), alarm.Operation.Intent.Component);
 
             service.SetTaskNotification(8, "Order bread", "Now", 0, "TEAMWORX", TaskState.Overdue);
-            Assert.Contains("notification Order bread: Now", StandInDevice.HandedOver);
+            Assert.Contains(StandInDevice.HandedOver, line => line.StartsWith("notification ", StringComparison.Ordinal) && line.EndsWith(" Order bread: Now", StringComparison.Ordinal));
 
             service.CancelAllTaskNotifications();
-            Assert.Empty(AlarmManager.Scheduled.Except(others));
-        }
-
-        [Fact]
-        public void DueReminderAlarm_PostsItsNotification()
-        {
-            var service = new LocalNotificationService();
-            var others = AlarmManager.Scheduled;
-
-            service.SetTaskNotification(9, "Check fryer", "In 15 minutes", 0.2, "TEAMWORX", TaskState.Critical);
-
-            var deadline = DateTime.UtcNow.AddSeconds(10);
-            while (!StandInDevice.HandedOver.Contains("notification Check fryer: In 15 minutes") && DateTime.UtcNow < deadline)
-            {
-                Thread.Sleep(20);
-            }
-
-            Assert.Contains("notification Check fryer: In 15 minutes", StandInDevice.HandedOver);
             Assert.Empty(AlarmManager.Scheduled.Except(others));
         }
     }

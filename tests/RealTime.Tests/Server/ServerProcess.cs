@@ -16,6 +16,12 @@ namespace RealTime.Tests.Server
         private readonly Process _process;
 
         public ServerProcess()
+            : this(null)
+        {
+        }
+
+        /// <summary>The server in a time zone of its own (TZ), as a device in that zone would reach it.</summary>
+        internal ServerProcess(string timeZone)
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
@@ -24,7 +30,13 @@ namespace RealTime.Tests.Server
             Url = $"http://127.0.0.1:{port}";
 
             var program = Path.Combine(AppProcess.RepositoryRoot(), "stubs", "Server", "bin", new DirectoryInfo(AppContext.BaseDirectory).Parent.Name, "net10.0", "RealTime.Server.dll");
-            _process = Process.Start(new ProcessStartInfo("dotnet", $"\"{program}\" --urls {Url} --time {Time}") { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
+            var start = new ProcessStartInfo("dotnet", $"\"{program}\" --urls {Url} --time {Time}") { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
+            if (timeZone != null)
+            {
+                start.Environment["TZ"] = timeZone;
+            }
+
+            _process = Process.Start(start);
             _process.OutputDataReceived += (sender, line) => Requests.Enqueue(line.Data);
             _process.BeginOutputReadLine();
             _process.BeginErrorReadLine();

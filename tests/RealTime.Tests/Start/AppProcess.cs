@@ -45,6 +45,9 @@ namespace RealTime.Tests.Start
         public static string SignIn(string address, string user, string password) =>
             $"tap 1\ntap 6\nlong 1\ntype 2 {address}\ntap 4\ntype 1 {user}\ntype 2 {password}";
 
+        /// <summary>What a run showed from its first screen on, after what the app handed to the device as it started.</summary>
+        public static string FromFirstScreen(string output) => output.Substring(output.IndexOf("== ", StringComparison.Ordinal));
+
         /// <summary>The last screen that a run showed of a page.</summary>
         public static string Last(string screen, string page) => screen.Substring(screen.LastIndexOf("== " + page, StringComparison.Ordinal));
 

@@ -1,12 +1,15 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.Json;
+using System.Text.RegularExpressions;
 using RealTime.Tests.Server;
 using Xunit;
 
 namespace RealTime.Tests.Start
 {
-    /// <summary>Notification settings, the app switcher, push, the config refresh after an update and the OS reminder, from the start.</summary>
+    /// <summary>Notification settings, the app switcher, push, the config refresh after an update, the watch, analytics and the OS reminder, from the start.</summary>
     public class DeviceJobsTests
     {
         /// <summary>The server's requests from the given one on.</summary>
@@ -52,10 +55,10 @@ namespace RealTime.Tests.Start
             var metrics = AppProcess.Run("show", folder, null, "--extra", "google.message_id=2", "--extra", "TYPE=METRICS");
             var other = AppProcess.Run("show\nmenu\ntap 12", folder, null, "--extra", "google.message_id=3", "--extra", "TYPE=SALES_DROP");
 
-            Assert.StartsWith("== TaskLocationPage ==", overdue);
+            Assert.StartsWith("== TaskLocationPage ==", AppProcess.FromFirstScreen(overdue));
             Assert.Contains("Airport\n[3] (pull to refresh)\n# Overdue | 1\n  [4] Overdue\n  [5] <list_group_collapse>\n[6] - Cleaning | Mop the floors", overdue);
-            Assert.StartsWith("== EditMetricsPage ==", metrics);
-            Assert.StartsWith("== HomePage", other);
+            Assert.StartsWith("== EditMetricsPage ==", AppProcess.FromFirstScreen(metrics));
+            Assert.StartsWith("== HomePage", AppProcess.FromFirstScreen(other));
             Assert.Contains(server.Requests, request => request.StartsWith("POST v2/login/logout fcm-", System.StringComparison.Ordinal));
         }
 
@@ -74,6 +77,39 @@ namespace RealTime.Tests.Start
             Assert.True(requests.IndexOf("POST login/login2") is int location && location >= 0 && location < tasks);
             Assert.InRange(requests.IndexOf("POST v2/login/register/device"), 0, tasks);
             Assert.InRange(requests.IndexOf("GET v2/login/available/features"), 0, tasks);
+            // the update renewed the device's push token
+            var tokens = server.Requests.Select(request => Regex.Match(request, "\"FirebaseCloudMessagingToken\":\"([^\"]+)\"").Groups[1].Value).Where(token => token.Length > 0).Distinct();
+            Assert.Equal(2, tokens.Count());
+        }
+
+        [Fact]
+        public void Watch_GetsAnAnswerToEachRequest_FromTheAppsData()
+        {
+            using var server = new ServerProcess();
+
+            var screen = AppProcess.Run(AppProcess.SignIn(server.Url, "clerk", "clerk1") + "\nwatch ChangeLocation 1002\nwatch UserState\nwatch Locations\nwatch Tasks\nwatch Metrics\nwatch RefreshData");
+
+            JsonElement Answer(string request) => JsonDocument.Parse(screen.Split('\n').Single(line => line.StartsWith($"» watch watch gets {request}: ", StringComparison.Ordinal)).Split(": ", 2)[1]).RootElement;
+            Assert.True(Answer("ChangeLocation").GetProperty("Data").GetBoolean());
+            Assert.Equal(1, Answer("UserState").GetProperty("ApplicationStateModel").GetProperty("ApplicationState").GetInt32());
+            Assert.Equal("Airport", Answer("UserState").GetProperty("ApplicationStateModel").GetProperty("LocationName").GetString());
+            Assert.Equal("Airport", Answer("Locations").GetProperty("Data").EnumerateArray().Single().GetProperty("Name").GetString());
+            Assert.Equal(new[] { "Mop the floors", "Produce delivery", "Dairy order" }, Answer("Tasks").GetProperty("Data").EnumerateArray().Select(task => task.GetProperty("Description").GetString().Split('\n')[0]));
+            Assert.Contains(Answer("Metrics").GetProperty("Data").EnumerateArray(), metric => metric.GetProperty("Name").GetString() == "Sales");
+            // ChangeLocation synced today's tasks a moment ago, and a sync is due only every ten minutes
+            Assert.False(Answer("RefreshData").GetProperty("Data").GetBoolean());
+            Assert.Single(server.Requests, request => request == "GET alerts/todays/tasks");
+        }
+
+        [Fact]
+        public void Analytics_RecordTheLogIn_AndTheScreensVisited()
+        {
+            using var server = new ServerProcess();
+
+            var screen = AppProcess.Run(AppProcess.SignIn(server.Url, "clerk", "clerk1"));
+
+            Assert.Matches(@"» app center event LogIn \{.*LocationName=Airport", screen);
+            Assert.Contains("» firebase event screen_view {screen_name=RealTime. Home}", screen);
         }
 
         [Fact]
@@ -87,6 +123,7 @@ namespace RealTime.Tests.Start
             var next = AppProcess.Run("show", folder, oldAndroid);
 
             Assert.Contains("+-- alert: Unsupported OS version", first);
+            Assert.Contains(server.Requests, request => request.StartsWith("POST v2/login/register/device", StringComparison.Ordinal) && request.Contains("\"DevicePlatformVersion\":\"10\""));
             Assert.DoesNotContain("+-- alert", next);
         }
     }

@@ -76,9 +76,12 @@ namespace RealTime.Tests.Start
         public async Task EditDashboard_MovesRecoloursAndRemovesTiles_AndApplyStoresThemOnTheServer()
         {
             using var server = new ServerProcess();
-            var screen = AppProcess.Run(ClerkOn(server) + "\nmenu\ntap 8\nlong 4\ntap 10\ntap 11\nanswer red\ntap 6\ntap 3");
+            // an eleventh tile needs a second page, which goes away again when a tile is removed
+            var screen = AppProcess.Run(ClerkOn(server) + "\nmenu\ntap 8\ntap 2\ntype 2 net\ntap 4\ntap 5\nswipe right\nlong 4\ntap 10\ntap 11\nanswer red\ntap 6\ntap 3");
 
+            Assert.StartsWith("== HomePage 1/1 ==", AppProcess.Last(screen, "HomePage"));
             Assert.Contains("[4] (Checks: ", AppProcess.Last(screen, "HomePage"));
+            Assert.Contains("(Actual Net Sales: ", AppProcess.Last(screen, "HomePage"));
             Assert.Contains("[5] (Sales: ", AppProcess.Last(screen, "HomePage"));
             Assert.DoesNotContain("% Variance Sales", AppProcess.Last(screen, "HomePage"));
             var stored = (await Get("labor/operation/metrics/usermetrics", server)).GetProperty("contentMap").GetProperty("data").EnumerateArray().ToList();
@@ -119,15 +122,19 @@ namespace RealTime.Tests.Start
         [Fact]
         public void SideMenu_ConvertsCurrency_SwitchesToDetailedTiles_AndHandsLinksToTheDevice()
         {
-            var screen = AppProcess.Run(ManagerOnNorth + "\ntap 5\nback\nmenu\ntap 6\nmenu\nmenu\ntap 3\nmenu\ntap 15\nmenu\ntap 10");
+            var screen = AppProcess.Run(ManagerOnNorth + "\ntap 5\nback\nmenu\ntap 6\nmenu\nmenu\ntap 3\nmenu\ntap 15\nmenu\ntap 10\ntap 3\nmenu");
 
             var rows = screen.Substring(screen.IndexOf("== DrillDown1Page", StringComparison.Ordinal)).Split('\n').Where(IsRow).ToList();
             var converted = Money(rows.Single(row => row.Contains(" Downtown"))) + Math.Floor(Money(rows.Single(row => row.Contains(" Airport"))) / 1.36m);
             var consolidated = screen.Split("== HomePage").Last(page => page.Contains("Consolidated View (North)"));
             Assert.Contains($"(Sales: ${converted:N0})", consolidated);
-            var detailed = AppProcess.Last(screen, "HomePage");
-            Assert.StartsWith("== HomePage 1/4 ==\n[1] (<master_icon>)\nDowntown", detailed);
+            var detailed = screen.Split("== HomePage").Last(page => page.StartsWith(" 1/4 ==", StringComparison.Ordinal));
+            Assert.StartsWith(" 1/4 ==\n[1] (<master_icon>)\nDowntown", detailed);
             Assert.Equal(3, detailed.Split("== CarouselMasterPage")[0].Split('\n').Count(line => line.EndsWith(") long", StringComparison.Ordinal)));
+            var single = AppProcess.Last(screen, "HomePage");
+            Assert.StartsWith("== HomePage 1/1 ==", single);
+            Assert.Equal(10, single.Split('\n').Count(line => line.EndsWith(") long", StringComparison.Ordinal)));
+            Assert.DoesNotContain("\n! ", screen);
             Assert.Contains("» open https://www.example.com/terms", screen);
         }
 

@@ -69,8 +69,8 @@ namespace RealTime.Tests.Start
 
             Assert.Contains("FirebaseTokenKey\":\"fcm-", File.ReadAllText(Path.Combine(folder, "shared_prefs", "MobileSyrofen.json")));
             var screen = AppProcess.Run("show\ntap 16\ntap 3", folder);
-            Assert.StartsWith("== HomePage 1/1 ==\n[1] (<master_icon>)\nDowntown", screen);
-            Assert.Contains("== LocationsPage", screen);
+            Assert.StartsWith("== HomePage 1/1 ==\n[1] (<master_icon>)\nDowntown", AppProcess.FromFirstScreen(screen));
+            Assert.Contains("[3] - Airport\n[4] * Downtown\n[5] - Harbor", AppProcess.Last(screen, "LocationsPage"));
             Assert.Contains("Airport\n[2] date: ", Last(screen, "HomePage"));
         }
 

@@ -1,5 +1,6 @@
 using Common.Infrastructure.AppState;
 using Common.Infrastructure.Interfaces;
+using Common.Resources;
 using Xamarin.Forms;
 
 namespace Common.ViewModels.SelectLocation
@@ -26,7 +27,7 @@ namespace Common.ViewModels.SelectLocation
 
         public bool IsCurrentLocation => Id == BaseAppSettings.Instance?.CurrentLocation.Key;
 
-        public Color CellBackgroundColor => Color.Transparent;
+        public Color CellBackgroundColor => IsCurrentLocation ? AppResources.Colors.Navi800 : Color.Transparent;
 
         public ImageSource DetailsArrow => "icon_details_arrow";
     }

@@ -162,6 +162,18 @@ namespace RealTime.Pages.Home.Android
                 Content = new StackLayout { Children = { header, editHeader, panel, tabBar } };
             }
 
+            /// <summary>
+            /// Hands the frame's view model the command that releases the frame when its page goes away.
+            /// </summary>
+            protected override void OnBindingContextChanged()
+            {
+                base.OnBindingContextChanged();
+                if (BindingContext is HomeFramePageViewModel viewModel)
+                {
+                    viewModel.DisposeCommand = new Command(() => BindingContext = null);
+                }
+            }
+
             private static T Bound<T>(T view, BindableProperty property, string path, HomePage source, IValueConverter converter = null) where T : BindableObject
             {
                 view.SetBinding(property, new Binding(path, converter: converter, source: source));
