@@ -146,8 +146,8 @@ namespace Common.Api.Concreate
 
             if (ipv6)
             {
-                var newUrl = $"{uri.Scheme}://[{hostEntry.HostName}]:{uri.Port}";
-                uri = new Uri(newUrl);
+                var builder = new UriBuilder(uri) { Host = hostEntry.HostName };
+                uri = builder.Uri;
             }
 
             return uri;
@@ -170,7 +170,14 @@ namespace Common.Api.Concreate
             {
                 return PerformSafely(() =>
                 {
-                    return method(arg);
+                    try
+                    {
+                        return method(arg);
+                    }
+                    catch (WebException ex) when (ex.Response != null)
+                    {
+                        return ex.Response;
+                    }
                 }, request);
             };
         }
