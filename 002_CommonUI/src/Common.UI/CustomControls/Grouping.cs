@@ -22,6 +22,7 @@ namespace Common.UI.CustomControls
 
         public Grouping(TKey key, Func<TKey, IEnumerable<T>> getItemsFunc)
         {
+            _items = new List<T>();
             Key = key;
             GetItemsFunc = getItemsFunc;
         }
