@@ -111,14 +111,14 @@ namespace Common.UI.CustomControls
 		{
 			switch (e.Action)
 			{
-				case NotifyCollectionChangedAction.Add:
+				case NotifyCollectionChangedAction.Add when !UseSeparators:
 					for (var i = 0; i < e.NewItems.Count; i++)
 					{
 						var item = CreateItem(e.NewItems[i]);
 						Children.Insert(e.NewStartingIndex + i, item);
 					}
 					break;
-				case NotifyCollectionChangedAction.Remove:
+				case NotifyCollectionChangedAction.Remove when !UseSeparators:
 					foreach (var item in e.OldItems)
 					{
 						var views = Children.Where(v => v.BindingContext == item).ToList();
