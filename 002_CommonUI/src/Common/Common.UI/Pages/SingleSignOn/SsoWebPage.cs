@@ -208,7 +208,12 @@ namespace Common.UI.Pages.SingleSignOn
 
 		private void OnRefreshWebViewCommand()
 		{
-			var url = ((UrlWebViewSource)_webView.Source).Url;
+			if (!(_webView.Source is UrlWebViewSource source))
+			{
+				return;
+			}
+
+			var url = source.Url;
 			_webView.ClearWebView();
 			_webView.Source = new UrlWebViewSource
 			{
