@@ -115,7 +115,7 @@ namespace Common.UI.Views.HostName
             {
                 AutomationId = $"{GetType().Name}__ssoLabel",
                 HorizontalOptions = LayoutOptions.FillAndExpand,
-                Text = Resources.SingleSignOnLabel,
+                Text = Common.UI.Resources.SingleSignOnLabel,
                 VerticalTextAlignment = TextAlignment.Center
             };
             _ssoSwitch = new ExtendedSwitch
