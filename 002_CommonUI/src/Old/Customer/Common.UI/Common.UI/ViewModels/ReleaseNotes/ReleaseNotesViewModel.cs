@@ -129,7 +129,7 @@ namespace Common.UI.ViewModels.ReleaseNotes
                 //Завернуто в Device.BeginInvokeOnMainThread, так как нужно вызывать метод на UI'вом потоке.
                 //В ином случае ест вероятность нативного crash'a.
 				Device.BeginInvokeOnMainThread(async () => {
-					await NavigationService.PushByAttributeAsync<HomeAttribute>().ConfigureAwait(false);
+					await NavigationService.PushByAttributeAsync<HomeAttribute>();
 					NavigationService.RemoveAll(false);
 				});
 			}
