@@ -207,8 +207,11 @@ namespace Common.UI.ViewModels.Selection
 				}
 			}
 
-			_selectedIds?.ForEach(SetSelection);
-			OnPropertyChanged(nameof(SelectedIds));
+			Device.BeginInvokeOnMainThread(() =>
+			{
+				_selectedIds?.ForEach(SetSelection);
+				OnPropertyChanged(nameof(SelectedIds));
+			});
 		}
 
 		protected virtual async Task<IList<ISelectableViewModel>> GetItemsAsync()
@@ -227,7 +230,7 @@ namespace Common.UI.ViewModels.Selection
 			if (selected != null)
 			{
 				selected.IsSelected = true;
-				_lastSelectedItemId = id;
+				_lastSelectedItemId = selected.Id;
 			}
 		}
 
