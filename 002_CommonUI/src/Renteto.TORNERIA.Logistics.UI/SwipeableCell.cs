@@ -443,8 +443,8 @@ namespace Common.UI.Views
 
         private void SetLeftAction()
         {
-            LeftLayout = LeftAction != null ? CreateActionView(LeftAction) : null;
-            LeftLayoutWidth = LeftLayout != null ? MenuItemWidth : 0;
+            LeftLayout = LeftAction != null ? (Layout)CreateActionView(LeftAction) : new StackLayout();
+            LeftLayoutWidth = LeftAction != null ? MenuItemWidth : 0;
         }
 
         private ContentView CreateActionView(ContextActionViewModel viewModel)
