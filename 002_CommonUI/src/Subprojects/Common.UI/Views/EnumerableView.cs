@@ -180,7 +180,7 @@ namespace Common.UI.Views
                         Constraint.RelativeToView(previous.View, (parent, subling) => subling.Bounds.Bottom + Spacing),
                         Constraint.RelativeToParent(parent => parent.Width),
                         Constraint.RelativeToParent(
-                            (parent) => ((parent.Height - lenghOfAllSpacings - FirstView.HeightRequest - LastView.HeightRequest) * child.Proportion)));
+                            (parent) => ((parent.Height - lenghOfAllSpacings) * child.Proportion)));
                     previous = child;
                 }
 
