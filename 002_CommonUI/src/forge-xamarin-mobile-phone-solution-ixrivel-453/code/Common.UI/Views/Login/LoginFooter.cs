@@ -134,6 +134,7 @@ namespace Common.UI.Views.Login
                     new RowDefinition { Height = GridLength.Auto },
                 };
 
+                _grid.Children.Clear();
                 _grid.Children.Add(_copyrightLabel, 0, 0);
                 _grid.Children.Add(_companyLabel, 1, 0);
                 _grid.Children.Add(_allRightsLabel, 1, 1);
@@ -156,6 +157,7 @@ namespace Common.UI.Views.Login
                     new RowDefinition { Height = GridLength.Auto },
                 };
 
+                _grid.Children.Clear();
                 _grid.Children.Add(_copyrightLabel, 0, 0);
                 _grid.Children.Add(_companyLabel, 1, 0);
                 _grid.Children.Add(_allRightsLabel, 2, 0);
