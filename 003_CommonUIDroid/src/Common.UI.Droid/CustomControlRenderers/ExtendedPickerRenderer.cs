@@ -132,6 +132,8 @@ namespace Common.UI.Droid.CustomControlRenderers
                 if (Picker.Font == Font.Default)
                 {
                     Control.Typeface = Font.SystemFontOfSize(17).ToTypeface();
+                    Control.SetTextSize(Android.Util.ComplexUnitType.Dip, 17);
+                    return;
                 }
             }
 
