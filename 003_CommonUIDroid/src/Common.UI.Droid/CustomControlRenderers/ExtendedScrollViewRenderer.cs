@@ -84,6 +84,11 @@ namespace Common.UI.Droid.CustomControlRenderers
         {
             if (disposing)
             {
+                if (ExtendedScrollView != null)
+                {
+                    ExtendedScrollView.Scrolled -= ScrolledHandler;
+                }
+
                 _timer.Elapsed -= TimerElapsedHandler;
                 _timer.Dispose();
             }
