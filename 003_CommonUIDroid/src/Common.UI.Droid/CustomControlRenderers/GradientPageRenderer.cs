@@ -84,11 +84,11 @@ namespace Common.UI.Droid.CustomControlRenderers
 
             var parentNavigationPage = this.FindParent<NavigationPageRenderer>();
 
-            var currentPage = parentNavigationPage.Element.CurrentPage;
+            var currentPage = parentNavigationPage?.Element?.CurrentPage;
 
             var isRenderingSuppressed =
                 parentAssemblyName == "ViewPager" ||
-                (currentPage is FlyoutPage flyoutPage ? flyoutPage.Detail : currentPage).GetType() != Element.GetType();
+                (currentPage != null && (currentPage is FlyoutPage flyoutPage ? flyoutPage.Detail : currentPage).GetType() != Element.GetType());
                 
             if (isRenderingSuppressed)
             {
