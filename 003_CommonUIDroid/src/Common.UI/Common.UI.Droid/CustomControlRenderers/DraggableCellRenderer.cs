@@ -20,7 +20,10 @@ namespace Common.UI.Droid.CustomControlRenderers
         protected override AView GetCellCore(Cell item, AView convertView, ViewGroup parent, Context context)
         {
             var view = base.GetCellCore(item, convertView, parent, context);
-            view.Drag += new WeakEventHandler<AView.DragEventArgs>(CellOnDragHandler).Handler;
+            if (view != convertView)
+            {
+                view.Drag += new WeakEventHandler<AView.DragEventArgs>(CellOnDragHandler).Handler;
+            }
             return view;
         }
 
@@ -45,6 +48,7 @@ namespace Common.UI.Droid.CustomControlRenderers
             {
                 case DragAction.Ended:
                     args.Handled = true;
+                    _firstCell = null;
                     break;
                 case DragAction.Location:
                     args.Handled = false;
