@@ -94,6 +94,11 @@ namespace Common.UI.Droid.CustomControlRenderers
 
                 var resourceId = context.Resources.GetIdentifier(imageResourseId, "drawable", context.PackageName);
                 var bitmap = BitmapFactory.DecodeResource(context.Resources, resourceId);
+                if (bitmap == null)
+                {
+                    return null;
+                }
+
                 _cache.CacheBitmap(imageResourseId, bitmap);
                 _cache.PopCache(10);
 
