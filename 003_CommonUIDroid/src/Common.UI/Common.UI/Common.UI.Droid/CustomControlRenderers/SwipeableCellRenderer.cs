@@ -28,7 +28,10 @@ namespace Common.UI.Droid.CustomControlRenderers
         protected override AView GetCellCore(Cell item, AView convertView, ViewGroup parent, Context context)
         {
             var view = base.GetCellCore(item, convertView, parent, context);
-            view.Touch += new WeakEventHandler<AView.TouchEventArgs>(CellTouchHandler).Handler;
+            if (view != convertView)
+            {
+                view.Touch += new WeakEventHandler<AView.TouchEventArgs>(CellTouchHandler).Handler;
+            }
             _activity = context as Activity;
 
             return view;
@@ -90,7 +93,7 @@ namespace Common.UI.Droid.CustomControlRenderers
                         _deltaX = (eventArgs.Event.GetX() - _lastTouchX) / displayMetrics.Density;
                         _deltaY = (eventArgs.Event.GetY() - _lastTouchY) / displayMetrics.Density;
                         
-                        panEventArgs = _deltaY > MaxVerticalDelta 
+                        panEventArgs = Abs(_deltaY) > MaxVerticalDelta 
                             ? new PanUpdatedEventArgs(GestureStatus.Canceled, 0) 
                             : new PanUpdatedEventArgs(GestureStatus.Running, 0, _deltaX, _deltaY);
                         break;
