@@ -9,7 +9,7 @@ namespace Common.Api.Concreate
 
         public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
         {
-            writer.WriteRaw((string)value);
+            writer.WriteRawValue((string)value);
         }
 
         public override bool CanRead => false;
