@@ -150,7 +150,8 @@ namespace Common.Api.Concreate
 
             if (useIpv6Host)
             {
-                uri = new Uri(string.Format("{0}://[{1}]:{2}", uri.Scheme, hostEntry.HostName, uri.Port));
+                var ipv6Address = hostEntry.AddressList.First(x => x.AddressFamily == AddressFamily.InterNetworkV6);
+                uri = new Uri(string.Format("{0}://[{1}]:{2}{3}", uri.Scheme, ipv6Address, uri.Port, uri.PathAndQuery));
             }
 
             return uri;
