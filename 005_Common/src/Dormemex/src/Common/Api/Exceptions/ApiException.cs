@@ -26,6 +26,7 @@ namespace Common.Api.Exceptions
             : base(message, innerException)
         {
             NetworkStatus = NetworkStatus.Online;
+            Message = message;
         }
     }
 }
