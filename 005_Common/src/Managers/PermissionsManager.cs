@@ -29,6 +29,7 @@ namespace Common.Managers
 
         public void Initialize(IList<string> permissions)
         {
+            _permissions = PermissionTypes.Undefined;
             if (permissions?.Any() == true)
             {
                 IEnumerable<PermissionTypes> reducedPermissions = PermissionDictionary.Where(x => permissions.Contains(x.Key)).Select(x => x.Value);
