@@ -20,19 +20,22 @@ namespace Common.Infrastructure
         public static Task<bool> UploadAsync(IQueueItem item)
         {
             bool isFirstUpload;
+            Task<bool> uploadTask;
             lock (_isUploadingSyncObject)
             {
                 isFirstUpload = !_isUploading;
                 _isUploading = true;
-            }
-            _threadSafeQueue.Enqueue(item);
+                _threadSafeQueue.Enqueue(item);
 
-            if (isFirstUpload)
-            {
-                _uploadTask = Task.Run(StartUploadingAsync);
+                if (isFirstUpload)
+                {
+                    _uploadTask = Task.Run(StartUploadingAsync);
+                }
+
+                uploadTask = _uploadTask;
             }
 
-            return _uploadTask;
+            return uploadTask;
         }
 
         public static void TerminateUploads()
@@ -40,6 +43,7 @@ namespace Common.Infrastructure
             SetIsUploading(false);
             _threadSafeQueue.Clear();
             _stoppingUploadEvent.WaitOne();
+            _stoppingUploadEvent.Set();
         }
 
         private static async Task<bool> StartUploadingAsync()
@@ -57,14 +61,27 @@ namespace Common.Infrastructure
                 }
                 else
                 {
+                    lock (_isUploadingSyncObject)
+                    {
+                        if (_threadSafeQueue.Peek() != null)
+                        {
+                            continue;
+                        }
+                        _uploadTask = null;
+                        _isUploading = false;
+                    }
                     result = true;
-                    break;
+                    _stoppingUploadEvent.Set();
+                    return result;
                 }
             }
 
-            _uploadTask = null;
-            _threadSafeQueue.Clear();
-            SetIsUploading(false);
+            lock (_isUploadingSyncObject)
+            {
+                _uploadTask = null;
+                _threadSafeQueue.Clear();
+                SetIsUploading(false);
+            }
             _stoppingUploadEvent.Set();
             return result;
         }
