@@ -66,6 +66,10 @@ namespace RealTime.Droid.CustomControlRenderers
                 InitializeFrames();
                 UpdatePadding();
                 UpdateFramesCommands();
+                if (_frames.Count > 0)
+                {
+                    UpdateFrames();
+                }
             }
 
             if (eventArgs.PropertyName == HomeFramePanelView.TopPaddingProperty.PropertyName)
@@ -221,7 +225,7 @@ namespace RealTime.Droid.CustomControlRenderers
 
         private void UpdateFramesSize()
         {
-            foreach (var frame in _frames)
+            foreach (var frame in _frames ?? Enumerable.Empty<DragableView>())
             {
                 frame.LayoutParameters.Height = FrameHeight;
                 _framePanel.UpdateViewLayout(frame, frame.LayoutParameters);
