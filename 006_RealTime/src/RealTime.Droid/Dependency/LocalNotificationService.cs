@@ -27,6 +27,17 @@ namespace RealTime.Droid.Dependency
             int alarmId;
             lock (_lockObject)
             {
+                if (_uniqueKey == 0)
+                {
+                    foreach (int savedId in GetAlarmIds())
+                    {
+                        if (savedId > _uniqueKey)
+                        {
+                            _uniqueKey = savedId;
+                        }
+                    }
+                }
+
                 alarmId = ++_uniqueKey;
             }
 
