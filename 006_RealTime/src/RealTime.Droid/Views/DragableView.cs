@@ -584,6 +584,11 @@ namespace RealTime.Droid.Views
 						}
 						break;
 					case DragAction.Ended:
+						if (e.Event.LocalState == this)
+						{
+							Visibility = ViewStates.Visible;
+							State = DragableFrameState.EditMode;
+						}
 						break;
 					case DragAction.Entered:
 						State = DragableFrameState.Overlapped;
