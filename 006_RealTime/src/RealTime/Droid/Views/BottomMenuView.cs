@@ -43,9 +43,9 @@ namespace RealTime.Droid.Views
         {
         }
 
-        public new void Layout(int l, int t, int r, int b)
+        protected override void OnLayout(bool changed, int l, int t, int r, int b)
         {
-            base.Layout(l, t, r, b);
+            base.OnLayout(changed, l, t, r, b);
 
             var width = r - l;
             var height = b - t;
