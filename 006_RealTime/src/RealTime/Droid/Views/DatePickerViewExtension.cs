@@ -10,13 +10,13 @@ namespace RealTime.Droid.Views
         public static void SetMinDate(this DatePickerDialog pickerDlg, DateTime dt)
         {
             if (pickerDlg != null)
-                pickerDlg.DatePicker.MinDate = (long) (dt - OriginDate).TotalMilliseconds;
+                pickerDlg.DatePicker.MinDate = (long) (dt.ToUniversalTime() - OriginDate).TotalMilliseconds;
         }
 
         public static void SetMaxDate(this DatePickerDialog pickerDlg, DateTime dt)
         {
             if (pickerDlg != null)
-                pickerDlg.DatePicker.MaxDate = (long) (dt - OriginDate).TotalMilliseconds;
+                pickerDlg.DatePicker.MaxDate = (long) (dt.ToUniversalTime() - OriginDate).TotalMilliseconds;
         }
     }
 }
