@@ -89,7 +89,10 @@ namespace RealTime.Droid.Views
                 _titleTextView?.Dispose();
                 _titleTextView = null;
 
-                _tabViewModel.PropertyChanged -= OnViewModelPropertyChanged;
+                if (_tabViewModel != null)
+                {
+                    _tabViewModel.PropertyChanged -= OnViewModelPropertyChanged;
+                }
             }
             base.Dispose(disposing);
         }
