@@ -324,7 +324,7 @@ namespace RealTime.Pages
                 if (scrollableCollectionView != null)
                 {
                     scrollableCollectionView.PropertyChanged -= CardsCollectionPropertyChangedHandler;
-                    await Task.Delay(1000).ConfigureAwait(false);
+                    await Task.Delay(1000);
                     scrollableCollectionView.UseAnimation = true;
                 }
             }
