@@ -84,6 +84,9 @@ namespace RealTime.Helpers
             catch (OverflowException)
             {
             }
+            catch (ArgumentNullException)
+            {
+            }
 
             return new DateTime();
         }

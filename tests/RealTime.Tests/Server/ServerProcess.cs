@@ -20,8 +20,8 @@ namespace RealTime.Tests.Server
         {
         }
 
-        /// <summary>The server in a time zone of its own (TZ), as a device in that zone would reach it.</summary>
-        internal ServerProcess(string timeZone)
+        /// <summary>The server in a time zone of its own (TZ), as a device in that zone would reach it, and with data of its own (a seed file).</summary>
+        internal ServerProcess(string timeZone, string seed = null)
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
@@ -30,7 +30,7 @@ namespace RealTime.Tests.Server
             Url = $"http://127.0.0.1:{port}";
 
             var program = Path.Combine(AppProcess.RepositoryRoot(), "stubs", "Server", "bin", new DirectoryInfo(AppContext.BaseDirectory).Parent.Name, "net10.0", "RealTime.Server.dll");
-            var start = new ProcessStartInfo("dotnet", $"\"{program}\" --urls {Url} --time {Time}") { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
+            var start = new ProcessStartInfo("dotnet", $"\"{program}\" --urls {Url} --time {Time}" + (seed == null ? string.Empty : $" --seed \"{seed}\"")) { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
             if (timeZone != null)
             {
                 start.Environment["TZ"] = timeZone;

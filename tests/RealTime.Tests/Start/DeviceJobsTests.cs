@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.Json;
+using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 using RealTime.Tests.Server;
 using Xunit;
@@ -99,6 +100,23 @@ namespace RealTime.Tests.Start
             // ChangeLocation synced today's tasks a moment ago, and a sync is due only every ten minutes
             Assert.False(Answer("RefreshData").GetProperty("Data").GetBoolean());
             Assert.Single(server.Requests, request => request == "GET alerts/todays/tasks");
+        }
+
+        [Fact]
+        public void Watch_GetsTheTasks_OfALocationWithoutOpeningTimes()
+        {
+            var seed = JsonNode.Parse(File.ReadAllText(Path.Combine(AppProcess.RepositoryRoot(), "stubs", "Server", "seed.json")));
+            seed["locations"].AsArray().Single(location => (int)location["id"] == 1003)["openTimes"] = new JsonObject();
+            var seedFile = Path.Combine(Directory.CreateTempSubdirectory().FullName, "seed.json");
+            File.WriteAllText(seedFile, seed.ToJsonString());
+            using var server = new ServerProcess(null, seedFile);
+
+            // Harbor's weekly count hides its due time, which the watch takes from the location's opening time
+            var screen = AppProcess.Run(AppProcess.SignIn(server.Url, "manager", "secret") + "\ntap 5\nwatch RefreshData\nwatch Tasks");
+
+            Assert.DoesNotContain("\n! ", screen);
+            Assert.Contains("» watch watch gets Tasks: {\"ApplicationStateModel\":{\"LocationId\":1003,", screen);
+            Assert.Contains("\"Description\":\"Weekly count\"", screen);
         }
 
         [Fact]
