@@ -179,7 +179,7 @@ namespace RealTime.ViewModels.TaskSettings
                     .Select(x => new TaskTypeItemViewModel
                     {
                         Model = x,
-                        IsChecked = !_taskSettingsModel.ExcludedTaskTypes?.Contains(x.TaskTypeId) ?? false,
+                        IsChecked = !(_taskSettingsModel.ExcludedTaskTypes?.Contains(x.TaskTypeId) ?? false),
                         CheckChangeAction = UpdateSelectAll
                     }));
             }
