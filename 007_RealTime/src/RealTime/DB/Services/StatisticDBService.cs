@@ -44,7 +44,10 @@ namespace RealTime.DB.Concrete
                     connection.Delete(item);
                 }
 
-                connection.InsertAll(statistics);
+                if (statistics != null)
+                {
+                    connection.InsertAll(statistics);
+                }
 
                 connection.Commit();
             });
