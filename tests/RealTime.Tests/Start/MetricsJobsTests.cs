@@ -59,6 +59,20 @@ namespace RealTime.Tests.Start
         }
 
         [Fact]
+        public void Consolidated_SalesVariance_IsTheNodesSalesLessItsForecast()
+        {
+            using var server = new ServerProcess();
+            // the manager on North adds the Sales Variance tile, which goes to a second page, and opens its drill-down
+            var screen = AppProcess.Run(AppProcess.SignIn(server.Url, "manager", "secret") + "\ntap 4\ntap 15\ntap 3\ntap 4\ntap 2\nmenu\ntap 8\ntap 2\ntype 2 sales variance\ntap 4\ntap 5\ntap 3\nswipe left\ntap 5");
+
+            var all = AppProcess.Last(screen, "DrillDown1Page").Split('\n').First(IsRow).Split(" | ");
+            decimal Cell(int column) => decimal.Parse(all[column].TrimStart('$'), NumberStyles.Number, CultureInfo.InvariantCulture);
+            Assert.EndsWith("] - All Locations", all[0]);
+            Assert.Equal(Cell(1) - Cell(2), Cell(3));
+            Assert.Contains($"(Sales Variance: ${Cell(3):N0})", AppProcess.Last(screen, "HomePage"));
+        }
+
+        [Fact]
         public void DrillDown2_ListsTheHours_MarksTheLatest_AndSwipesToTheNextMetric()
         {
             var screen = AppProcess.Run(Clerk + "\ntap 4\nswipe left");

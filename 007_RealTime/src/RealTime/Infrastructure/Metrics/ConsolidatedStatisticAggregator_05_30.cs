@@ -20,7 +20,7 @@ namespace RealTime.Infrastructure.Metrics
             model.CumulativeSales = source.Sum(x => GetValue(x, x.CumulativeSales));
             model.ForecastedSales = source.Sum(x => GetValue(x, x.ForecastedSales));
             model.CumulativeForecastedSales = source.Sum(x => GetValue(x, x.CumulativeForecastedSales));
-            model.CumulativeVarSales = model.CumulativeSales - model.ForecastedSales;
+            model.CumulativeVarSales = model.CumulativeSales - model.CumulativeForecastedSales;
 
             model.Checks = source.Sum(x => x.Checks);
             model.CumulativeChecks = source.Sum(x => x.CumulativeChecks);
@@ -32,7 +32,7 @@ namespace RealTime.Infrastructure.Metrics
             model.CumulativeGuests = source.Sum(x => x.CumulativeGuests);
             model.ForecastedGuests = source.Sum(x => x.ForecastedGuests);
             model.CumulativeForecastedGuests = source.Sum(x => x.CumulativeForecastedGuests);
-            model.CumulativeVarGuests = model.CumulativeGuests - model.ForecastedGuests;
+            model.CumulativeVarGuests = model.CumulativeGuests - model.CumulativeForecastedGuests;
 
             model.CumulativeActLab = source.Sum(x => GetValue(x, x.CumulativeActLab));
             model.CumulativeSchLab = source.Sum(x => GetValue(x, x.CumulativeSchLab));
