@@ -38,6 +38,7 @@ namespace RealTime.ViewModels.Home.Android
         {
             Task.Run(async () =>
             {
+                var isLoaded = false;
                 try
                 {
                     IsLoading = true;
@@ -52,12 +53,17 @@ namespace RealTime.ViewModels.Home.Android
 	                MetricModels = MetricManager.GetHomeStatisticsForLocation(AppSettings.Instance.CurrentLocation.Key);
 
                     _metricInitialModels = _metricInitialModels ?? MetricModels.Clone().ToList();
+                    isLoaded = true;
                 }
                 finally
                 {
                     OnDataPopulated();
                     SelectedDate = AppSettings.Instance.DateForMetrics;
-                    IsLoading = IsFirstLoad = false;
+                    IsLoading = false;
+                    if (isLoaded)
+                    {
+                        IsFirstLoad = false;
+                    }
                     IsDateHidden = false;
                 }
             });

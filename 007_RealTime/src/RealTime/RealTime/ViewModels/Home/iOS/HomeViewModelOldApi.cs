@@ -50,6 +50,7 @@ namespace RealTime.ViewModels.Home.iOS
         protected override void PopulateData() =>
             Task.Run(async () =>
             {
+                var isLoaded = false;
                 try
                 {
                     IsLoading = true;
@@ -67,12 +68,17 @@ namespace RealTime.ViewModels.Home.iOS
                         MetricManager.GetHomeStatisticsForLocation(AppSettings.Instance.CurrentLocation.Key);
 
                     _metricInitialModels = _metricInitialModels ?? MetricModels.Clone().ToList();
+                    isLoaded = true;
                 }
                 finally
                 {
                     OnDataPopulated();
                     SelectedDate = AppSettings.Instance.DateForMetrics;
-                    IsLoading = IsFirstLoad = false;
+                    IsLoading = false;
+                    if (isLoaded)
+                    {
+                        IsFirstLoad = false;
+                    }
                     IsDateHidden = false;
                 }
             });
