@@ -140,6 +140,10 @@ namespace RealTime.ViewModels.ChooseNode
         {
             _allNodes = _allNodes ?? await HierarchyManager.GetAvailableNodes(!AppSettings.Instance.IsAllNodesDownloaded).ConfigureAwait(false);
             AppSettings.Instance.IsAllNodesDownloaded = _allNodes != null;
+            if (_allNodes == null)
+            {
+                return;
+            }
             var nodeLevel = 0;
             var nodes = new List<ChooseNodeItemViewModel>();
             var currentNode = _allNodes.SingleOrDefault(node => node.LocationId == NodeId && !node.IsLocation);
