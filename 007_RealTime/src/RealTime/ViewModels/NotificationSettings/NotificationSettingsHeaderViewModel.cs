@@ -140,7 +140,7 @@ namespace RealTime.ViewModels.NotificationSettings
 
         private void UpdateIsSelectedState()
         {
-            if (ChildItems.Any(item => item.IsSelected))
+            if (ChildItems != null && ChildItems.Any(item => item.IsSelected))
             {
                 SelectionType = ChildItems.Any(item => !item.IsSelected)
                     ? SelectionType.PartialSelected
