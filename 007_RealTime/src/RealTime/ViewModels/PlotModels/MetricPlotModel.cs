@@ -121,7 +121,7 @@ namespace RealTime.ViewModels.PlotModels
             var xs = valuesOnGrid.Select(p => p.X).ToList();
             var ys = valuesOnGrid.Select(p => p.Y).ToList();
 
-            var interpolation = Interpolate.CubicSpline(xs, ys);
+            var interpolation = xs.Count > 1 ? Interpolate.CubicSpline(xs, ys) : null;
 
             return new FunctionSeries(
                 x =>
@@ -130,7 +130,7 @@ namespace RealTime.ViewModels.PlotModels
                     var right = valuesOnGrid.First(p => x <= p.X + DateTimeAxisEpsilon);
 
                     var leftY = left.Y;
-                    var y = interpolation.Interpolate(x);
+                    var y = interpolation?.Interpolate(x) ?? leftY;
                     var rightY = right.Y;
 
                     return Math.Abs(leftY - rightY) < DateTimeAxisEpsilon ? leftY : y;
