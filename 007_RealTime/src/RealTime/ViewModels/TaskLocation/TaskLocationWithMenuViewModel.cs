@@ -243,7 +243,7 @@ namespace RealTime.ViewModels.TaskLocation
 
 		protected override async Task PopulateDataAsync()
 		{
-			Device.BeginInvokeOnMainThread(() => { IsLoading = true; });
+			IsLoading = true;
 
 			await TaskLocationContentViewModel.PopulateDataAsync().ConfigureAwait(false);
 
