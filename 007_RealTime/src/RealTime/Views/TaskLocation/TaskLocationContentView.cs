@@ -34,7 +34,7 @@ namespace RealTime.Views.TaskLocation
                 Style = Styles.NotificationTypesGroupTitleLabelStyle
             };
 
-            _taskListView = new ExtendedListView(ListViewCachingStrategy.RecycleElement, hasUnevenRows: false)
+            _taskListView = new ExtendedListView(ListViewCachingStrategy.RecycleElement, hasUnevenRows: true)
             {
                 Header = new SeparatorView(Colors.SeparatorColor),
                 RowHeight = -1,
