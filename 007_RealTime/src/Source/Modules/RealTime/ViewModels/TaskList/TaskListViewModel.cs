@@ -131,8 +131,6 @@ namespace RealTime.ViewModels.TaskList
 			IsRefreshing = false;
 			AppSettings.SelectedTaskId = 0;
 
-			SyncManager.RunSyncDataAsync(true);
-
 			var refreshed = await SyncManager.RunSyncDataAsync(true).ConfigureAwait(false);
 
 			if (!refreshed)
