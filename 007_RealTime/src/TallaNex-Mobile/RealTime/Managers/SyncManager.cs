@@ -95,7 +95,7 @@ namespace RealTime.Managers
         /// </summary>
         public void RunNetworkStatusChecking()
         {
-            if (_networkStatusCheckingTask?.Status != TaskStatus.Canceled && _networkStatusCheckingTask?.Status != TaskStatus.Faulted && _networkStatusCheckingTask?.Status != TaskStatus.WaitingForActivation)
+            if (_networkStatusCheckingTask?.Status != TaskStatus.Canceled && _networkStatusCheckingTask?.Status != TaskStatus.WaitingForActivation)
             {
                 _networkStatusCheckingTask = CheckNetworkStatusAsync();
             }
