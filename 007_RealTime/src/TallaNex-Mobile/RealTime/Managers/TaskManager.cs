@@ -373,7 +373,7 @@ namespace RealTime.Managers
 
                 foreach (TaskDBModel task in tasks.Where(x => x.DueDateTime != DateTime.Now).OrderByDescending(x => x.Name))
                 {
-                    DateTime now = task.DueDateTime.Date + DateTime.Now.TimeOfDay;
+                    DateTime now = DateTime.Now;
                     var seconds = (task.DueDateTime - now).TotalSeconds;
                     if (seconds > 30 * 60)
                     {
