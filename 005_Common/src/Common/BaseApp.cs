@@ -166,8 +166,8 @@ namespace Common
                     if (!string.IsNullOrWhiteSpace(siteName))
                     {
                         var userId = ((BaseApp) Current).Container.Resolve<ILoginService>().CurrentUser?.UserId;
-                        string birdUserId = $"{userId}#{siteName}";
-                        DependencyService.Get<IRalbeTiaService>().Start(birdUserId);
+                        string abbiUserId = $"{userId}#{siteName}";
+                        DependencyService.Get<IAbbiService>().Start(abbiUserId);
                     }
                 }
             }

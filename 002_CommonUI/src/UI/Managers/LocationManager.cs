@@ -366,8 +366,8 @@ namespace Common.UI.Managers
 #pragma warning disable CS0618
                 if (!string.IsNullOrWhiteSpace(siteName))
                 {
-                    var configuration = $"{sessionData.SessionUser.UserId}#{siteName}";
-                    DependencyService.Get<IRalbeTiaService>().Start(configuration);
+                    var abbiUserId = $"{sessionData.SessionUser.UserId}#{siteName}";
+                    DependencyService.Get<IAbbiService>().Start(abbiUserId);
                 }
 #pragma warning restore CS0618
 

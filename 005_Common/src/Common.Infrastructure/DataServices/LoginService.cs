@@ -120,7 +120,7 @@ namespace Common.Infrastructure.DataServices
 			SettingsService.SetSetting(SettingType.AppSettings, null);
 			this._sideMenuNavigationStateStorage.SelectedDetailViewModelType = null;
 			SettingsService.SetSetting(SettingType.SiteName, null);
-			await DeviceExtensions.BeginInvokeOnMainThreadAsync(() => DependencyService.Get<IRalbeTiaService>().StopService()).ConfigureAwait(false);
+			await DeviceExtensions.BeginInvokeOnMainThreadAsync(() => DependencyService.Get<IAbbiService>().StopService()).ConfigureAwait(false);
 			var notificationService = DependencyService.Resolve<INotificationService>();
 			bool result = await LoginApiService_06_60.LogOutAsync(notificationService?.FCMToken).ConfigureAwait(false);
 			this.ResetStoredSession();

@@ -4,23 +4,23 @@ using Common.Infrastructure.Interfaces;
 
 using Plugin.CurrentActivity;
 
-[assembly: Xamarin.Forms.Dependency(typeof(Common.Droid.DependencyServices.RalbeTiaService))]
+[assembly: Xamarin.Forms.Dependency(typeof(Common.Droid.DependencyServices.AbbiService))]
 
 namespace Common.Droid.DependencyServices
 {
     /// <summary>
-    /// Service for integrating with RalbeTia analytics
+    /// Service for integrating with ABBI analytics
     /// </summary>
-    public class RalbeTiaService : IRalbeTiaService
+    public class AbbiService : IAbbiService
     {
         private static string AppId { get; set; }
 
         private static string SecretKey { get; set; }
 
         /// <summary>
-        /// Initializes the RalbeTia API
+        /// Initializes the ABBI API
         /// </summary>
-        /// <param name="appId">AppId of RalbeTia application</param>
+        /// <param name="appId">AppId of ABBI application</param>
         /// <param name="appSecretKey">The latest secret key</param>
         public void Initialize(string appId, string appSecretKey)
         {

@@ -1,6 +1,6 @@
 namespace Common.Infrastructure.Interfaces
 {
-    public interface IRalbeTiaService
+    public interface IAbbiService
     {
         void Initialize(string appId, string appSecretKey);
 
