@@ -443,7 +443,7 @@ namespace Common.UI.Views
 
         private void SetLeftAction()
         {
-            LeftLayout = LeftAction != null ? (Layout)CreateActionView(LeftAction) : new StackLayout();
+            LeftLayout = LeftAction != null ? CreateActionView(LeftAction) : new StackLayout();
             LeftLayoutWidth = LeftAction != null ? MenuItemWidth : 0;
         }
 
