@@ -80,8 +80,8 @@ namespace RealTime.Droid.Dependency
                             builder.SetAutoCancel(true);
                             builder.SetDefaults((int)(NotificationDefaults.Sound | NotificationDefaults.Vibrate));
                             builder.SetVisibility((int)NotificationVisibility.Private);
-                            builder.SetColor(2131034346);
-                            builder.SetSmallIcon(2131165385);
+                            builder.SetColor(Resource.Color.notification_color);
+                            builder.SetSmallIcon(Resource.Drawable.notification_icon);
                             builder.SetContentIntent(pendingIntent);
                             builder.SetStyle(bigTextStyle);
 
