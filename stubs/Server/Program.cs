@@ -1,5 +1,5 @@
 // Stand-in for the back-office server that RealTime talks to: the endpoints under
-// /webservices/rest/mobile/ (E1-E27) and the ping (E0), optionally under a company's path
+// /webservices/rest/mobile/ that the app calls and the ping, optionally under a company's path
 // (http://host:port/acme/...), with sessions in cookies and every answer computed from seed.json and what the
 // app posted; each API request is printed as a line (method, path, body). Start:
 // dotnet run --project stubs/Server -- --urls http://127.0.0.1:5080 [--time 14:30]
