@@ -49,7 +49,7 @@ namespace Common.UI.Droid.Helpers
             {
                 if (side.HasFlag(Sides.Left))
                 {
-                    path.AddRect(0, 0, size.Width, width, Android.Graphics.Path.Direction.Cw);
+                    path.AddRect(0, 0, width, size.Height, Android.Graphics.Path.Direction.Cw);
                 }
                 
                 if (side.HasFlag(Sides.Right))
@@ -59,12 +59,12 @@ namespace Common.UI.Droid.Helpers
                 
                 if (side.HasFlag(Sides.Top))
                 {
-                    path.AddRect(0, size.Height - width, size.Width, size.Height, Android.Graphics.Path.Direction.Cw);
+                    path.AddRect(0, 0, size.Width, width, Android.Graphics.Path.Direction.Cw);
                 }
                 
                 if (side.HasFlag(Sides.Bottom))
                 {
-                    path.AddRect(0, 0, width, size.Height, Android.Graphics.Path.Direction.Cw);
+                    path.AddRect(0, size.Height - width, size.Width, size.Height, Android.Graphics.Path.Direction.Cw);
                 }
 
                 using (var pathShape = new PathShape(path, size.Width, size.Height))
