@@ -73,6 +73,8 @@ namespace Common.UI.Droid.CustomControlRenderers
                 ClientError.ProxyAuthentication
             };
 
+            private static readonly TimeSpan JsEvaluationTimeout = TimeSpan.FromSeconds(10);
+            private readonly object _jsEvaluationLock = new object();
             private TaskCompletionSource<string> _jsEvaluationCompletionSource;
 
             public CustomViewClient(
@@ -89,13 +91,24 @@ namespace Common.UI.Droid.CustomControlRenderers
 
                 if (url.Contains("/sso/saml", StringComparison.Ordinal))
                 {
-                    _jsEvaluationCompletionSource = new TaskCompletionSource<string>();
-                    view.Post(() =>
+                    TaskCompletionSource<string> completionSource;
+                    lock (_jsEvaluationLock)
                     {
-                        view.EvaluateJavascript("(function(){return '<html>'+document.getElementsByTagName('html')[0].innerHTML+'</html>'})();", this);
+                        completionSource = _jsEvaluationCompletionSource;
+                        if (completionSource == null || completionSource.Task.IsCompleted)
+                        {
+                            completionSource = _jsEvaluationCompletionSource = new TaskCompletionSource<string>();
+                            view.Post(() =>
+                            {
+                                view.EvaluateJavascript("(function(){return '<html>'+document.getElementsByTagName('html')[0].innerHTML+'</html>'})();", this);
 
-                    });
-                    _jsEvaluationCompletionSource.Task.Wait();
+                            });
+                        }
+                    }
+                    if (!completionSource.Task.Wait(JsEvaluationTimeout))
+                    {
+                        completionSource.TrySetResult(null);
+                    }
                 }
 
                 return base.ShouldInterceptRequest(view, request);
@@ -110,7 +123,7 @@ namespace Common.UI.Droid.CustomControlRenderers
                     command.Execute(renderedSource);
                 }
                 _extendedWebView.OnPageLoaded(renderedSource);
-                _jsEvaluationCompletionSource.SetResult(renderedSource);
+                _jsEvaluationCompletionSource.TrySetResult(renderedSource);
             }
 
             public override void OnReceivedError(AndroidWebView view, IWebResourceRequest request, WebResourceError error)
