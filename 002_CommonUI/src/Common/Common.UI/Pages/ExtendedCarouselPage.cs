@@ -178,7 +178,7 @@ namespace Common.UI.Pages
 		{
 		}
 
-		public void SendAppearing()
+		public override void SendAppearing()
 		{
 			if (!IgnoreAppearing)
 				base.SendAppearing();
